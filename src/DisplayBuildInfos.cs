@@ -1,0 +1,13 @@
+using UnityEngine;
+
+[RequireComponent (typeof(GUIText))]
+public class DisplayBuildInfos : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		// Shows the version string in the required GUIText.
+		string version = BuildInfo.version;
+		
+		guiText.text = version;
+	}
+}

@@ -1,0 +1,12 @@
+using System.Xml.Serialization;
+
+/// <summary>
+/// Empty class with only a parameterless constructor and no state.
+/// </summary>
+public class OnLiveService
+{
+	public OnLiveService()
+	{
+
+	}
+}
