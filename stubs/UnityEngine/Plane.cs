@@ -1,0 +1,41 @@
+// Stand-in for the Unity engine: Plane.
+namespace UnityEngine
+{
+	public struct Plane
+	{
+		Vector3 m_Normal;
+		float m_Distance;
+
+		// The plane through inPoint facing inNormal.
+		public Plane(Vector3 inNormal, Vector3 inPoint)
+		{
+			m_Normal = inNormal.normalized;
+			m_Distance = -Vector3.Dot(m_Normal, inPoint);
+		}
+
+		public Vector3 normal
+		{
+			get { return m_Normal; }
+		}
+
+		public float distance
+		{
+			get { return m_Distance; }
+		}
+
+		// True when the ray meets the plane ahead of its origin; enter is the distance along the ray
+		// (negative when the plane is behind, 0 when the ray runs parallel to it).
+		public bool Raycast(Ray ray, out float enter)
+		{
+			float along = Vector3.Dot(ray.direction, m_Normal);
+			float toPlane = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
+			if (Mathf.Approximately(along, 0f))
+			{
+				enter = 0f;
+				return false;
+			}
+			enter = toPlane / along;
+			return enter > 0f;
+		}
+	}
+}
