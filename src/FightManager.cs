@@ -461,7 +461,7 @@ public class FightManager : MonoBehaviour
 	{
 		// CHeck that hit can be active
 		Axe axe = axeManager.axes[parameter];
-		if ( axe.state != AxeManager.AxeState.STOPPED )
+		if ( axe.state != AxeState.Idle )
 		{
 			return;
 		}

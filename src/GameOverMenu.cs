@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// </summary>
 public class GameOverMenu : MonoBehaviour
 {
-	public static LevelNames lastLevelLoaded = LevelNames.Tutorial;
+	public static LevelNames lastLevelLoaded = LevelNames.WLD0_STY1;
 	public Cutscene beginningCutscene;
 	public Cutscene tryAgainCutscene;
 	public GameObject pressAKey;

@@ -342,6 +342,12 @@ namespace UnityEngine
 			rotation = q * rotation;
 		}
 
+		// The old form: turns about a world axis through the object's own position, the angle in radians.
+		public void RotateAround(Vector3 axis, float angle)
+		{
+			rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation;
+		}
+
 		public void LookAt(Transform target)
 		{
 			LookAt(target.position, Vector3.up);
