@@ -111,16 +111,16 @@ public class SaveData
 			path = Environment.GetEnvironmentVariable("APPDATA");
 			if(path != null)
 			{
-				if(!Directory.Exists(path + "\\SyleLix"))
+				if(!Directory.Exists(path + "/SyleLix"))
 				{
-					Directory.CreateDirectory(path + "\\SyleLix");
+					Directory.CreateDirectory(path + "/SyleLix");
 				}
 				
-				if(!Directory.Exists(path + "\\SyleLix\\Wooden Sen'Sey"))
+				if(!Directory.Exists(path + "/SyleLix/Wooden Sen'Sey"))
 				{
-					Directory.CreateDirectory(path + "\\SyleLix\\Wooden Sen'Sey");
+					Directory.CreateDirectory(path + "/SyleLix/Wooden Sen'Sey");
 				}
-				path += "\\SyleLix\\Wooden Sen'Sey\\save" + saveIndex + ".sav";
+				path += "/SyleLix/Wooden Sen'Sey/save" + saveIndex + ".sav";
 			}
 		}
 		catch(Exception e)

@@ -137,14 +137,13 @@ namespace UnityEngine
 		// Solid boxes this close are in contact for collision messages.
 		const float ContactOffset = 0.01f;
 
-		static readonly Vector3 gravityValue = new Vector3(0f, -9.81f, 0f);
 		static int[] layerIgnores;
 		static HashSet<Pair> ignoredPairs = new HashSet<Pair>();
 		static Dictionary<Pair, Contact> contacts = new Dictionary<Pair, Contact>();
 
 		public static Vector3 gravity
 		{
-			get { return gravityValue; }
+			get { return new Vector3(0f, -9.81f, 0f); }
 		}
 
 		// ---- queries ----
@@ -536,7 +535,7 @@ namespace UnityEngine
 		internal static void Simulate(float dt)
 		{
 			List<Rigidbody> bodies = new List<Rigidbody>();
-			List<Joint> joints = new List<Joint>();
+			List<SpringJoint> joints = new List<SpringJoint>();
 			foreach (GameObject g in Engine.objects.ToArray())
 			{
 				if (!g.IsLive)
@@ -549,13 +548,13 @@ namespace UnityEngine
 					{
 						bodies.Add((Rigidbody)c);
 					}
-					if (!c.destroyed && c is Joint)
+					if (!c.destroyed && c is SpringJoint)
 					{
-						joints.Add((Joint)c);
+						joints.Add((SpringJoint)c);
 					}
 				}
 			}
-			foreach (Joint j in joints)
+			foreach (SpringJoint j in joints)
 			{
 				j.Apply();
 			}

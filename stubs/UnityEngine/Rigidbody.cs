@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Rigidbody, moved by velocity and gravity each physics step, and the spring joint.
+// Stand-in for the Unity engine: Rigidbody, moved by velocity and gravity each physics step, and SpringJoint.
 using System;
 using System.Collections.Generic;
 
@@ -406,10 +406,15 @@ namespace UnityEngine
 		}
 	}
 
+	// Pulls the body back towards the connected body once they are farther apart than maxDistance,
+	// with the engine's default spring and damper.
 	[RequireComponent(typeof(Rigidbody))]
-	public class Joint : Component
+	public class SpringJoint : Component
 	{
+		const float Spring = 10f;
+		const float Damper = 0.2f;
 		Rigidbody connected;
+		float maximum;
 
 		public Rigidbody connectedBody
 		{
@@ -417,27 +422,14 @@ namespace UnityEngine
 			set { connected = value; }
 		}
 
-		// Adds the joint's forces to its body and the connected one, before they move.
-		internal virtual void Apply()
-		{
-		}
-	}
-
-	// Pulls the body back towards the connected body once they are farther apart than maxDistance,
-	// with the engine's default spring and damper.
-	public class SpringJoint : Joint
-	{
-		const float Spring = 10f;
-		const float Damper = 0.2f;
-		float maximum;
-
 		public float maxDistance
 		{
 			get { return maximum; }
 			set { maximum = value; }
 		}
 
-		internal override void Apply()
+		// Adds the spring's force to both bodies, before they move in the step.
+		internal void Apply()
 		{
 			Rigidbody body = GetComponent<Rigidbody>();
 			Rigidbody other = connectedBody;

@@ -1,0 +1,137 @@
+// The start: the scenes and Resources prefabs a Unity build would hold, made in code. Each holds
+// only the game's own components that the scripts look up, wired as the scripts expect.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	public const string Splash = "Splash";
+
+	// The project's root folder (holds Data/ and ProjectSettings/).
+	public static string Root;
+
+	// Registers the scenes and resources; a second call starts the game afresh (tests).
+	public static void Setup()
+	{
+		if (Root != null)
+		{
+			Engine.Reset();
+			return;
+		}
+		Root = FindRoot();
+		Application.dataPath = Path.Combine(Root, "Data");
+		if (Environment.GetEnvironmentVariable("APPDATA") == null)
+		{
+			Environment.SetEnvironmentVariable("APPDATA", Path.Combine(Root, "run"));
+		}
+		Directory.CreateDirectory(Environment.GetEnvironmentVariable("APPDATA"));
+		Engine.RegisterScene(Splash, BuildSplash);
+		Engine.RegisterScene("MainMenu", BuildMainMenu);
+		Engine.RegisterScene("Game", BuildGame);
+		foreach (LevelNames level in Enum.GetValues(typeof(LevelNames)))
+		{
+			LevelNames l = level;
+			Engine.RegisterScene(l.ToString(), delegate { BuildLevel(l); });
+		}
+		Engine.RegisterScene("DemoEnd", BuildDemoEnd);
+		Engine.RegisterResource("___StaticLoader", BuildStaticLoader);
+		Engine.RegisterResource("LoadingScreen", BuildLoadingScreen);
+		Engine.RegisterResource("Achievements/AchievementDescriptionContainer", BuildAchievementDescriptions);
+		Engine.resourceFallback = Placeholder;
+		Engine.Reset();
+	}
+
+	static string FindRoot()
+	{
+		foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+		{
+			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+			{
+				if (Directory.Exists(Path.Combine(d.FullName, "ProjectSettings")) && Directory.Exists(Path.Combine(d.FullName, "Data")))
+				{
+					return d.FullName;
+				}
+			}
+		}
+		throw new DirectoryNotFoundException("no folder holding ProjectSettings/ and Data/ above " + Directory.GetCurrentDirectory());
+	}
+
+	// Missing art and sound: blank textures and silent clips under the asked name.
+	static UnityEngine.Object Placeholder(string path, Type type)
+	{
+		string name = Path.GetFileName(path);
+		if (type == typeof(AudioClip))
+		{
+			return Build.Sound(name);
+		}
+		if (type == null || typeof(Texture).IsAssignableFrom(type))
+		{
+			return Build.Tex(name);
+		}
+		return null;
+	}
+
+	static void BuildSplash()
+	{
+		Build.Make<AppleSucksDicks>("Splash", null);
+		Build.Make<Camera>("Main Camera", null).tag = "MainCamera";
+	}
+
+	// The prefab StaticLoader.GetInstance instantiates: the game-wide singletons kept across scenes.
+	static UnityEngine.Object BuildStaticLoader()
+	{
+		GameObject go = Build.Obj("___StaticLoader", null);
+		StaticLoader loader = go.AddComponent<StaticLoader>();
+		loader.levels = go.AddComponent<Levels>();
+		loader.levels.Reset();
+		loader.fpsStats = go.AddComponent<FPSStats>();
+		go.AddComponent<CustomInputManager>();
+		go.AddComponent<SettingsManager>();
+		go.AddComponent<SocialManager>();
+		return go;
+	}
+
+	static UnityEngine.Object BuildLoadingScreen()
+	{
+		GameObject go = Build.Obj("LoadingScreen", null);
+		go.AddComponent<GUITexture>();
+		LoadingScreen screen = go.AddComponent<LoadingScreen>();
+		screen.allTextures = new Texture2D[] { Build.Tex("Loading1"), Build.Tex("Loading2") };
+		screen.fadeTime = 0.5f;
+		screen.useRealTime = true;
+		return go;
+	}
+
+	static UnityEngine.Object BuildAchievementDescriptions()
+	{
+		GameObject go = Build.Obj("AchievementDescriptionContainer", null);
+		GenericAchievementDescriptionContainer container = go.AddComponent<GenericAchievementDescriptionContainer>();
+		Array ids = Enum.GetValues(typeof(Achievements));
+		container.descriptions = new GenericAchievementDescription[ids.Length - 1];
+		for (int i = 1; i < ids.Length; i++)
+		{
+			GenericAchievementDescription d = new GenericAchievementDescription();
+			d.id = (Achievements)ids.GetValue(i);
+			d.image = Build.Tex(d.id.ToString());
+			d.titleId = AchievementTitleId(d.id);
+			d.achievedDescriptionId = d.titleId + 1;
+			d.unachievedDescriptionId = d.titleId + 2;
+			d.points = 10;
+			container.descriptions[i - 1] = d;
+		}
+		return go;
+	}
+
+	// Achievement texts in Data/<lang>.xml: title, achieved and unachieved descriptions.
+	public static int AchievementTitleId(Achievements id)
+	{
+		return 5000 + 10 * (int)id;
+	}
+
+	static void BuildDemoEnd()
+	{
+		Build.Make<Camera>("Main Camera", null).tag = "MainCamera";
+		Build.Text("DemoEnd", null, "DEMO END");
+	}
+}
