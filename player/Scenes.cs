@@ -8,7 +8,7 @@ public static partial class Scenes
 {
 	public const string Splash = "Splash";
 
-	// The project's root folder (holds Data/ and ProjectSettings/).
+	// The project's root folder (holds ProjectSettings/ and Data/).
 	public static string Root;
 
 	// Registers the scenes and resources; a second call starts the game afresh (tests).
@@ -48,13 +48,13 @@ public static partial class Scenes
 		{
 			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 			{
-				if (Directory.Exists(Path.Combine(d.FullName, "ProjectSettings")) && Directory.Exists(Path.Combine(d.FullName, "Data")))
+				if (Directory.Exists(Path.Combine(d.FullName, "ProjectSettings")))
 				{
 					return d.FullName;
 				}
 			}
 		}
-		throw new DirectoryNotFoundException("no folder holding ProjectSettings/ and Data/ above " + Directory.GetCurrentDirectory());
+		throw new DirectoryNotFoundException("no folder holding ProjectSettings/ above " + Directory.GetCurrentDirectory());
 	}
 
 	// Missing art and sound: blank textures and silent clips under the asked name.
