@@ -91,6 +91,10 @@ namespace UnityEngine
 			Input.ResetInput();
 			Application.ResetHost();
 			PlayerPrefs.Reload();
+			Screen.SetResolution(1280, 720, false);
+			AudioListener.volume = 1f;
+			AudioListener.pause = false;
+			Social.Active = null;
 		}
 
 		public static List<string> TakeLog()
