@@ -350,12 +350,12 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 		}
 		if (scoreCallback != null)
 			scoreCallback(scores);
-		if (successCallback != null)
-			successCallback(true);
 		if (leaderboard != null) {
 			leaderboard.scores = scores;			
 			leaderboard.loading = false;
 		}
+		if (successCallback != null)
+			successCallback(true);
 	}
 	
 	/// <summary>

@@ -13,6 +13,8 @@ namespace UnityEngine
 		static GUISkin defaultSkin;
 		static string queuedClick;
 		static string activeClick;
+		static string queuedTyping;
+		static string activeTyping;
 		static List<string> drawing = new List<string>();
 		static List<string> drawn = new List<string>();
 
@@ -40,6 +42,12 @@ namespace UnityEngine
 		public static void ClickButton(string label)
 		{
 			queuedClick = label;
+		}
+
+		// Types this text into the first text field of the next OnGUI pass.
+		public static void TypeText(string text)
+		{
+			queuedTyping = text;
 		}
 
 		// The text of every active, enabled GUIText and TextMesh, in scene order, then the text of
@@ -81,12 +89,15 @@ namespace UnityEngine
 		{
 			activeClick = queuedClick;
 			queuedClick = null;
+			activeTyping = queuedTyping;
+			queuedTyping = null;
 			drawing.Clear();
 		}
 
 		internal static void EndFrame()
 		{
 			activeClick = null;
+			activeTyping = null;
 			drawn = new List<string>(drawing);
 			currentSkin = null;
 		}
@@ -97,6 +108,18 @@ namespace UnityEngine
 			{
 				drawing.Add(text);
 			}
+		}
+
+		// A text field's text: what the host typed, if it typed, else the text as it is.
+		internal static string Typed(string text)
+		{
+			if (activeTyping != null)
+			{
+				text = activeTyping;
+				activeTyping = null;
+			}
+			Note(text);
+			return text;
 		}
 
 		// Notes a clickable control; true once when it is the one the host clicked.
@@ -161,11 +184,10 @@ namespace UnityEngine
 			return GUI.Clicked(text);
 		}
 
-		// Nobody types here: the text stays as it is.
+		// The text the host typed (GUI.TypeText), else the text as it is.
 		public static string TextField(string text, params GUILayoutOption[] options)
 		{
-			GUI.Note(text);
-			return text;
+			return GUI.Typed(text);
 		}
 
 		// The index of the clicked cell, else the one selected.
