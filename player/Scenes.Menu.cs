@@ -64,11 +64,13 @@ public static partial class Scenes
 		VideoPlayer video = go.AddComponent<VideoPlayer>();
 		video.movieTexture = MovieTexture.CreatePlaceholder("Intro", 4f, 1280, 720);
 		video.movieShader = Shader.Find("Unlit/Texture");
+		// MainMenu starts the intro itself, on the first launch only.
 		video.autoPlay = false;
 		MainMenu menu = go.AddComponent<MainMenu>();
 		menu.videoPlayer = video;
 		menu.mainCamera = mainCamera;
 		menu.guiCamera = guiCamera;
+		// Back on the first screen leaves the menu where it is.
 		menu.quitOnLastScreen = false;
 		menu.menuParent = Build.Obj("MenuParent", guiCamera.transform, new Vector3(0f, 0f, 1f)).transform;
 
@@ -115,6 +117,7 @@ public static partial class Scenes
 	{
 		GameObject go = Build.Obj("SoundManager", null);
 		SoundManager sound = go.AddComponent<SoundManager>();
+		// MainMenu starts the menu song itself, after the intro on a first launch.
 		sound.autoPlayMusic = false;
 
 		GameObject music = Build.Obj("Music", go.transform);
@@ -140,6 +143,7 @@ public static partial class Scenes
 
 		Song song = Build.Make<Song>("MenuSong", go.transform);
 		song.music = AudioClip.CreatePlaceholder("MenuMusic", 120f);
+		// SettingsManager plays the default music when it applies the settings: the menu song.
 		sound.defaultMusic = song;
 		return song;
 	}
@@ -182,7 +186,7 @@ public static partial class Scenes
 		MenuElement chapterButton = Item<MenuElement>("ChapterSelect", screen.transform, 0.05f, IdChapterSelect, "CHAPTER SELECT");
 		chapterButton.param = 2;
 		// Options, or achievements when the game has social features (MenuScreenGame.Start).
-		screen.achievementsButton = Item<MenuElement>("Options", screen.transform, 0f, IdGameOptions, "OPTIONS");
+		screen.achievementsButton = Item<MenuElement>("Achievements", screen.transform, 0f, IdGameOptions, "OPTIONS");
 		screen.achievementsButton.param = 3;
 		MenuElement delete = Item<MenuElement>("Delete", screen.transform, -0.05f, IdDeleteSlot, "DELETE SLOT");
 		delete.param = 4;
@@ -331,6 +335,8 @@ public static partial class Scenes
 		// DeviceScroll links the device, the shown rows and Back; the defaults button sits beside Back.
 		MenuElementButtonBack back = Back(screen.transform, -0.35f);
 		back.meUp = device.primaryLastElement;
+		device.primaryLastElement.meDown = back;
+		device.secondaryLastElement.meDown = back;
 		MenuElementButtonDefaultInput defaults = Item<MenuElementButtonDefaultInput>("Defaults", screen.transform, -0.35f, IdDefaultControls, "DEFAULT CONTROLS");
 		defaults.transform.localPosition = new Vector3(0.2f, -0.35f, 0f);
 		defaults.param = NoAction;

@@ -137,7 +137,7 @@ public class CustomCharacterController : MonoBehaviour
 					
 					newPosition = position;
 				}
-				else if ( Mathf.Abs(hit.normal.y) > Mathf.Sin( angleLimit ) 
+				else if ( Mathf.Abs(hit.normal.y) > Mathf.Sin( angleLimit * Mathf.Deg2Rad ) 
 					|| ( 
 						// If normal is going backward, it doesn't prevent us from going forward ( well.. )
 						Mathf.Sign( hit.normal.x ) == Mathf.Sign( direction.x ) ) 

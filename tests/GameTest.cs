@@ -22,6 +22,13 @@ public abstract class GameTest : IDisposable
 
 	public virtual void Dispose()
 	{
+		// A save still being written would lose its folder below.
+		StaticLoader loader = Find<StaticLoader>();
+		SaveData data = loader != null ? loader.GetSaveData() : null;
+		for (int i = 0; data != null && data.IsBusy() && i < 500; i++)
+		{
+			System.Threading.Thread.Sleep(10);
+		}
 		Engine.Reset();
 		Directory.Delete(appData, true);
 	}
@@ -60,5 +67,47 @@ public abstract class GameTest : IDisposable
 	protected static T Find<T>() where T : UnityEngine.Object
 	{
 		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+	}
+
+	// Runs frames until the condition holds, for at most the given seconds of real time (saves
+	// are written by a thread of their own); tells whether it did.
+	protected bool WaitUntil(Func<bool> done, float seconds)
+	{
+		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+		while (!done() && watch.Elapsed.TotalSeconds < seconds)
+		{
+			Frames(1);
+			System.Threading.Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	// A first launch from the splash: the intro video starts, a key skips it, the slot select shows.
+	protected void StartToSlotSelect()
+	{
+		Load(Scenes.Splash);
+		Seconds(2f);
+		Press(KeyCode.Return);
+		Seconds(0.4f);
+	}
+
+	// A menu key, then time for the slide or popup it starts.
+	protected void MenuPress(KeyCode key)
+	{
+		Press(key);
+		Seconds(0.4f);
+	}
+
+	// The name of the menu element drawn in the highlight colour, null for none.
+	protected static string Focused()
+	{
+		foreach (MenuElement e in UnityEngine.Object.FindObjectsOfType(typeof(MenuElement)))
+		{
+			if (e.targetRenderer != null && e.targetRenderer.material.color == new Color(0.7294f, 0.152941f, 0.152941f))
+			{
+				return e.name;
+			}
+		}
+		return null;
 	}
 }
