@@ -389,6 +389,7 @@ public static partial class Scenes
 		cc.radius = PlayerRadius;
 		cc.center = new Vector3(0f, PlayerHeight / 2f, 0f);
 		PlatformerControllerKokeshi controller = controllerObject.AddComponent<PlatformerControllerKokeshi>();
+		controllerObject.AddComponent<PlatformerPush>();
 		controller.soundBank = sounds;
 		controller.crouchMask = Mask("Default", "SolidPlatform");
 		controller.movingPlatformMask = Mask("SolidPlatform", "ActivePlatform");
@@ -622,7 +623,7 @@ public static partial class Scenes
 		root.cameraBoundaries = new EditableLevel.CameraBoundaries[] { start, end };
 
 		MovingPlatform platform = Build.Make<MovingPlatform>("MovingPlatform", t);
-		platform.transform.localPosition = new Vector3(18f, 1.75f, 0f);
+		platform.transform.localPosition = new Vector3(18f, 2.25f, 0f);
 		platform.transform.localScale = new Vector3(3f, 0.5f, 2f);
 		Build.Quad(platform.gameObject);
 		Build.Box(platform.gameObject, Vector3.one, false);
@@ -645,7 +646,7 @@ public static partial class Scenes
 		Pickup("SeY1", t, new Vector3(4f, 0.8f, 0f), Collectible.CollectibleType.Sey);
 		Pickup("SeY2", t, new Vector3(5.5f, 0.8f, 0f), Collectible.CollectibleType.Sey);
 		Pickup("Coin", t, new Vector3(14f, 0.8f, 0f), Collectible.CollectibleType.Coin);
-		Pickup("OneUp", t, new Vector3(18f, 3.2f, 0f), Collectible.CollectibleType.Life);
+		Pickup("OneUp", t, new Vector3(18f, 3.7f, 0f), Collectible.CollectibleType.Life);
 		Pickup("Health", t, new Vector3(27f, 0.8f, 0f), Collectible.CollectibleType.Health);
 		Pickup("Shurikens", t, new Vector3(29f, 0.8f, 0f), Collectible.CollectibleType.SecondaryWeapon).ammunitionType = Weapons.SHURIKEN;
 

@@ -1,6 +1,7 @@
-// The start: the story pieces of the level scenes. Left of the spawn in every playable level: a
-// pond, an elder to talk to, and a shrine whose cutscene takes the player and the camera over; in
-// the prologue the player starts in a hanging cage; a submarine is parked by the pond.
+// The start: the story pieces of the playable levels. On a ledge above the left end of the test
+// level: an elder to talk to and a shrine whose cutscene takes the player and the camera over. A
+// shallow pond before the level end, and the submarine parked in it. In the prologue the player
+// starts in a cage hanging over the spawn.
 using System;
 using UnityEngine;
 
@@ -12,22 +13,25 @@ public static partial class Scenes
 	const int IdElderLine3 = 4003;
 	const int IdShrineLine = 4004;
 
-	static bool StoryPlayable(LevelNames level)
+	// Top of the ledge the elder and the shrine stand on.
+	public const float StoryLedge = 3f;
+
+	static bool StoryLevel(LevelNames level)
 	{
 		return level < LevelNames.WLD9_0_GAME_OVER;
 	}
 
-	// Someone to talk to: coming near shows the prompt, the action key starts a short cutscene whose
-	// event opens the dialog bubble.
+	// The ledge (jumped onto from the floor), and the elder on it: coming near shows the talk prompt,
+	// the action key starts a short cutscene whose event opens the dialog bubble.
 	static partial void AddDialogs(LevelNames level, EditableLevel root)
 	{
-		if (!StoryPlayable(level))
+		if (!StoryLevel(level))
 		{
 			return;
 		}
-		GameObject go = Build.Obj("Elder", root.transform, new Vector3(-5f, 0f, 0f));
-		go.layer = Layer("PlayerTrigger");
-		Build.Box(go, new Vector3(3f, 3f, 4f), true).center = new Vector3(0f, 1.5f, 0f);
+		Block("Ledge", root.transform, -10f, StoryLedge - 0.5f, 6f, 0.5f);
+
+		GameObject go = StoryTrigger("Elder", root.transform, new Vector3(-6f, StoryLedge, 0f), 3f);
 		Build.Quad(Build.Obj("Body", go.transform, new Vector3(0f, 0.8f, 0f)));
 		NPC npc = go.AddComponent<NPC>();
 		npc.dialog = new Dialog();
@@ -35,7 +39,7 @@ public static partial class Scenes
 		npc.dialog.positionOffset = new Vector3(0f, 2.5f, 0f);
 		npc.dialog.cameraOffset = new Vector3(0f, 0f, 3f);
 
-		AnimationClip clip = Build.Clip("ElderTalk", 0.5f);
+		AnimationClip clip = Build.Clip("ElderTalk", 0.3f);
 		AddStoryEvent(clip, 0f, StoryEvent(CustomAnimationEvent.Type.PLAY_DIALOG, 0, false));
 		Cutscene talk = StoryCutscene(go, clip);
 		talk.startOnTrigger = false;
@@ -43,6 +47,15 @@ public static partial class Scenes
 		talk.playOnce = false;
 		talk.genericAnimationProxy.dialogs = new Dialog[] { npc.dialog };
 		talk.genericAnimationProxy.dialogOrigin = go.transform;
+	}
+
+	// A trigger only the player sets off, its box standing on the object's feet.
+	static GameObject StoryTrigger(string name, Transform parent, Vector3 position, float width)
+	{
+		GameObject go = Build.Obj(name, parent, position);
+		go.layer = Layer("PlayerTrigger");
+		Build.Box(go, new Vector3(width, 3f, 4f), true).center = new Vector3(0f, 1.5f, 0f);
+		return go;
 	}
 
 	// A cutscene on go: the animated object carries the clip and both event proxies.
@@ -76,8 +89,8 @@ public static partial class Scenes
 		return line;
 	}
 
-	// An event of a cutscene clip, as the cutscene editor stores it: the serialized event, sent to
-	// the proxies of the animated object.
+	// An event of a cutscene clip as the cutscene editor stores it: the serialized event, sent to the
+	// proxies of the animated object.
 	static void AddStoryEvent(AnimationClip clip, float time, CustomAnimationEvent e)
 	{
 		AnimationEvent evt = new AnimationEvent();
@@ -96,19 +109,18 @@ public static partial class Scenes
 		return e;
 	}
 
-	// The shrine at the far left: walking in starts its cutscene once. The player walks up to it and
-	// is then posed by the animation, the camera is taken to a fixed view; a bell, a rumble, the
-	// shrine's words, the axes given back, a fade to black and back; then the camera keeps a close
-	// view while the player stays at the shrine. In the prologue the player starts in a hanging cage
-	// that breaks after enough swings and falls on the guard below.
+	// The shrine at the left end of the ledge: walking in starts its cutscene, once. The player walks
+	// up, faces the statue and is posed by the animation; the camera goes to a fixed view; a bell, a
+	// rumble, the shrine's words, the axes given back (the prologue's cage takes them), a fade to
+	// black and back; the camera comes back to a close view kept while the player stays by the shrine.
 	static partial void AddCutscenes(LevelNames level, EditableLevel root)
 	{
 		// The level's own editing camera, removed as the level loads.
 		GameObject editorCamera = Build.Obj("LevelCamera", root.transform, new Vector3(0f, 2f, -10f));
-		editorCamera.AddComponent<Camera>();
 		editorCamera.tag = "MainCamera";
+		editorCamera.AddComponent<Camera>();
 		editorCamera.AddComponent<SuicidalCamera>();
-		if (!StoryPlayable(level))
+		if (!StoryLevel(level))
 		{
 			return;
 		}
@@ -118,82 +130,80 @@ public static partial class Scenes
 		}
 
 		Transform t = root.transform;
-		GameObject go = Build.Obj("Shrine", t, new Vector3(-8.5f, 0f, 0f));
-		go.layer = Layer("PlayerTrigger");
-		Build.Box(go, new Vector3(1.5f, 3f, 4f), true).center = new Vector3(0f, 1.5f, 0f);
-		GameObject statue = Build.Obj("Statue", t, new Vector3(-9.5f, 1f, 0f));
+		GameObject go = StoryTrigger("Shrine", t, new Vector3(-9f, StoryLedge, 0f), 1.2f);
+		GameObject statue = Build.Obj("Statue", t, new Vector3(-9.7f, StoryLedge + 1f, 0f));
 		Build.Quad(statue);
 
-		// The close view: the level's zone over the shrine gives way to it while the camera comes back.
+		// The close view; the level's zone over the shrine gives way to it while the camera comes back.
+		Vector2 shrineView = new Vector2(-9f, StoryLedge + 1f);
 		int levelZone = -1;
 		for (int i = 0; i < root.cameraBoundaries.Length && levelZone < 0; i++)
 		{
-			if (root.cameraBoundaries[i].bounds.Contains(new Vector2(-8.5f, 1f)))
+			if (root.cameraBoundaries[i].enabled && root.cameraBoundaries[i].bounds.Contains(shrineView))
 			{
 				levelZone = i;
 			}
 		}
-		EditableLevel.CameraBoundaries view = CameraZone(-10f, -2f, 7f, 14f);
+		EditableLevel.CameraBoundaries view = CameraZone(-10f, StoryLedge - 2f, 6f, 10f);
 		view.enabled = false;
 		view.enableOffset = true;
 		view.positionOffset = new Vector3(0f, -0.5f, 3f);
 		int viewZone = root.cameraBoundaries.Length;
-		EditableLevel.CameraBoundaries[] zones = new EditableLevel.CameraBoundaries[viewZone + 1];
-		Array.Copy(root.cameraBoundaries, zones, viewZone);
-		zones[viewZone] = view;
-		root.cameraBoundaries = zones;
+		Array.Resize(ref root.cameraBoundaries, viewZone + 1);
+		root.cameraBoundaries[viewZone] = view;
 
-		AnimationClip clip = Build.Clip("ShrineCutscene", 5f);
+		AnimationClip clip = Build.Clip("ShrineCutscene", 1.6f);
 		AddStoryEvent(clip, 0f, StoryEvent(CustomAnimationEvent.Type.CONTROL_CAMERA, 0, true));
-		AddStoryEvent(clip, 0.1f, StoryEvent(CustomAnimationEvent.Type.PLAYER_LOOK_AT, 0, true));
-		AddStoryEvent(clip, 0.8f, StoryEvent(CustomAnimationEvent.Type.PLAYER_FULL_CONTROL, 0, true));
+		AddStoryEvent(clip, 0.05f, StoryEvent(CustomAnimationEvent.Type.PLAYER_LOOK_AT, 0, true));
 		CustomAnimationEvent bell = StoryEvent(CustomAnimationEvent.Type.PLAY_SOUND, 0, false);
 		bell.iParam2 = 0;
-		AddStoryEvent(clip, 0.3f, bell);
-		AddStoryEvent(clip, 0.5f, StoryEvent(CustomAnimationEvent.Type.RUMBLE_CAMERA, 0, false));
-		AddStoryEvent(clip, 1f, StoryEvent(CustomAnimationEvent.Type.PLAY_DIALOG, 0, false));
-		AddStoryEvent(clip, 1.5f, StoryEvent(CustomAnimationEvent.Type.ACTIVATE_WEAPONS, 0, true));
-		AddStoryEvent(clip, 2f, StoryEvent(CustomAnimationEvent.Type.ACTIVATE_CAMERA_ZONE, levelZone, false));
-		AddStoryEvent(clip, 2f, StoryEvent(CustomAnimationEvent.Type.ACTIVATE_CAMERA_ZONE, viewZone, true));
+		AddStoryEvent(clip, 0.1f, bell);
+		AddStoryEvent(clip, 0.15f, StoryEvent(CustomAnimationEvent.Type.RUMBLE_CAMERA, 0, false));
+		AddStoryEvent(clip, 0.2f, StoryEvent(CustomAnimationEvent.Type.PLAYER_FULL_CONTROL, 0, true));
+		AddStoryEvent(clip, 0.3f, StoryEvent(CustomAnimationEvent.Type.PLAY_DIALOG, 0, false));
+		AddStoryEvent(clip, 0.4f, StoryEvent(CustomAnimationEvent.Type.ACTIVATE_WEAPONS, 0, true));
+		AddStoryEvent(clip, 0.5f, StoryEvent(CustomAnimationEvent.Type.ACTIVATE_CAMERA_ZONE, levelZone, false));
+		AddStoryEvent(clip, 0.5f, StoryEvent(CustomAnimationEvent.Type.ACTIVATE_CAMERA_ZONE, viewZone, true));
 		CustomAnimationEvent fade = StoryEvent(CustomAnimationEvent.Type.FADE_CAMERA, 0, true);
 		fade.colorParam = Color.black;
-		AddStoryEvent(clip, 2.5f, fade);
+		AddStoryEvent(clip, 0.6f, fade);
 		fade.bParam1 = false;
-		AddStoryEvent(clip, 3.5f, fade);
-		AddStoryEvent(clip, 3.5f, StoryEvent(CustomAnimationEvent.Type.PLAYER_LOOK_AT, 0, false));
-		AddStoryEvent(clip, 4.2f, StoryEvent(CustomAnimationEvent.Type.PLAYER_FULL_CONTROL, 0, false));
+		AddStoryEvent(clip, 1.1f, fade);
+		AddStoryEvent(clip, 1.2f, StoryEvent(CustomAnimationEvent.Type.PLAYER_LOOK_AT, 0, false));
+		AddStoryEvent(clip, 1.3f, StoryEvent(CustomAnimationEvent.Type.PLAYER_FULL_CONTROL, 0, false));
 		CustomAnimationEvent back = StoryEvent(CustomAnimationEvent.Type.CONTROL_CAMERA, 0, false);
 		back.bParam2 = true;
-		AddStoryEvent(clip, 4.5f, back);
-		AddStoryEvent(clip, 4.6f, StoryEvent(CustomAnimationEvent.Type.ACTIVATE_CAMERA_ZONE, levelZone, true));
+		AddStoryEvent(clip, 1.4f, back);
+		AddStoryEvent(clip, 1.5f, StoryEvent(CustomAnimationEvent.Type.ACTIVATE_CAMERA_ZONE, levelZone, true));
 
 		Cutscene shrine = StoryCutscene(go, clip);
 		shrine.playerControl = true;
 		shrine.fullPlayerControlFade = true;
+		shrine.fullPlayerControlFadeTime = 0.2f;
 		shrine.playerTransform = Build.Obj("PlayerMark", go.transform).transform;
-		shrine.cameraTransform = Build.Obj("CameraMark", go.transform, new Vector3(1.5f, 2f, -7f)).transform;
+		shrine.cameraTransform = Build.Obj("CameraMark", go.transform, new Vector3(2f, 1.5f, -6f)).transform;
 		GenericAnimationProxy proxy = shrine.genericAnimationProxy;
 		proxy.gameObjects = new GameObject[] { statue };
 		proxy.transforms = new Transform[] { statue.transform };
 		proxy.audioClips = new AudioClip[] { Build.Sound("ShrineBell") };
 		Dialog words = new Dialog();
 		words.lines = new Dialog.DialogLine[] { StoryLine(IdShrineLine, 1) };
-		words.lines[0].events = new CustomAnimationEvent[] { StoryEvent(CustomAnimationEvent.Type.PLAYER_PLAY_ONCE, 0, false) };
-		words.lines[0].events[0].sParam1 = "idle1";
-		words.lines[0].events[0].sParam2 = "idle0";
-		words.positionOffset = new Vector3(0f, 3f, 0f);
+		CustomAnimationEvent bow = StoryEvent(CustomAnimationEvent.Type.PLAYER_PLAY_ONCE, 0, false);
+		bow.sParam1 = "idle1";
+		bow.sParam2 = "idle0";
+		words.lines[0].events = new CustomAnimationEvent[] { bow };
+		words.positionOffset = new Vector3(0f, 2f, 0f);
 		words.controlPlayer = false;
 		proxy.dialogs = new Dialog[] { words };
 		proxy.dialogOrigin = statue.transform;
 	}
 
-	// The prologue's opening: the cage hangs by its chain over the spawn, the player inside; a guard
-	// patrols beside it.
+	// The prologue's opening: the cage hangs by its chain over the spawn with the player inside; a
+	// guard patrols beside it.
 	static void BuildCage(EditableLevel root)
 	{
 		Transform t = root.transform;
-		GameObject go = Build.Obj("BeginningCage", t);
-		BeginningCage cage = go.AddComponent<BeginningCage>();
+		BeginningCage cage = Build.Make<BeginningCage>("BeginningCage", t);
 		cage.chainOrigin = Build.Obj("ChainOrigin", t, new Vector3(0f, 7f, 0f)).transform;
 		GameObject chain = Build.Obj("Chain", cage.chainOrigin, new Vector3(0f, -2f, 0f));
 		chain.transform.localScale = new Vector3(0.1f, 4f, 0.1f);
@@ -204,29 +214,36 @@ public static partial class Scenes
 		Build.Quad(bars);
 		cage.playerTransform = Build.Obj("Prisoner", cage.cageParent, new Vector3(0f, -1.1f, 0f)).transform;
 		cage.movingPlatforms = new Platform[0];
-		cage.breakParticles = HudEmitter("ChainBreak", cage.chainOrigin);
-		cage.explosionParticles = HudEmitter("CageExplosion", cage.cageParent);
+		cage.breakParticles = StoryEmitter("ChainBreak", cage.chainOrigin);
+		cage.explosionParticles = StoryEmitter("CageExplosion", cage.cageParent);
 		cage.breakSound = Build.Sound("ChainBreak");
 		cage.explosionClip = Build.Sound("CageExplosion");
 		cage.pushSound = Build.Sound("CagePush");
 		cage.pushSound2 = Build.Sound("CagePush2");
-		cage.enemy = BuildPicanno(t, new Vector3(3.5f, 0f, 0f), new Rect(2f, -1f, 4f, 6f));
+		cage.enemy = BuildPicanno(t, new Vector3(3f, 0f, 0f), new Rect(1.5f, -1f, 5f, 6f));
 	}
 
-	// A shallow pond left of the spawn, and the submarine parked in it: its controller takes the
-	// player's place while a submarine section lasts.
+	static ParticleEmitter StoryEmitter(string name, Transform parent)
+	{
+		ParticleEmitter e = Build.Make<ParticleEmitter>(name, parent);
+		e.emit = false;
+		return e;
+	}
+
+	// A shallow pond before the level end (its object stands at the water line), and the submarine
+	// parked in it: its controller takes the player's place for a submarine section.
 	static partial void AddWater(LevelNames level, EditableLevel root)
 	{
-		if (!StoryPlayable(level))
+		if (!StoryLevel(level))
 		{
 			return;
 		}
-		GameObject pond = Build.Obj("Pond", root.transform, new Vector3(-2f, 0.3f, 0f));
+		GameObject pond = Build.Obj("Pond", root.transform, new Vector3(45f, 0.3f, 0f));
 		pond.layer = Layer("Water");
-		Build.Box(pond, new Vector3(2f, 0.8f, 4f), true).center = new Vector3(0f, -0.4f, 0f);
+		Build.Box(pond, new Vector3(1.2f, 0.8f, 4f), true).center = new Vector3(0f, -0.4f, 0f);
 		pond.AddComponent<Water>();
 		pond.AddComponent<WaterElement>().material = ElementMaterial.Water;
-		BuildSubmarine(root.transform, new Vector3(-2f, 0f, 0f));
+		BuildSubmarine(root.transform, new Vector3(45f, 0f, 0f));
 	}
 
 	static PlatformerControllerSubmarine BuildSubmarine(Transform parent, Vector3 position)
@@ -258,12 +275,12 @@ public static partial class Scenes
 		Build.Quad(Build.Obj("Hull", body.transform, new Vector3(0f, 0.5f, 0f)));
 		Build.Obj("CameraTarget", body.transform, new Vector3(0f, 1f, 0f));
 		sub.bonusOrigin = Build.Obj("Torpedo", body.transform, new Vector3(0.8f, 0.5f, 0f)).transform;
-		sub.jumpParticles = HudEmitter("Bubbles", body.transform);
-		sub.thrustParticles = new ParticleEmitter[] { HudEmitter("Propeller", body.transform) };
+		sub.jumpParticles = StoryEmitter("Bubbles", body.transform);
+		sub.thrustParticles = new ParticleEmitter[] { StoryEmitter("Propeller", body.transform) };
 		sub.hitParticles = StoryEffect("HitSparks", body.transform);
 		sub.deathParticles = StoryEffect("Wreck", body.transform);
 		sub.brokenParticles = Build.Obj("Leak", body.transform, new Vector3(0f, 1f, 0f));
-		HudEmitter("Smoke", sub.brokenParticles.transform).emit = true;
+		StoryEmitter("Smoke", sub.brokenParticles.transform).emit = true;
 		sub.brokenParticles.SetActiveRecursively(false);
 		go.SetActiveRecursively(false);
 		return sub;

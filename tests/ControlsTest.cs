@@ -50,9 +50,9 @@ public class ControlsTest : GameTest
 		Assert.Equal("JUMP", Focused());
 		Assert.Equal("Space", Binding());
 		MenuPress(KeyCode.Return);
-		Assert.Contains("PRESS A KEY", ScreenText());
+		Assert.Contains("PRESS A KEY OR A BUTTON...", ScreenText());
 		MenuPress(KeyCode.K);
-		Assert.DoesNotContain("PRESS A KEY", ScreenText());
+		Assert.DoesNotContain("PRESS A KEY OR A BUTTON...", ScreenText());
 		Assert.Equal("K", Binding());
 		Assert.Equal("K", Find<CustomInputKeyDisplayPlane>().renderer.materials[0].mainTexture.name);
 		Assert.Equal(KeyCode.K, Inputs().GetKeyForInput(true, CustomInputManager.InputNames.JUMP).keyCode);
@@ -60,7 +60,7 @@ public class ControlsTest : GameTest
 
 		MenuPress(KeyCode.DownArrow);
 		MenuPress(KeyCode.K);
-		Assert.Contains("PRESS A KEY", ScreenText());
+		Assert.Contains("PRESS A KEY OR A BUTTON...", ScreenText());
 	}
 
 	[Fact]

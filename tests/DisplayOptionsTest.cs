@@ -31,9 +31,9 @@ public class DisplayOptionsTest : GameTest
 		Assert.Equal(1920, Screen.width);
 
 		MenuPress(KeyCode.Return);
-		Assert.Contains("APPLYING...", ScreenText());
+		Assert.Contains("APPLYING THE CHANGES...", ScreenText());
 		Seconds(3f);
-		Assert.DoesNotContain("APPLYING...", ScreenText());
+		Assert.DoesNotContain("APPLYING THE CHANGES...", ScreenText());
 		Assert.Equal("Apply", Focused());
 		Assert.Equal(1600, Screen.width);
 		Assert.Equal(900, Screen.height);
@@ -60,7 +60,7 @@ public class DisplayOptionsTest : GameTest
 		MenuPress(KeyCode.Return);
 		MenuPress(KeyCode.LeftArrow);
 		MenuPress(KeyCode.Escape);
-		Assert.Contains("APPLY THE CHANGES?", ScreenText());
+		Assert.Contains("APPLY THE CHANGES BEFORE LEAVING?", ScreenText());
 		MenuPress(KeyCode.Return);
 		Seconds(3f);
 		Assert.Contains("LANGUAGE", ScreenText());
@@ -77,7 +77,7 @@ public class DisplayOptionsTest : GameTest
 		MenuPress(KeyCode.Escape);
 		MenuPress(KeyCode.RightArrow);
 		MenuPress(KeyCode.Return);
-		Assert.Contains("APPLYING...", ScreenText());
+		Assert.Contains("APPLYING THE CHANGES...", ScreenText());
 		Seconds(3f);
 		Assert.Equal(1600, Screen.width);
 		Assert.Contains("LANGUAGE", ScreenText());

@@ -110,4 +110,15 @@ public abstract class GameTest : IDisposable
 		}
 		return null;
 	}
+
+	// A level played as from the Game scene with slot 0: loaded, started, its intro over.
+	protected PlayerManager PlayLevel(LevelNames level)
+	{
+		Load("Game");
+		Frames(1);
+		StaticLoader.GetInstance().LoadSlot(0);
+		StaticLoader.GetInstance().LoadLevel(level);
+		Seconds(6f);
+		return PlayerManager.GetInstance();
+	}
 }

@@ -27,7 +27,7 @@ public class SaveSlotTest : GameTest
 		StartToSlotSelect();
 		MenuPress(KeyCode.DownArrow);
 		Press(KeyCode.Return);
-		Assert.Contains("PLEASE WAIT", ScreenText());
+		Assert.Contains("CREATING A NEW GAME...", ScreenText());
 		Assert.True(WaitUntil(() => Application.loadedLevelName == "Game", 10f));
 		Assert.Equal(LevelNames.WLD0_STY1, StaticLoader.GetInstance().currentLevel);
 		string saved = File.ReadAllText(SavePath(1));
@@ -39,7 +39,7 @@ public class SaveSlotTest : GameTest
 		Assert.Equal(new string[] { "NEW GAME", "GAME 2", "NEW GAME", "OPTIONS", "QUIT" }, ScreenText().ToArray());
 		MenuPress(KeyCode.DownArrow);
 		MenuPress(KeyCode.Return);
-		Assert.DoesNotContain("PLEASE WAIT", ScreenText());
+		Assert.DoesNotContain("CREATING A NEW GAME...", ScreenText());
 		Assert.Contains("CONTINUE", ScreenText());
 		Assert.Equal(1, StaticLoader.GetInstance().GetSaveData().slot);
 	}
@@ -55,7 +55,7 @@ public class SaveSlotTest : GameTest
 			MenuPress(KeyCode.DownArrow);
 		}
 		MenuPress(KeyCode.Return);
-		Assert.Contains("DELETE THIS SLOT?", ScreenText());
+		Assert.Contains("DELETE THIS GAME? THIS CANNOT BE UNDONE.", ScreenText());
 		MenuPress(KeyCode.Return);
 		Assert.True(File.Exists(SavePath(0)));
 		Assert.Equal("Delete", Focused());

@@ -105,6 +105,27 @@ namespace UnityEngine
 			return world;
 		}
 
+		// Sends OnBecameVisible / OnBecameInvisible to the object's scripts when isVisible changes
+		// (only for objects with a script that takes one of them).
+		internal override void EngineUpdate()
+		{
+			bool receives = false;
+			foreach (Component c in gameObject.components)
+			{
+				if (c is MonoBehaviour && (Messages.Has(c, "OnBecameVisible") || Messages.Has(c, "OnBecameInvisible")))
+				{
+					receives = true;
+				}
+			}
+			if (receives && isVisible != wasVisible)
+			{
+				wasVisible = !wasVisible;
+				Messages.Send(gameObject, wasVisible ? "OnBecameVisible" : "OnBecameInvisible", null);
+			}
+		}
+
+		bool wasVisible;
+
 		// True when an enabled camera that draws this layer has the bounds in its view.
 		public bool isVisible
 		{

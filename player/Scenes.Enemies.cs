@@ -1,0 +1,394 @@
+// The start: the enemy kinds, built as a level holds them. The test level holds one (Picanno); the
+// others are placed on a loaded level by whoever needs them (tests), each wired as its script
+// expects: body, animation clips for its statuses, sound bank, danger zones, drops, projectiles.
+using System;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	// The sounds the enemy scripts play from their bank.
+	static readonly string[] EnemySounds = { "laugh", "suffer", "die", "surprise", "attack", "attack_hammer", "vomit", "atk_short", "atk_middle", "atk_long" };
+
+	// Enemies that fly: no gravity.
+	static readonly Type[] FlyingEnemies = { typeof(Bat), typeof(Mosquito), typeof(Octopus), typeof(HorizontalOctopus), typeof(Noiraude), typeof(NoiraudeCarapace), typeof(NoiraudeMine), typeof(NoiraudeSpitter), typeof(PicAttrap) };
+
+	// Enemies that hurt by touch (OnControllerHit) rather than by a body danger zone.
+	static readonly Type[] TouchEnemies = { typeof(Bat), typeof(Octopus), typeof(HorizontalOctopus), typeof(Seaweed), typeof(NoiraudeMine) };
+
+	// An enemy of the given kind standing at a world position, under the current level. It patrols
+	// a zone 12 units wide and 8 high around its place, sees 6 units (9 once it follows) and drops a
+	// SeY when it dies.
+	public static T PlaceEnemy<T>(Vector3 position) where T : Enemy
+	{
+		EditableLevel level = LevelLoader.GetInstance() != null ? LevelLoader.GetInstance().GetCurrentLevel() : null;
+		Transform parent = level != null ? level.transform : null;
+		Type kind = typeof(T);
+
+		// Built asleep, as a scene's objects are wired before they wake.
+		GameObject go = Build.Obj(kind.Name, parent);
+		go.active = false;
+		go.transform.position = position;
+		go.layer = Layer("Ennemy");
+		Build.Box(go, Vector3.one, false).center = new Vector3(0f, 0.5f, 0f);
+		if (kind != typeof(Seaweed))
+		{
+			go.AddComponent<Rigidbody>().useGravity = false;
+			go.AddComponent<CustomCharacterController>();
+		}
+		Build.Source(go);
+		SoundBankPlayer sounds = go.AddComponent<SoundBankPlayer>();
+		sounds.standaloneSoundBank = go.AddComponent<StandaloneSoundBank>();
+		sounds.standaloneSoundBank.bank = SoundCollection(kind.Name, EnemySounds);
+
+		T enemy = go.AddComponent<T>();
+		enemy.soundBank = sounds;
+		enemy.material = ElementMaterial.Wood;
+		enemy.enabledWeapons = new bool[Enum.GetValues(typeof(Weapons)).Length];
+		foreach (Weapons w in new Weapons[] { Weapons.AXE, Weapons.SHURIKEN, Weapons.HAMMER, Weapons.CONTACT_BOMB, Weapons.GRAPPIN, Weapons.HAMMER_ZONE })
+		{
+			enemy.enabledWeapons[(int)w] = true;
+		}
+		enemy.allowedRect = new Rect(position.x - 6f, position.y - 1f, 12f, 8f);
+		enemy.enemyCheckMask = Mask("Ennemy");
+		enemy.computeSight = true;
+		enemy.sight = 6f;
+		enemy.followSight = 9f;
+		enemy.speed = 2f;
+		enemy.movementDirection = new Vector2(1f, 0f);
+		enemy.useGravity = Array.IndexOf(FlyingEnemies, kind) < 0;
+		enemy.shields = new GameObject[0];
+		enemy.shieldsDangerZones = new GameObject[0];
+
+		// The model: it turns to face where the enemy goes, and its renderer has three materials.
+		GameObject model = Build.Obj("Model", go.transform);
+		Build.Quad(Build.Obj("Body", model.transform, new Vector3(0f, 0.5f, 0f)));
+		Build.Quad(model);
+		enemy.rotationParent = model.transform;
+		enemy._animation = Build.Anim(model);
+		enemy.statuses = EnemyStatuses(kind, enemy._animation);
+
+		enemy.dangerZones = new GameObject[0];
+		if (Array.IndexOf(TouchEnemies, kind) < 0)
+		{
+			AddDangerZone(enemy, "DangerZone", go.transform, new Vector3(0f, 0.5f, 0f), new Vector3(1.2f, 0.8f, 1f));
+		}
+		Collectible drop = Pickup(kind.Name + "Drop", parent, position, Collectible.CollectibleType.Sey);
+		enemy.drops = new Enemy.DropInfo[] { new Enemy.DropInfo() };
+		enemy.drops[0].drop = drop.gameObject;
+
+		SetUpKind(enemy, go.transform, model.transform, parent);
+		go.active = true;
+		return enemy;
+	}
+
+	// One status for each value of the kind's STATUS, each with its own clip (1 s unless the kind's
+	// timing needs another length).
+	static Enemy.StatusConfig[] EnemyStatuses(Type kind, Animation anim)
+	{
+		Type states = null;
+		for (Type t = kind; states == null && t != typeof(Enemy); t = t.BaseType)
+		{
+			states = t.GetNestedType("STATUS");
+		}
+		if (states == null)
+		{
+			return new Enemy.StatusConfig[0];
+		}
+		string[] names = Enum.GetNames(states);
+		Enemy.StatusConfig[] statuses = new Enemy.StatusConfig[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			float length = 1f;
+			if (names[i] == "PLAYER_SPOTTED")
+			{
+				length = 0.5f;
+			}
+			else if (names[i] == "WAS_HIT")
+			{
+				length = 0.4f;
+			}
+			string clipName = names[i].ToLowerInvariant();
+			// The poison spider reads its walk cycle under the name it was imported with.
+			if (kind == typeof(PoisonSpider) && names[i] == "IDLE")
+			{
+				clipName = "Take 001";
+			}
+			AnimationClip clip = Build.Clip(clipName, length);
+			anim.AddClip(clip, clip.name);
+			statuses[i] = new Enemy.StatusConfig();
+			statuses[i].name = names[i];
+			statuses[i].animationClip = clip;
+		}
+		return statuses;
+	}
+
+	// A trigger that hurts the player, routed to the enemy (Enemy.Start adds the proxy).
+	static GameObject AddDangerZone(Enemy enemy, string name, Transform parent, Vector3 position, Vector3 size)
+	{
+		GameObject zone = Build.Obj(name, parent, position);
+		zone.layer = Layer("Ennemy");
+		Build.Box(zone, size, true);
+		GameObject[] zones = new GameObject[enemy.dangerZones.Length + 1];
+		enemy.dangerZones.CopyTo(zones, 0);
+		zones[zones.Length - 1] = zone;
+		enemy.dangerZones = zones;
+		return zone;
+	}
+
+	// A piece blown off by a hammer (it needs a mesh to fly away).
+	static GameObject Shield(Enemy enemy, Transform model, Vector3 position)
+	{
+		GameObject shield = Build.Obj("Shield", model, position);
+		Build.Quad(shield);
+		enemy.isShielded = true;
+		enemy.shields = new GameObject[] { shield };
+		return shield;
+	}
+
+	// A projectile the enemy clones.
+	static T EnemyProjectile<T>(string name, Transform parent, Weapons weapon) where T : Projectile
+	{
+		GameObject go = Build.Obj(name, parent);
+		go.active = false;
+		go.AddComponent<SphereCollider>().radius = 0.2f;
+		go.AddComponent<Rigidbody>().useGravity = false;
+		Build.Quad(go);
+		T p = go.AddComponent<T>();
+		p.weaponType = weapon;
+		p.origin = WeaponHitOrigin.ENEMY;
+		p.faders = new Fader[0];
+		return p;
+	}
+
+	// A direction an enemy throws or spits along (its right and forward axes are read).
+	static Transform Direction(string name, Transform parent, Vector3 position, Quaternion rotation)
+	{
+		Transform t = Build.Obj(name, parent, position).transform;
+		t.localRotation = rotation;
+		return t;
+	}
+
+	// What each kind adds to the common body; what it clones lies asleep in the level, as prefabs.
+	static void SetUpKind(Enemy enemy, Transform root, Transform model, Transform level)
+	{
+		if (enemy is Ashigaru)
+		{
+			Ashigaru a = (Ashigaru)enemy;
+			a.deathParticles = Emitter("DeathParticles", root);
+			a.weaponDZ = AddDangerZone(a, "Weapon", model, new Vector3(1f, 0.8f, 0f), new Vector3(1.2f, 0.6f, 1f));
+		}
+		else if (enemy is Samourai)
+		{
+			Samourai s = (Samourai)enemy;
+			s.deathParticles = Emitter("DeathParticles", root);
+			s.weaponDZ = AddDangerZone(s, "Weapon", model, new Vector3(1f, 0.8f, 0f), new Vector3(1.4f, 0.6f, 1f));
+			s.trail = Build.Make<WeaponTrail>("Blade", model);
+			s.trail.transform.localPosition = new Vector3(0.6f, 0.8f, 0f);
+			s.trail.material = Build.Mat();
+			s.trail.trailSize = 0.6f;
+			s.trail.duration = 0.2f;
+			s.attacks = new AnimationClip[] { Build.Clip("attack1", 0.6f), Build.Clip("attack2", 0.6f), Build.Clip("attack3", 0.8f) };
+			foreach (AnimationClip c in s.attacks)
+			{
+				s._animation.AddClip(c, c.name);
+			}
+		}
+		else if (enemy is KokeshiShuriken)
+		{
+			KokeshiShuriken k = (KokeshiShuriken)enemy;
+			k.deathParticles = Emitter("DeathParticles", root);
+			k.shuriken = EnemyProjectile<Projectile>("Shuriken", level, Weapons.SHURIKEN).gameObject;
+		}
+		else if (enemy is Bat)
+		{
+			((Bat)enemy).deathParticles = Emitter("DeathParticles", root);
+		}
+		else if (enemy is BlobBomb)
+		{
+			BlobBomb b = (BlobBomb)enemy;
+			b.deathParticles = Emitter("DeathParticles", root);
+			ProjectileBomb bomb = EnemyProjectile<ProjectileBomb>("Bomb", level, Weapons.CONTACT_BOMB);
+			bomb.applyGravity = true;
+			bomb.applyGravityDelay = 0.2f;
+			bomb.bombMesh = Build.Obj("Mesh", bomb.transform);
+			bomb.explosion = Emitter("Explosion", bomb.transform);
+			bomb.explosion.gameObject.AddComponent<ParticleAnimator>();
+			bomb.explosionSound = Build.Sound("BlobBombExplosion");
+			Build.Source(bomb.gameObject);
+			b.bomb = bomb;
+			b.throwDirection = Direction("ThrowDirection", model, new Vector3(0.5f, 1f, 0f), Quaternion.Euler(-45f, 90f, 0f));
+		}
+		else if (enemy is BlobBouclier)
+		{
+			BlobBouclier b = (BlobBouclier)enemy;
+			b.deathParticles = Emitter("DeathParticles", root);
+			Shield(b, model, new Vector3(0.4f, 0.5f, 0f));
+			b.hairDZ = AddDangerZone(b, "Hair", model, new Vector3(0f, 1.1f, 0f), new Vector3(1f, 0.4f, 1f));
+			b.atkDZ = AddDangerZone(b, "Attack", model, new Vector3(1f, 0.5f, 0f), new Vector3(1.2f, 0.8f, 1f));
+		}
+		else if (enemy is BlobCostaud)
+		{
+			BlobCostaud b = (BlobCostaud)enemy;
+			b.deathParticles = Emitter("DeathParticles", root);
+			Transform hammer = Build.Obj("Hammer", model, new Vector3(0.8f, 1.2f, 0f)).transform;
+			b.hammerCollision = Build.Obj("HammerCollision", hammer);
+			b.hammerCollision.layer = Layer("Ennemy");
+			Build.Quad(b.hammerCollision);
+			Build.Box(b.hammerCollision, new Vector3(0.6f, 0.6f, 1f), false);
+			b.hammerDeathZone = AddDangerZone(b, "HammerDeathZone", hammer, Vector3.zero, new Vector3(1.4f, 1.4f, 1f));
+			b.hammerTip = Build.Obj("HammerTip", hammer, new Vector3(0.5f, -0.3f, 0f)).transform;
+			b.fallingHammerCollision = Build.Obj("FallingHammer", root, new Vector3(0.8f, 1.2f, 0f));
+			b.fallingHammerCollision.layer = Layer("FallingEnnemy");
+			b.fallingHammerCollision.AddComponent<Rigidbody>();
+			Build.Box(b.fallingHammerCollision, new Vector3(0.6f, 0.6f, 1f), false);
+			b.hitParticles = Emitter("HammerHitParticles", level).gameObject;
+			b.hitParticles.active = false;
+			b.hitSound = Build.Sound("BlobCostaudHammer");
+		}
+		else if (enemy is Chenille)
+		{
+			Chenille c = (Chenille)enemy;
+			c.deathParticles = Emitter("DeathParticles", root);
+			c.head = Build.Obj("Head", model, new Vector3(0.6f, 0.6f, 0f));
+			Build.Quad(c.head);
+		}
+		else if (enemy is HorizontalOctopus)
+		{
+			((HorizontalOctopus)enemy).deathParticles = Emitter("DeathParticles", root);
+		}
+		else if (enemy is Octopus)
+		{
+			((Octopus)enemy).deathParticles = Emitter("DeathParticles", root);
+		}
+		else if (enemy is Mosquito)
+		{
+			Mosquito m = (Mosquito)enemy;
+			m.deathParticles = Emitter("DeathParticles", root);
+			m.deathSound = Build.Sound("MosquitoDeath");
+			m.projectile = EnemyProjectile<Projectile>("Spit", level, Weapons.HACK_NMY).gameObject;
+			m.spitDirections = new Transform[]
+			{
+				Direction("SpitLeft", model, new Vector3(0f, 0.5f, 0f), Quaternion.Euler(0f, 0f, -120f)),
+				Direction("SpitRight", model, new Vector3(0f, 0.5f, 0f), Quaternion.Euler(0f, 0f, -60f))
+			};
+			m.fireEmitters = new ParticleEmitter[] { Emitter("Fire", model) };
+		}
+		else if (enemy is NoiraudeCarapace)
+		{
+			NoiraudeCarapace n = (NoiraudeCarapace)enemy;
+			n.deathParticles = Emitter("DeathParticles", root);
+			Shield(n, model, new Vector3(0f, 0.8f, 0f));
+			GameObject shell = AddDangerZone(n, "Shell", n.shields[0].transform, Vector3.zero, new Vector3(1.2f, 0.5f, 1f));
+			n.shieldsDangerZones = new GameObject[] { shell };
+		}
+		else if (enemy is NoiraudeMine)
+		{
+			NoiraudeMine n = (NoiraudeMine)enemy;
+			n.deathParticles = new ParticleEmitter[] { Emitter("Explosion", root), Emitter("Smoke", root) };
+			n.statuses[(int)NoiraudeMine.STATUS.DYING].animationClip = Build.Clip("fuse", 1.1f);
+			n._animation.AddClip(n.statuses[(int)NoiraudeMine.STATUS.DYING].animationClip, "fuse");
+		}
+		else if (enemy is NoiraudeSpitter)
+		{
+			NoiraudeSpitter n = (NoiraudeSpitter)enemy;
+			n.deathParticles = Emitter("DeathParticles", root);
+			n.rotateOnTurnAround = false;
+			n.spitTemplate = EnemyProjectile<Projectile>("Spit", level, Weapons.HACK_NMY).gameObject;
+			n.spitDirections = new Transform[]
+			{
+				Direction("SpitUp", model, new Vector3(0f, 0.5f, 0f), Quaternion.Euler(0f, 0f, 90f)),
+				Direction("SpitDown", model, new Vector3(0f, 0.5f, 0f), Quaternion.Euler(0f, 0f, -90f))
+			};
+		}
+		else if (enemy is Noiraude)
+		{
+			Noiraude n = (Noiraude)enemy;
+			n.deathParticles = Emitter("DeathParticles", root);
+			n.lethalParticles = Emitter("LethalParticles", model);
+			n.lethalRenderer = Build.Make<SkinnedMeshRenderer>("Skin", model);
+			n.lethalRenderer.sharedMaterial = Build.Mat();
+			n.normalColor = Color.black;
+			n.lethalColor = Color.red;
+		}
+		else if (enemy is NoireaudeSamourai)
+		{
+			NoireaudeSamourai n = (NoireaudeSamourai)enemy;
+			n.deathParticles = Emitter("DeathParticles", root);
+			Shield(n, model, new Vector3(0f, 1f, 0f)).transform.localScale = new Vector3(1.4f, 0.2f, 1f);
+			n.isShielded = false;
+			n.rotateAround = Build.Make<RotateAround>("Blade", model);
+			Build.Quad(n.rotateAround.gameObject);
+			n.rotateAround.transform.localPosition = new Vector3(0.8f, 0.5f, 0f);
+			n.rotateAround.point = model;
+			n.rotateAround.axis = Vector3.back;
+			n.rotateAround.speed = 180f;
+		}
+		else if (enemy is PicAttrap)
+		{
+			PicAttrap p = (PicAttrap)enemy;
+			p.deathParticles = Emitter("DeathParticles", root);
+			p.deathSound = Build.Sound("PicAttrapDeath");
+			p.clampDZ = AddDangerZone(p, "Clamp", model, new Vector3(0f, -0.2f, 0f), new Vector3(1.2f, 0.6f, 1f));
+			p.spitDirections = new Transform[0];
+			p.fireEmitters = new ParticleEmitter[0];
+		}
+		else if (enemy is PicPic)
+		{
+			PicPic p = (PicPic)enemy;
+			p.deathParticles = Emitter("DeathParticles", root);
+			p.deathSound = Build.Sound("PicPicDeath");
+		}
+		else if (enemy is Picanno)
+		{
+			Picanno p = (Picanno)enemy;
+			p.deathParticles = Emitter("DeathParticles", root);
+			p.deathSound = Build.Sound("PicannoDeath");
+		}
+		else if (enemy is PoisonSpider)
+		{
+			PoisonSpider p = (PoisonSpider)enemy;
+			p.deathParticles = Emitter("DeathParticles", root);
+			p._animation["Take 001"].wrapMode = WrapMode.Loop;
+			p.projectile = EnemyProjectile<Projectile>("Poison", level, Weapons.POISON);
+			p.throwDirection = Direction("ThrowDirection", model, new Vector3(0.5f, 0.5f, 0f), Quaternion.Euler(0f, 90f, 0f));
+		}
+		else if (enemy is Reactor)
+		{
+			Reactor r = (Reactor)enemy;
+			r.deathParticles = Emitter("DeathParticles", root);
+			r.deathSound = Build.Sound("ReactorDeath");
+			r.leftDZ = AddDangerZone(r, "LeftFlames", root, new Vector3(-1.2f, 0.5f, 0f), new Vector3(1.2f, 0.6f, 1f));
+			r.leftParticles = new ParticleEmitter[] { Emitter("LeftFlames", r.leftDZ.transform) };
+			r.rightDZ = AddDangerZone(r, "RightFlames", root, new Vector3(1.2f, 0.5f, 0f), new Vector3(1.2f, 0.6f, 1f));
+			r.rightParticles = new ParticleEmitter[] { Emitter("RightFlames", r.rightDZ.transform) };
+		}
+		else if (enemy is Seaweed)
+		{
+			AnimationClip sway = Build.Clip("sway", 2f);
+			enemy._animation.AddClip(sway, sway.name);
+			enemy._animation.clip = sway;
+			enemy._animation[sway.name].wrapMode = WrapMode.Loop;
+		}
+		else if (enemy is Spider)
+		{
+			((Spider)enemy).deathParticles = Emitter("DeathParticles", root);
+		}
+	}
+
+	// A Respawner holding an enemy of the given kind as its template: a new one comes back
+	// respawnTime seconds after each death.
+	public static Respawner PlaceRespawner<T>(Vector3 position, float respawnTime) where T : Enemy
+	{
+		EditableLevel level = LevelLoader.GetInstance() != null ? LevelLoader.GetInstance().GetCurrentLevel() : null;
+		Respawner respawner = Build.Make<Respawner>(typeof(T).Name + "Respawner", level != null ? level.transform : null);
+		respawner.transform.position = position;
+		respawner.respawnTime = respawnTime;
+		T template = PlaceEnemy<T>(position);
+		template.transform.parent = respawner.transform;
+		// Each one that comes back would share the template's drop.
+		UnityEngine.Object.DestroyImmediate(template.drops[0].drop);
+		template.drops = new Enemy.DropInfo[0];
+		respawner.template = template;
+		return respawner;
+	}
+}
