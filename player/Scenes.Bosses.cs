@@ -180,7 +180,7 @@ public static partial class Scenes
 		boat.fgTarget2 = Build.Obj("ForegroundEnd", parent, new Vector3(180f, -3f, -5f)).transform;
 		GameObject travel = Build.Obj("BackgroundTravel", parent, boat.appearTarget.localPosition);
 		boat.bgTarget = travel.transform;
-		AnimationClip travelClip = Build.Clip("BoatTravel", 6f);
+		AnimationClip travelClip = Build.Clip("BoatTravel", 4f);
 		boat.bgAnimation = Build.Anim(travel, travelClip);
 		boat.bgAnimation.clip = travelClip;
 
@@ -475,9 +475,10 @@ public static partial class Scenes
 	// range, and hides behind its shield while enemies come in through the doors.
 	static FinalBoss BuildFinalBoss(Transform parent, EpicEndBattle battle)
 	{
+		// The bar first: the boss sets it in its Awake.
+		ProgressBar lifeBar = BossLifeBar("FinalBossLifeBar", parent);
 		GameObject go = Build.Obj("FinalBoss", parent, new Vector3(115f, 0f, 0f));
 		go.layer = Layer("Ennemy");
-		ProgressBar lifeBar = BossLifeBar("FinalBossLifeBar", parent);
 		Rigidbody body = go.AddComponent<Rigidbody>();
 		body.useGravity = false;
 		go.AddComponent<CustomCharacterController>();

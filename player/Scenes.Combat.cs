@@ -18,7 +18,7 @@ public static partial class Scenes
 			return;
 		}
 		Transform t = root.transform;
-		Beam("GrappleBeam", t, 5.5f, 6f, 2f, 0.5f);
+		Beam("GrappleBeam", t, 4.5f, 6f, 2f, 0.5f);
 		if (level != CombatLevel)
 		{
 			return;

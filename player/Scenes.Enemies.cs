@@ -15,13 +15,33 @@ public static partial class Scenes
 	// Enemies that hurt by touch (OnControllerHit) rather than by a body danger zone.
 	static readonly Type[] TouchEnemies = { typeof(Bat), typeof(Octopus), typeof(HorizontalOctopus), typeof(Seaweed), typeof(NoiraudeMine) };
 
+	// Where the arena's floor starts and ends (its top is at y = 0).
+	public const float ArenaLeft = 100f;
+	public const float ArenaRight = 140f;
+
+	// The current level's root, where placed things go.
+	static Transform CurrentLevel()
+	{
+		EditableLevel level = LevelLoader.GetInstance() != null ? LevelLoader.GetInstance().GetCurrentLevel() : null;
+		return level != null ? level.transform : null;
+	}
+
+	// A bare stretch of floor between two walls, far from the rest of the test level, where enemies
+	// meet the player alone.
+	public static void PlaceArena()
+	{
+		Transform level = CurrentLevel();
+		Block("ArenaFloor", level, ArenaLeft, -1f, ArenaRight - ArenaLeft, 1f);
+		Block("ArenaLeftWall", level, ArenaLeft - 1f, 0f, 1f, 12f);
+		Block("ArenaRightWall", level, ArenaRight, 0f, 1f, 12f);
+	}
+
 	// An enemy of the given kind standing at a world position, under the current level. It patrols
 	// a zone 12 units wide and 8 high around its place, sees 6 units (9 once it follows) and drops a
 	// SeY when it dies.
 	public static T PlaceEnemy<T>(Vector3 position) where T : Enemy
 	{
-		EditableLevel level = LevelLoader.GetInstance() != null ? LevelLoader.GetInstance().GetCurrentLevel() : null;
-		Transform parent = level != null ? level.transform : null;
+		Transform parent = CurrentLevel();
 		Type kind = typeof(T);
 
 		// Built asleep, as a scene's objects are wired before they wake.
@@ -43,10 +63,11 @@ public static partial class Scenes
 		T enemy = go.AddComponent<T>();
 		enemy.soundBank = sounds;
 		enemy.material = ElementMaterial.Wood;
+		// Every weapon of the player hurts it, but seaweed, which cannot die.
 		enemy.enabledWeapons = new bool[Enum.GetValues(typeof(Weapons)).Length];
 		foreach (Weapons w in new Weapons[] { Weapons.AXE, Weapons.SHURIKEN, Weapons.HAMMER, Weapons.CONTACT_BOMB, Weapons.GRAPPIN, Weapons.HAMMER_ZONE })
 		{
-			enemy.enabledWeapons[(int)w] = true;
+			enemy.enabledWeapons[(int)w] = kind != typeof(Seaweed);
 		}
 		enemy.allowedRect = new Rect(position.x - 6f, position.y - 1f, 12f, 8f);
 		enemy.enemyCheckMask = Mask("Ennemy");
@@ -81,8 +102,8 @@ public static partial class Scenes
 		return enemy;
 	}
 
-	// One status for each value of the kind's STATUS, each with its own clip (1 s unless the kind's
-	// timing needs another length).
+	// One status for each value of the kind's STATUS, each with its own clip (1 s, shorter for the
+	// spotted pause, the hit and dying).
 	static Enemy.StatusConfig[] EnemyStatuses(Type kind, Animation anim)
 	{
 		Type states = null;
@@ -103,7 +124,7 @@ public static partial class Scenes
 			{
 				length = 0.5f;
 			}
-			else if (names[i] == "WAS_HIT")
+			else if (names[i] == "WAS_HIT" || names[i] == "DYING")
 			{
 				length = 0.4f;
 			}
@@ -379,8 +400,7 @@ public static partial class Scenes
 	// respawnTime seconds after each death.
 	public static Respawner PlaceRespawner<T>(Vector3 position, float respawnTime) where T : Enemy
 	{
-		EditableLevel level = LevelLoader.GetInstance() != null ? LevelLoader.GetInstance().GetCurrentLevel() : null;
-		Respawner respawner = Build.Make<Respawner>(typeof(T).Name + "Respawner", level != null ? level.transform : null);
+		Respawner respawner = Build.Make<Respawner>(typeof(T).Name + "Respawner", CurrentLevel());
 		respawner.transform.position = position;
 		respawner.respawnTime = respawnTime;
 		T template = PlaceEnemy<T>(position);

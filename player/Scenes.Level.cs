@@ -142,7 +142,7 @@ public static partial class Scenes
 		SoundBank bank = go.AddComponent<SoundBank>();
 		bank.sounds = new SoundBank.SoundBankCollection[]
 		{
-			SoundCollection("Player", "Jump", "Suffer", "Die", "Laugh", "Launch", "Attack", "Attack2", "Attack3"),
+			SoundCollection("Player", "Jump", "Suffer", "Die", "Laugh", "Launch", "Attack", "Attack2", "Attack3", "Quotes"),
 			SoundCollection("Enemy", "laugh", "suffer", "die", "attack", "spot")
 		};
 		return bank;
@@ -379,6 +379,7 @@ public static partial class Scenes
 		controls.grappinMask = Mask("Default", "SolidPlatform", "Ennemy");
 		SoundBankPlayer sounds = go.AddComponent<SoundBankPlayer>();
 		sounds.bankName = "Player";
+		go.AddComponent<Quotes>().soundBank = sounds;
 
 		// The walking controller: feet at its origin.
 		GameObject controllerObject = Build.Obj("Controller", go.transform);
@@ -513,6 +514,7 @@ public static partial class Scenes
 		axe.axeParent = Build.Obj("Hand" + index, playerRoot, hand).transform;
 		axe.axeParent.localRotation = rotation;
 		axe.axe = Build.Obj("Axe" + index, axe.axeParent).transform;
+		axe.axe.localRotation = Quaternion.identity;
 		Build.Quad(Build.Obj("Blade", axe.axe, new Vector3(-0.6f, 0f, 0f)));
 		axe.axeHeight = 1.4f;
 		axe.axeBodyAttach = Build.Obj("BodyAttach" + index, playerRoot, new Vector3(0f, 1f, 0f)).transform;

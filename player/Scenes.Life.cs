@@ -1,8 +1,9 @@
 // The start: what the shared test level holds for damage, death and checkpoints, and for the
 // collectibles and their counters, on top of what Scenes.Level.cs builds. Left of the spawn: spikes
 // that hurt, a health pickup that comes back after it is taken, lava that kills. After the
-// checkpoint: a SeY that the checkpoint takes back when the player dies before the next one. Near
-// the end: the level's own item, shown above the player when taken, and its counter.
+// checkpoint, up in the air: a SeY that the checkpoint takes back when the player dies before the
+// next one. Near the end, up in the air: the level's own item, shown above the player when taken,
+// and its counter.
 using UnityEngine;
 
 public static partial class Scenes
@@ -16,16 +17,16 @@ public static partial class Scenes
 		Transform t = root.transform;
 		Spikes(t, new Vector3(-3f, 0f, 0f));
 		Respawning(t, new Vector3(-5f, 0f, 0f), Collectible.CollectibleType.Health, 5f);
-		Lava(t, new Vector3(-8f, 0f, 0f));
+		Lava(t, new Vector3(-7f, 0f, 0f));
 
 		CheckPoint checkpoint = root.checkpoints[0];
-		Collectible sey = Pickup("SeY3", t, new Vector3(25.5f, 0.8f, 0f), Collectible.CollectibleType.Sey);
+		Collectible sey = Pickup("SeY3", t, new Vector3(26f, 2.4f, 0f), Collectible.CollectibleType.Sey);
 		sey.checkpoint = checkpoint;
 		sey.checkpointId = checkpoint.elements.Length;
 		System.Array.Resize(ref checkpoint.elements, checkpoint.elements.Length + 1);
 		checkpoint.elements[sey.checkpointId] = sey;
 
-		LevelItem(t, new Vector3(46f, 0.8f, 0f));
+		LevelItem(t, new Vector3(46f, 2.4f, 0f));
 	}
 
 	// A low strip of spikes on the floor: touching it costs one health point and throws back.
@@ -47,7 +48,7 @@ public static partial class Scenes
 	{
 		Generic lava = Build.Make<Generic>("Lava", parent);
 		lava.transform.localPosition = position + new Vector3(0f, 0.15f, 0f);
-		lava.transform.localScale = new Vector3(2f, 0.3f, 1f);
+		lava.transform.localScale = new Vector3(1.6f, 0.3f, 1f);
 		lava.material = ElementMaterial.Lava;
 		lava.dieOnTouch = true;
 		Build.Quad(lava.gameObject);

@@ -31,7 +31,7 @@ public static partial class Scenes
 		}
 		Block("Ledge", root.transform, -10f, StoryLedge - 0.5f, 6f, 0.5f);
 
-		GameObject go = StoryTrigger("Elder", root.transform, new Vector3(-6f, StoryLedge, 0f), 3f);
+		GameObject go = StoryTrigger("Elder", root.transform, new Vector3(-5.5f, StoryLedge, 0f), 3f);
 		Build.Quad(Build.Obj("Body", go.transform, new Vector3(0f, 0.8f, 0f)));
 		NPC npc = go.AddComponent<NPC>();
 		npc.dialog = new Dialog();
@@ -146,6 +146,10 @@ public static partial class Scenes
 		}
 		EditableLevel.CameraBoundaries view = CameraZone(-10f, StoryLedge - 2f, 6f, 10f);
 		view.enabled = false;
+		view.openLeft = true;
+		view.openRight = true;
+		view.openTop = true;
+		view.openBottom = true;
 		view.enableOffset = true;
 		view.positionOffset = new Vector3(0f, -0.5f, 3f);
 		int viewZone = root.cameraBoundaries.Length;

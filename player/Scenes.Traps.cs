@@ -9,7 +9,7 @@ public static partial class Scenes
 {
 	// Tops of the upper walk (platforms and traps) and of the lower walk (switches, doors...).
 	public const float UpperWalk = 24f;
-	public const float LowerWalk = 17.7f;
+	public const float LowerWalk = 15.7f;
 
 	static partial void AddTraps(LevelNames level, EditableLevel root)
 	{
@@ -25,25 +25,28 @@ public static partial class Scenes
 		System.Array.Resize(ref root.cameraBoundaries, root.cameraBoundaries.Length + 1);
 		root.cameraBoundaries[root.cameraBoundaries.Length - 1] = zone;
 
-		// The walk, broken by the falling trap's bridge (40 to 44), and the pit of the staged elevator.
-		Block("UpperWalkA", t, 11.5f, UpperWalk - 1f, 28.5f, 1f);
+		// The walk from the elevator (x 15) to the pit of the staged elevator (97), in pieces between
+		// the bounce pad, the falling trap's bridge and the belt, which are part of it.
+		Block("UpperWalkA", t, 15f, UpperWalk - 1f, 1.5f, 1f);
+		Block("UpperWalkB", t, 18.5f, UpperWalk - 1f, 21.5f, 1f);
 		GameObject bridge = Block("TrapBridge", t, 40f, UpperWalk - 1f, 4f, 1f);
-		GameObject walkB = Block("UpperWalkB", t, 44f, UpperWalk - 1f, 53f, 1f);
-		Block("PitWall", t, 100f, 13f, 0.5f, 17f);
+		Block("UpperWalkC", t, 44f, UpperWalk - 1f, 2f, 1f);
+		GameObject walkD = Block("UpperWalkD", t, 50f, UpperWalk - 1f, 47f, 1f);
+		Block("PitWall", t, 100f, 11f, 0.5f, 19f);
 
 		AccessElevator(t);
 
-		// A bounce pad set in the walk.
-		Tranpoline pad = TrapPlatform<Tranpoline>("Tranpoline", t, new Vector3(14f, UpperWalk - 0.25f, 0f), new Vector3(2f, 0.5f, 2f), false);
+		// A bounce pad in the walk.
+		Tranpoline pad = TrapPlatform<Tranpoline>("Tranpoline", t, new Vector3(17.5f, UpperWalk - 0.5f, 0f), new Vector3(2f, 1f, 2f), false);
 		pad.idleClip = Build.Clip("TranpolineIdle", 1f);
 		pad.throwingClip = Build.Clip("TranpolineThrow", 0.3f);
 		pad.tranpolineAnimation = Build.Anim(pad.gameObject, pad.idleClip, pad.throwingClip);
-		pad.tranpolineThrowDirection = new Vector2(0f, 20f);
+		pad.tranpolineThrowDirection = new Vector2(0f, 6f);
 
-		Crumbly(t, new Vector3(19f, UpperWalk + 2.5f, 0f));
+		Crumbly(t, new Vector3(22f, UpperWalk + 2.5f, 0f));
 
 		// Out of the way until the player comes near, then in its place.
-		GameObject popping = Build.Obj("PoppingPlatform", t, new Vector3(24f, UpperWalk + 3f, 0f));
+		GameObject popping = Build.Obj("PoppingPlatform", t, new Vector3(26f, UpperWalk + 3f, 0f));
 		popping.transform.localScale = new Vector3(2f, 0.5f, 2f);
 		Build.Quad(popping);
 		Build.Box(popping, Vector3.one, false);
@@ -59,8 +62,8 @@ public static partial class Scenes
 
 		FallingTrap(t, bridge);
 
-		// A belt set in the walk, carrying to the right.
-		Platform belt = TrapPlatform<Platform>("ConveyorBelt", t, new Vector3(48f, UpperWalk - 0.25f, 0f), new Vector3(4f, 0.5f, 2f), true);
+		// A belt in the walk, carrying to the right.
+		Platform belt = TrapPlatform<Platform>("ConveyorBelt", t, new Vector3(48f, UpperWalk - 0.5f, 0f), new Vector3(4f, 1f, 2f), true);
 		belt.conveyor = true;
 		belt.conveyorSpeed = 3f;
 		ConveyorBelt rolls = belt.gameObject.AddComponent<ConveyorBelt>();
@@ -90,7 +93,7 @@ public static partial class Scenes
 		swing.range = 12f;
 		swing.speed = 3f;
 
-		Balls(t, new Vector3(82f, UpperWalk + 7f, 0f), walkB);
+		Balls(t, new Vector3(82f, UpperWalk + 7f, 0f), walkD);
 		StagedElevator(t);
 	}
 
@@ -143,15 +146,17 @@ public static partial class Scenes
 		return enabled;
 	}
 
-	// On top of the low ceiling, a platform rising to the upper walk while the player rides it.
+	// Over the level's floor, right of the low ceiling, out of reach of a jump from the floor (from
+	// the ceiling or the moving platform it is in reach): a platform rising to the upper walk while
+	// the player rides it.
 	static void AccessElevator(Transform t)
 	{
 		SimpleElevator elevator = Build.Make<SimpleElevator>("TrapsElevator", t);
-		elevator.transform.localPosition = new Vector3(10f, 3.1f, 0f);
-		PlayerZone(elevator.gameObject, new Vector3(3f, UpperWalk - 2.5f, 4f));
-		elevator.target1 = Build.Obj("Bottom", elevator.transform, new Vector3(0f, -0.35f, 0f)).transform;
-		elevator.target2 = Build.Obj("Top", elevator.transform, new Vector3(0f, UpperWalk - 3.35f, 0f)).transform;
-		elevator.platform = TrapPlatform<Platform>("ElevatorPlatform", t, new Vector3(10f, 2.75f, 0f), new Vector3(3f, 0.5f, 2f), true).transform;
+		elevator.transform.localPosition = new Vector3(13.5f, 4.8f, 0f);
+		PlayerZone(elevator.gameObject, new Vector3(3f, UpperWalk + 0.6f - 4.8f, 4f));
+		elevator.target1 = Build.Obj("Bottom", elevator.transform, new Vector3(0f, -0.55f, 0f)).transform;
+		elevator.target2 = Build.Obj("Top", elevator.transform, new Vector3(0f, UpperWalk - 5.05f, 0f)).transform;
+		elevator.platform = TrapPlatform<Platform>("ElevatorPlatform", t, new Vector3(13.5f, 4.25f, 0f), new Vector3(3f, 0.5f, 2f), true).transform;
 		elevator.startOnTrigger = true;
 		elevator.speed = 0.25f;
 	}
@@ -311,8 +316,8 @@ public static partial class Scenes
 		PlayerZone(elevator.gameObject, new Vector3(3f, 2f, 4f));
 		elevator.platform = TrapPlatform<Platform>("StagedPlatform", t, new Vector3(98.5f, UpperWalk - 0.25f, 0f), new Vector3(3f, 0.5f, 2f), true);
 		elevator.stages = new BigAssElevator.Stage[2];
-		// Where the platform stops: each stage 2.1 above the platform under it, then onto it.
-		float[] under = { UpperWalk - 2.35f, LowerWalk - 0.25f };
+		// The platforms under it; each stage stops 2.1 above the next one, then pushes it down 2.1.
+		float[] under = { UpperWalk - 3.35f, LowerWalk - 0.25f };
 		for (int i = 0; i < elevator.stages.Length; i++)
 		{
 			BigAssElevator.Stage stage = new BigAssElevator.Stage();
@@ -345,7 +350,10 @@ public static partial class Scenes
 			return;
 		}
 		Transform t = Build.Obj("Switches", root.transform).transform;
-		Block("LowerWalk", t, 47f, LowerWalk - 1f, 50f, 1f);
+		// The walk from the staged elevator (x 97) to its left end (47), in two pieces around the
+		// floor switch.
+		Block("LowerWalkA", t, 47f, LowerWalk - 1f, 6.5f, 1f);
+		Block("LowerWalkB", t, 54.5f, LowerWalk - 1f, 42.5f, 1f);
 
 		BreakableWall(t, 92f);
 		Jar(t, 87f);
@@ -376,11 +384,11 @@ public static partial class Scenes
 
 		Doors(t);
 
-		// A switch set in the floor: stepping on it shows a ledge.
+		// A switch in the floor: stepping on it shows a ledge.
 		GameObject ledge = Block("PoppedLedge", t, 52f, LowerWalk + 2f, 2f, 0.5f);
 		Switch button = WalkSwitch(Build.Make<Switch>("FloorSwitch", t));
-		button.transform.localPosition = new Vector3(54f, LowerWalk - 0.1f, 0f);
-		button.transform.localScale = new Vector3(1f, 0.2f, 2f);
+		button.transform.localPosition = new Vector3(54f, LowerWalk - 0.5f, 0f);
+		button.transform.localScale = new Vector3(1f, 1f, 2f);
 		Build.Quad(button.gameObject);
 		Build.Box(button.gameObject, Vector3.one, false);
 		button.activateOnPlayerTouch = true;
@@ -472,8 +480,8 @@ public static partial class Scenes
 		LightBeam beam = Build.Make<LightBeam>("LightBeam", t);
 		beam.transform.localPosition = new Vector3(63.5f, LowerWalk, 0f);
 		PlayerZone(beam.gameObject, new Vector3(5f, UpperWalk - 1f - LowerWalk, 4f));
-		GameObject light = Build.Obj("Beam", beam.transform, new Vector3(0f, 2.65f, 0f));
-		light.transform.localScale = new Vector3(5f, 5.3f, 1f);
+		GameObject light = Build.Obj("Beam", beam.transform, new Vector3(0f, (UpperWalk - 1f - LowerWalk) / 2f, 0f));
+		light.transform.localScale = new Vector3(5f, UpperWalk - 1f - LowerWalk, 1f);
 		beam.alphaRenderer = Build.Quad(light);
 		beam.alphaCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
 		beam.detectableRange = new Vector2(0.35f, 0.65f);
@@ -514,7 +522,8 @@ public static partial class Scenes
 		};
 		wall.material = ElementMaterial.Stone;
 
-		PlatformDamageProxy top = TrapPlatform<PlatformDamageProxy>("WallTop", t, new Vector3(x, LowerWalk + 4.05f, 0f), new Vector3(1f, 2.5f, 2f), false);
+		float topHeight = UpperWalk - 1f - LowerWalk - 2.8f;
+		PlatformDamageProxy top = TrapPlatform<PlatformDamageProxy>("WallTop", t, new Vector3(x, LowerWalk + 2.8f + topHeight / 2f, 0f), new Vector3(1f, topHeight, 2f), false);
 		top.target = wall;
 		top.material = ElementMaterial.Stone;
 	}

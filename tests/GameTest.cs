@@ -121,4 +121,42 @@ public abstract class GameTest : IDisposable
 		Seconds(6f);
 		return PlayerManager.GetInstance();
 	}
+
+	// A level loaded from the Game scene with slot 0, its intro cut short (controls handed over at
+	// once, as the intro's end does), the enemy arena added and the player standing in it at x.
+	protected PlayerManager PlayInArena(float x)
+	{
+		Load("Game");
+		Frames(1);
+		StaticLoader.GetInstance().LoadSlot(0);
+		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL1);
+		WaitUntil(() => LevelLoader.GetInstance().GetCurrentLevel() != null && PlayerManager.GetInstance().IsGrounded(), 30f);
+		Scenes.PlaceArena();
+		PlayerManager player = PlayerManager.GetInstance();
+		player.EnableControls();
+		player.controller.transform.position = new Vector3(x, 0.1f, 0f);
+		Frames(1);
+		return player;
+	}
+
+	// A level played as from the Game scene with slot 0, until its intro hands the controls over.
+	protected PlayerManager PlayUntilControls(LevelNames level)
+	{
+		Load("Game");
+		Frames(1);
+		StaticLoader.GetInstance().LoadSlot(0);
+		StaticLoader.GetInstance().LoadLevel(level);
+		RunUntil(() => LevelLoader.GetInstance().IsLevelLoaded() && PlayerManager.GetInstance().AreControlsEnabled(), 600);
+		return PlayerManager.GetInstance();
+	}
+
+	// Runs frames until the condition holds, at most the given number; tells whether it did.
+	protected bool RunUntil(Func<bool> done, int frames)
+	{
+		for (int i = 0; i < frames && !done(); i++)
+		{
+			Frames(1);
+		}
+		return done();
+	}
 }

@@ -1,0 +1,347 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The bosses (J17): the boat boss ending WLD1_LVL8, the final boss's run and the end battle of
+// WLD1_LVL9. The player comes into a boss's arena at its trigger; hits come as the player's
+// weapons give them (HitTargetManager.HitElement for a blow, AreaOfEffect for a bomb).
+public class BossTest : GameTest
+{
+	readonly float frameLength = Engine.frameLength;
+	PlayerManager player;
+
+	// A boss round lasts tens of seconds: frames of a twentieth of a second.
+	public BossTest()
+	{
+		Engine.frameLength = 0.05f;
+	}
+
+	public override void Dispose()
+	{
+		Engine.frameLength = frameLength;
+		base.Dispose();
+	}
+
+	void StartLevel(LevelNames level)
+	{
+		Load("Game");
+		Frames(1);
+		StaticLoader.GetInstance().LoadSlot(0);
+		StaticLoader.GetInstance().LoadLevel(level);
+		Seconds(1f);
+		player = PlayerManager.GetInstance();
+	}
+
+	void PutPlayer(float x)
+	{
+		player.controller.transform.position = new Vector3(x, 0.1f, 0f);
+	}
+
+	void Hit(Component target, Weapons weapon, int damage)
+	{
+		player.targetManager.HitElement(target.gameObject, Vector3.right, target.transform.position, damage, weapon, WeaponHitOrigin.PLAYER);
+	}
+
+	// A contact bomb going off there, as LaunchBomb does.
+	void Bomb(Vector3 at)
+	{
+		player.targetManager.AreaOfEffect(at, 3.3f, 15, Weapons.CONTACT_BOMB, WeaponHitOrigin.PLAYER);
+	}
+
+	static bool Achieved(Achievements id)
+	{
+		foreach (LocalAchievement a in StaticLoader.GetInstance().GetSaveData().achievements)
+		{
+			if (a.id == id)
+			{
+				return a.completed;
+			}
+		}
+		return false;
+	}
+
+	// How full a life bar shows.
+	static float Bar(ProgressBar bar)
+	{
+		return bar.bar.localScale.x / bar.maximumScale;
+	}
+
+	static List<Projectile> Shots(string name)
+	{
+		List<Projectile> shots = new List<Projectile>();
+		foreach (Projectile p in UnityEngine.Object.FindObjectsOfType(typeof(Projectile)))
+		{
+			if (p.name == name)
+			{
+				shots.Add(p);
+			}
+		}
+		return shots;
+	}
+
+	static Transform Camera()
+	{
+		return CameraTraveling.GetInstance().cameraTransform;
+	}
+
+	// The boat comes in behind the arena and shows its bar; two cannon bombs sink it, and its end
+	// cutscene ends the level: the next one loads.
+	[Fact]
+	public void BoatSinksUnderTwoCannonBombsAndItsCutsceneEndsTheLevel()
+	{
+		StartLevel(LevelNames.WLD1_LVL8);
+		BigFatBoat boat = Find<BigFatBoat>();
+		PutPlayer(boat.transform.position.x);
+		Seconds(3.5f);
+		Assert.True(Vector3.Distance(boat.appearTarget.position, boat.boatTransform.position) < 0.1f);
+		Assert.Same(Camera(), boat.lifeBar.transform.parent);
+		Assert.Equal(1f, Bar(boat.lifeBar), 2);
+
+		Hit(boat.cannons[1], Weapons.HAMMER, 3);
+		Seconds(1.5f);
+		Assert.Contains("Boat hit : Boat", log);
+		Assert.Equal(0.5f, Bar(boat.lifeBar), 2);
+
+		Hit(boat.cannons[0], Weapons.HAMMER, 3);
+		Seconds(1.5f);
+		Assert.True(boat.endCutscene.IsStarted());
+		Assert.True(boat.deathParticles.active);
+		Assert.True(boat.boatTransform.position.y < boat.appearTarget.position.y - 5f);
+
+		Seconds(5f);
+		Assert.Equal(LevelNames.WLD1_LVL9, LevelLoader.GetInstance().GetCurrentLevel().level);
+	}
+
+	// A cannon fires only on a hammer slam while the boat shoots from the background: a slam
+	// before that, or an axe blow, fires nothing, and a second slam while it loads is no second
+	// bomb.
+	[Fact]
+	public void CannonFiresOnlyOnAHammerSlamWhileTheBoatShoots()
+	{
+		StartLevel(LevelNames.WLD1_LVL8);
+		BigFatBoat boat = Find<BigFatBoat>();
+		BigFatBoatCannon cannon = boat.cannons[1];
+		Hit(cannon, Weapons.HAMMER, 3);
+		Seconds(0.7f);
+		Assert.False(cannon.noiraudeTransform.gameObject.active);
+
+		PutPlayer(boat.transform.position.x);
+		Seconds(3.5f);
+		Hit(cannon, Weapons.AXE, 2);
+		Seconds(0.7f);
+		Assert.False(cannon.noiraudeTransform.gameObject.active);
+
+		Hit(cannon, Weapons.HAMMER, 3);
+		Hit(cannon, Weapons.HAMMER, 3);
+		Seconds(0.7f);
+		Assert.True(cannon.noiraudeTransform.gameObject.active);
+		Seconds(1f);
+		Assert.Single(log.FindAll(l => l == "Boat hit : Boat"));
+		Assert.Equal(0.5f, Bar(boat.lifeBar), 2);
+	}
+
+	// The boat's round: from the background it rains shots on the arena, then leaves to the left
+	// (its cannons shut), passes in the foreground throwing shots up, and comes back.
+	[Fact]
+	public void BoatRainsShotsFromBehindThenPassesInFront()
+	{
+		StartLevel(LevelNames.WLD1_LVL8);
+		BigFatBoat boat = Find<BigFatBoat>();
+		PutPlayer(boat.transform.position.x);
+		Seconds(5f);
+		List<Projectile> rain = Shots("Shot");
+		Assert.NotEmpty(rain);
+		Assert.True(rain[0].rigidbody.velocity.y < 0f);
+		Assert.Equal(0f, rain[0].transform.position.z, 2);
+
+		Seconds(2.5f);
+		Assert.True(boat.boatTransform.position.x < boat.appearTarget.position.x - 1f);
+		Hit(boat.cannons[1], Weapons.HAMMER, 3);
+		Seconds(0.7f);
+		Assert.False(boat.cannons[1].noiraudeTransform.gameObject.active);
+
+		Seconds(6f);
+		Assert.Equal(boat.fgTarget1.position.z, boat.boatTransform.position.z, 2);
+		Seconds(4f);
+		Assert.NotEmpty(Shots("UpShot(Clone)"));
+		Assert.True(boat.boatTransform.position.x > boat.fgTarget1.position.x + 10f);
+	}
+
+	// The robot comes down, the left door shuts behind the player and its bar shows; two bombs
+	// on its body break it, the screen flashes white and the final boss comes in.
+	[Fact]
+	public void MechanicalBossFallsToBombsAndTheFinalBossComesIn()
+	{
+		StartLevel(LevelNames.WLD1_LVL9);
+		EpicEndBattle battle = Find<EpicEndBattle>();
+		EpicMechanicalBoss robot = battle.mechanicalBoss;
+		PutPlayer(battle.transform.position.x);
+		Frames(2);
+		PutPlayer(101.5f);
+		Assert.True(robot.bossTransform.gameObject.active);
+		Assert.Equal(LayerMask.NameToLayer("FallingEnnemy"), battle.leftDoor.colliders[0].gameObject.layer);
+		Seconds(4.2f);
+		Assert.True(Vector3.Distance(robot.leftPosition.position, robot.bossTransform.position) < 0.1f);
+		Assert.Equal(LayerMask.NameToLayer("Default"), battle.leftDoor.colliders[0].gameObject.layer);
+		Seconds(2f);
+		Assert.Same(Camera(), robot.lifeBar.transform.parent);
+
+		Bomb(robot.bossProxy.transform.position + Vector3.down * 1.2f);
+		Seconds(0.5f);
+		Assert.Equal(0.5f, Bar(robot.lifeBar), 2);
+		Bomb(robot.bossProxy.transform.position + Vector3.down * 1.2f);
+		Seconds(3.5f);
+		Assert.True(robot == null);
+		Assert.Contains("Mechanical boss ended.", log);
+		Assert.True(battle.finalBoss.gameObject.active);
+		Assert.False(battle.wasHitByOtherThanBomb);
+	}
+
+	// Blows on the robot's base do nothing, only its body takes them; it crosses the arena; beaten
+	// with the grappling axe alone it gives BOSS_ASSHOLE, but not BOSS_AIR_BENDER to a player who
+	// never jumped.
+	[Fact]
+	public void MechanicalBossCrossesTheArenaAndTakesHitsOnItsBodyOnly()
+	{
+		StartLevel(LevelNames.WLD1_LVL9);
+		EpicEndBattle battle = Find<EpicEndBattle>();
+		EpicMechanicalBoss robot = battle.mechanicalBoss;
+		PutPlayer(battle.transform.position.x);
+		Frames(2);
+		PutPlayer(101.5f);
+		Seconds(6.2f);
+		Hit(GameObject.Find("robot_final_base4").transform, Weapons.GRAPPIN, 1);
+		Seconds(2f);
+		Assert.Equal(1f, Bar(robot.lifeBar), 2);
+
+		Seconds(6f);
+		Assert.True(robot.bossTransform.position.x > robot.rightPosition.position.x - 0.5f);
+		for (int i = 0; i < robot.maxHealth; i++)
+		{
+			Hit(robot.bossProxy, Weapons.GRAPPIN, 1);
+		}
+		Frames(1);
+		Assert.True(Achieved(Achievements.BOSS_ASSHOLE));
+		Assert.False(Achieved(Achievements.BOSS_AIR_BENDER));
+	}
+
+	// Straight to the final boss (the battle's own switch): bombs bring it down, BOMB_BOSS; its
+	// head drops and takes ten blows, END_CRYBABY; the right door opens on the ending a player
+	// without SeY earned, whose cutscene ends the game's last level.
+	[Fact]
+	public void FinalBossFallsItsHeadEndsTheBattleAndTheEndingFollows()
+	{
+		StartLevel(LevelNames.WLD1_LVL9);
+		EpicEndBattle battle = Find<EpicEndBattle>();
+		FinalBoss boss = battle.finalBoss;
+		battle.skipToFinalBoss = true;
+		PutPlayer(battle.transform.position.x);
+		Frames(2);
+		PutPlayer(101.5f);
+		Assert.True(boss.gameObject.active);
+		Seconds(4.2f);
+		Assert.Same(Camera(), boss.lifeBar.transform.parent);
+
+		Bomb(boss.transform.position + new Vector3(-1.2f, 1.2f, 0f));
+		Seconds(0.6f);
+		Assert.Equal(0.5f, Bar(boss.lifeBar), 2);
+		Bomb(boss.transform.position + new Vector3(-1.2f, 1.2f, 0f));
+		Seconds(2f);
+		FinalBossHead head = boss.head;
+		Assert.True(head.gameObject.active);
+		Assert.True(Achieved(Achievements.BOMB_BOSS));
+		Seconds(3f);
+		Assert.True(boss == null);
+
+		for (int i = 0; i < 10; i++)
+		{
+			Hit(head, Weapons.AXE, 2);
+		}
+		Seconds(3f);
+		Assert.True(head == null);
+		Assert.True(Achieved(Achievements.END_CRYBABY));
+		Seconds(3.7f);
+		Assert.True(battle.looseEnd.active);
+		Assert.False(battle.winEnd.active);
+		Assert.Equal(LayerMask.NameToLayer("FallingEnnemy"), battle.rightDoor.colliders[0].gameObject.layer);
+
+		Seconds(10f);
+		Assert.Equal(LevelNames.WLD9_END_LOOSE, StaticLoader.GetInstance().currentLevel);
+	}
+
+	// The final boss's round: a volley to the front, one to a side, strikes at close range, then
+	// it hides behind its shield, out of reach of bombs, while enemies come in through the doors;
+	// once they are beaten it comes out again. The grappling axe does not hurt it, and a second
+	// bomb within its cooldown is lost.
+	[Fact]
+	public void FinalBossRoundEndsBehindItsShieldWhileEnemiesComeIn()
+	{
+		StartLevel(LevelNames.WLD1_LVL9);
+		EpicEndBattle battle = Find<EpicEndBattle>();
+		FinalBoss boss = battle.finalBoss;
+		battle.skipToFinalBoss = true;
+		PutPlayer(battle.transform.position.x);
+		Frames(2);
+		PutPlayer(111f);
+		Seconds(7.5f);
+		Hit(boss, Weapons.GRAPPIN, 1);
+		Seconds(1.5f);
+		Assert.Equal(1f, Bar(boss.lifeBar), 2);
+		Assert.Equal(3, Shots("Spit(Clone)").Count);
+
+		Bomb(boss.transform.position + new Vector3(-1.2f, 1.2f, 0f));
+		Bomb(boss.transform.position + new Vector3(-1.2f, 1.2f, 0f));
+		Seconds(14f);
+		Assert.Equal(0.5f, Bar(boss.lifeBar), 2);
+		Assert.True(boss.shield.active);
+		Assert.False(boss.collider.enabled);
+		Assert.Equal(LayerMask.NameToLayer("PlayerTrigger"), battle.leftDoor.colliders[0].gameObject.layer);
+		Bomb(boss.transform.position + new Vector3(-1.2f, 1.2f, 0f));
+		Seconds(1f);
+		Assert.Equal(0.5f, Bar(boss.lifeBar), 2);
+
+		foreach (Picanno enemy in UnityEngine.Object.FindObjectsOfType(typeof(Picanno)))
+		{
+			Hit(enemy, Weapons.AXE, 2);
+		}
+		Seconds(2f);
+		Assert.False(boss.shield.active);
+		Assert.True(boss.collider.enabled);
+		Assert.Equal(LayerMask.NameToLayer("Default"), battle.leftDoor.colliders[0].gameObject.layer);
+	}
+
+	// Past the arena's checkpoint the final boss flies after the player, faster when left behind,
+	// burning the ground under it; it turns upside down halfway and stops high up at the end. The
+	// saw by the battle sparks for part of each turn.
+	[Fact]
+	public void FinalBossRunChasesThePlayerPastTheCheckpoint()
+	{
+		StartLevel(LevelNames.WLD1_LVL9);
+		FinalBossFollow run = Find<FinalBossFollow>();
+		FinalBossBurnFX burn = run.GetComponentInChildren<FinalBossBurnFX>();
+		ScieEtincelles saw = Find<ScieEtincelles>();
+		Vector3 start = run.transform.position;
+		Assert.False(saw.particles.emit);
+		Seconds(0.5f);
+		Assert.Equal(start.x, run.transform.position.x, 2);
+
+		PutPlayer(run.runCheckpoint.transform.position.x);
+		Frames(2);
+		PutPlayer(96f);
+		Seconds(1f);
+		Assert.InRange(run.transform.position.x - start.x, 6f, 7.5f);
+		Assert.True(burn.emitters[0].emit);
+		Assert.True(run.rotationParent.up.y > 0.9f);
+
+		Seconds(3.5f);
+		Assert.True(run.rotationParent.up.y < -0.9f);
+		Assert.True(saw.particles.emit);
+		Seconds(2.5f);
+		Vector3 end = run.wayPoints[run.wayPoints.Length - 1].tr.position;
+		Assert.True(Vector3.Distance(end, run.transform.position) < 0.5f);
+		Assert.False(burn.emitters[0].emit);
+		Seconds(0.5f);
+		Assert.True(Vector3.Distance(end, run.transform.position) < 0.5f);
+	}
+}
