@@ -19,21 +19,23 @@ public static partial class Scenes
 	{
 		if (level == LevelNames.WLD1_LVL8)
 		{
-			BossArena(root, "BoatArena");
+			BossArena(root, "BoatArena", 0f);
 			BuildBoatBoss(root.transform);
 		}
 		else if (level == LevelNames.WLD1_LVL9)
 		{
-			BuildFinalBossRun(root.transform, BossArena(root, "EndArena"));
+			BuildFinalBossRun(root.transform, BossArena(root, "EndArena", 4f));
 			BuildEndBattle(root.transform);
 		}
 	}
 
-	// The arena floor and walls, its camera zone, and a checkpoint at its entry.
-	static CheckPoint BossArena(EditableLevel root, string name)
+	// The arena floor (with a pit of the given width at x = 83, if any) and walls, its camera zone,
+	// and a checkpoint at its entry.
+	static CheckPoint BossArena(EditableLevel root, string name, float pit)
 	{
 		Transform t = Build.Obj(name, root.transform).transform;
-		Block("ArenaFloor", t, 57f, -1f, 113f, 1f);
+		Block("ArenaFloor", t, 57f, -1f, 26f, 1f);
+		Block("ArenaFloor2", t, 83f + pit, -1f, 87f - pit, 1f);
 		Block("ArenaRightWall", t, 150f, 0f, 1f, 14f);
 		EditableLevel.CameraBoundaries zone = CameraZone(57f, -2f, 94f, 16f);
 		EditableLevel.CameraBoundaries[] zones = new EditableLevel.CameraBoundaries[root.cameraBoundaries.Length + 1];
@@ -320,13 +322,18 @@ public static partial class Scenes
 			RunWayPoint(t, 4, new Vector3(98f, 7f, 0f), false)
 		};
 
-		GameObject burn = Build.Obj("BurnFX", go.transform);
+		// The burn it leaves on the ground: kept under the boss along x, on the ground where it finds
+		// some.
+		GameObject burn = Build.Obj("BurnFX", t, new Vector3(59.5f, 0.5f, 0f));
+		Follow follow = burn.AddComponent<Follow>();
+		follow.target = go.transform;
+		follow.followY = false;
 		FinalBossBurnFX fx = burn.AddComponent<FinalBossBurnFX>();
-		fx.origin = Build.Obj("BurnOrigin", burn.transform).transform;
+		fx.origin = burn.transform;
 		fx.parent = go.transform;
 		fx.ignoreRigidbody = body;
 		fx.physicsLayer = Mask("Default", "SolidPlatform");
-		fx.emitters = new ParticleEmitter[] { Emitter("Flames", fx.origin), Emitter("Smoke", fx.origin) };
+		fx.emitters = new ParticleEmitter[] { Emitter("Flames", burn.transform), Emitter("Smoke", burn.transform) };
 		Build.Source(burn).clip = Build.Sound("Burn");
 
 		return run;
@@ -538,6 +545,7 @@ public static partial class Scenes
 		boss.enabledWeapons = BossWeapons(Weapons.AXE, Weapons.SHURIKEN, Weapons.HAMMER, Weapons.HAMMER_ZONE, Weapons.CONTACT_BOMB);
 		boss.maxHealth = 30;
 		boss.speed = 4f;
+		boss.useGravity = false;
 		boss.sight = 60f;
 		boss.followSight = 60f;
 		boss.computeSight = true;

@@ -2,8 +2,8 @@
 // playable level a wooden beam hangs over the floor right of the spawn for the grappling axe. In
 // WLD1_LVL2 the player starts on a ledge above the floor: bombs to pick up and the hammer sign by
 // the spawn, to the left an arena whose wall closes behind the player and whose waves come from
-// hidden templates, to the right an elevator that takes the player down to the floor in two
-// stages, each with its own fight.
+// hidden templates, to the right an elevator that takes the player down to the floor, where a fight
+// waits before its wall opens.
 using UnityEngine;
 
 public static partial class Scenes
@@ -115,8 +115,8 @@ public static partial class Scenes
 		return group;
 	}
 
-	// The elevator: its platform, level with the ledge, goes down to a fight at each stage, then to
-	// the floor, where the wall on its right opens.
+	// The elevator: its platform, level with the ledge, goes down to the floor (one stage) and stops
+	// for the stage's fight; after it the wall on its right opens.
 	static BigAssElevator Elevator(Transform parent)
 	{
 		GameObject go = Build.Obj("BigAssElevator", parent);
@@ -138,11 +138,11 @@ public static partial class Scenes
 
 		elevator.beginWall = Block("BeginWall", go.transform, -0.5f, 0f, 0.5f, 11f);
 		elevator.endWall = Block("EndWall", go.transform, 3f, 0f, 0.5f, 11f);
-		elevator.stages = new BigAssElevator.Stage[] { Stage(go.transform, 1, 4f), Stage(go.transform, 2, -0.25f) };
+		elevator.stages = new BigAssElevator.Stage[] { Stage(go.transform, 1, -0.25f) };
 		return elevator;
 	}
 
-	// A stage: where the platform stops (it rests on the platform underneath) and its fight.
+	// A stage: the mark the platform comes down to, and the fight it waits for there.
 	static BigAssElevator.Stage Stage(Transform elevator, int number, float height)
 	{
 		BigAssElevator.Stage stage = new BigAssElevator.Stage();

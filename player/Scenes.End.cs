@@ -170,4 +170,35 @@ public static partial class Scenes
 		s.speed = TallyFadeTime;
 		return s;
 	}
+
+	// The options screens and the achievements screen of the main menu, reached from the pause menu.
+	static partial void AddPauseScreens(MenuScreenPause pause)
+	{
+		Menu menu = pause.currentMenu;
+		MenuScreenOptions options = PauseScreen<MenuScreenOptions>("Options", menu);
+		MenuScreen audio = PauseScreen<MenuScreen>("Audio", menu);
+		MenuScreenDisplay display = PauseScreen<MenuScreenDisplay>("Display", menu);
+		MenuScreenInput controls = PauseScreen<MenuScreenInput>("Controls", menu);
+		MenuScreenLanguage language = PauseScreen<MenuScreenLanguage>("Language", menu);
+		MenuScreen achievements = PauseScreen<MenuScreen>("Achievements", menu);
+		BuildOptions(options, display, audio, controls, language);
+		BuildAudio(audio);
+		BuildDisplay(display);
+		BuildControls(controls);
+		BuildLanguage(language);
+		BuildAchievements(achievements);
+		pause.optionsMenu = options;
+		pause.achievementsMenu = achievements;
+		foreach (MenuScreen s in new MenuScreen[] { options, audio, display, controls, language, achievements })
+		{
+			s.gameObject.SetActiveRecursively(false);
+		}
+	}
+
+	static T PauseScreen<T>(string name, Menu menu) where T : MenuScreen
+	{
+		T screen = Build.Make<T>(name, menu.transform);
+		screen.currentMenu = menu;
+		return screen;
+	}
 }

@@ -36,20 +36,41 @@ public static partial class Scenes
 		Block("ArenaRightWall", level, ArenaRight, 0f, 1f, 12f);
 	}
 
-	// An enemy of the given kind standing at a world position, under the current level. It patrols
-	// a zone 12 units wide and 8 high around its place, sees 6 units (9 once it follows) and drops a
-	// SeY when it dies.
+	// An enemy of the given kind with its body's centre (a unit cube) at a world position, under the
+	// current level. It patrols a zone 12 units wide and 10 high around its place (from 4 below),
+	// sees 6 units (9 once it follows) and drops a SeY when it dies.
 	public static T PlaceEnemy<T>(Vector3 position) where T : Enemy
 	{
+		return PlaceEnemy<T>(position, null);
+	}
+
+	// The same, with inspector values set before it wakes (those its Awake reads).
+	public static T PlaceEnemy<T>(Vector3 position, Action<T> inspector) where T : Enemy
+	{
+		return (T)PlaceEnemy(typeof(T), position, delegate(Enemy e)
+		{
+			if (inspector != null)
+			{
+				inspector((T)e);
+			}
+		});
+	}
+
+	public static Enemy PlaceEnemy(Type kind, Vector3 position)
+	{
+		return PlaceEnemy(kind, position, null);
+	}
+
+	static Enemy PlaceEnemy(Type kind, Vector3 position, Action<Enemy> inspector)
+	{
 		Transform parent = CurrentLevel();
-		Type kind = typeof(T);
 
 		// Built asleep, as a scene's objects are wired before they wake.
 		GameObject go = Build.Obj(kind.Name, parent);
 		go.active = false;
 		go.transform.position = position;
 		go.layer = Layer("Ennemy");
-		Build.Box(go, Vector3.one, false).center = new Vector3(0f, 0.5f, 0f);
+		Build.Box(go, Vector3.one, false);
 		if (kind != typeof(Seaweed))
 		{
 			go.AddComponent<Rigidbody>().useGravity = false;
@@ -60,7 +81,7 @@ public static partial class Scenes
 		sounds.standaloneSoundBank = go.AddComponent<StandaloneSoundBank>();
 		sounds.standaloneSoundBank.bank = SoundCollection(kind.Name, EnemySounds);
 
-		T enemy = go.AddComponent<T>();
+		Enemy enemy = (Enemy)go.AddComponent(kind);
 		enemy.soundBank = sounds;
 		enemy.material = ElementMaterial.Wood;
 		// Every weapon of the player hurts it, but seaweed, which cannot die.
@@ -69,7 +90,7 @@ public static partial class Scenes
 		{
 			enemy.enabledWeapons[(int)w] = kind != typeof(Seaweed);
 		}
-		enemy.allowedRect = new Rect(position.x - 6f, position.y - 1f, 12f, 8f);
+		enemy.allowedRect = new Rect(position.x - 6f, position.y - 4f, 12f, 10f);
 		enemy.enemyCheckMask = Mask("Ennemy");
 		enemy.computeSight = true;
 		enemy.sight = 6f;
@@ -82,7 +103,6 @@ public static partial class Scenes
 
 		// The model: it turns to face where the enemy goes, and its renderer has three materials.
 		GameObject model = Build.Obj("Model", go.transform);
-		Build.Quad(Build.Obj("Body", model.transform, new Vector3(0f, 0.5f, 0f)));
 		Build.Quad(model);
 		enemy.rotationParent = model.transform;
 		enemy._animation = Build.Anim(model);
@@ -91,13 +111,17 @@ public static partial class Scenes
 		enemy.dangerZones = new GameObject[0];
 		if (Array.IndexOf(TouchEnemies, kind) < 0)
 		{
-			AddDangerZone(enemy, "DangerZone", go.transform, new Vector3(0f, 0.5f, 0f), new Vector3(1.2f, 0.8f, 1f));
+			AddDangerZone(enemy, "DangerZone", go.transform, Vector3.zero, new Vector3(1.6f, 0.8f, 1f));
 		}
 		Collectible drop = Pickup(kind.Name + "Drop", parent, position, Collectible.CollectibleType.Sey);
 		enemy.drops = new Enemy.DropInfo[] { new Enemy.DropInfo() };
 		enemy.drops[0].drop = drop.gameObject;
 
 		SetUpKind(enemy, go.transform, model.transform, parent);
+		if (inspector != null)
+		{
+			inspector(enemy);
+		}
 		go.active = true;
 		return enemy;
 	}
@@ -196,15 +220,15 @@ public static partial class Scenes
 		{
 			Ashigaru a = (Ashigaru)enemy;
 			a.deathParticles = Emitter("DeathParticles", root);
-			a.weaponDZ = AddDangerZone(a, "Weapon", model, new Vector3(1f, 0.8f, 0f), new Vector3(1.2f, 0.6f, 1f));
+			a.weaponDZ = AddDangerZone(a, "Weapon", model, new Vector3(1f, 0.3f, 0f), new Vector3(1.2f, 0.6f, 1f));
 		}
 		else if (enemy is Samourai)
 		{
 			Samourai s = (Samourai)enemy;
 			s.deathParticles = Emitter("DeathParticles", root);
-			s.weaponDZ = AddDangerZone(s, "Weapon", model, new Vector3(1f, 0.8f, 0f), new Vector3(1.4f, 0.6f, 1f));
+			s.weaponDZ = AddDangerZone(s, "Weapon", model, new Vector3(1f, 0.3f, 0f), new Vector3(1.4f, 0.6f, 1f));
 			s.trail = Build.Make<WeaponTrail>("Blade", model);
-			s.trail.transform.localPosition = new Vector3(0.6f, 0.8f, 0f);
+			s.trail.transform.localPosition = new Vector3(0.6f, 0.3f, 0f);
 			s.trail.material = Build.Mat();
 			s.trail.trailSize = 0.6f;
 			s.trail.duration = 0.2f;
@@ -237,28 +261,28 @@ public static partial class Scenes
 			bomb.explosionSound = Build.Sound("BlobBombExplosion");
 			Build.Source(bomb.gameObject);
 			b.bomb = bomb;
-			b.throwDirection = Direction("ThrowDirection", model, new Vector3(0.5f, 1f, 0f), Quaternion.Euler(-45f, 90f, 0f));
+			b.throwDirection = Direction("ThrowDirection", model, new Vector3(0.5f, 0.5f, 0f), Quaternion.Euler(-45f, 90f, 0f));
 		}
 		else if (enemy is BlobBouclier)
 		{
 			BlobBouclier b = (BlobBouclier)enemy;
 			b.deathParticles = Emitter("DeathParticles", root);
-			Shield(b, model, new Vector3(0.4f, 0.5f, 0f));
-			b.hairDZ = AddDangerZone(b, "Hair", model, new Vector3(0f, 1.1f, 0f), new Vector3(1f, 0.4f, 1f));
-			b.atkDZ = AddDangerZone(b, "Attack", model, new Vector3(1f, 0.5f, 0f), new Vector3(1.2f, 0.8f, 1f));
+			Shield(b, model, new Vector3(0.4f, 0f, 0f));
+			b.hairDZ = AddDangerZone(b, "Hair", model, new Vector3(0f, 0.6f, 0f), new Vector3(1f, 0.4f, 1f));
+			b.atkDZ = AddDangerZone(b, "Attack", model, new Vector3(1f, 0f, 0f), new Vector3(1.2f, 0.8f, 1f));
 		}
 		else if (enemy is BlobCostaud)
 		{
 			BlobCostaud b = (BlobCostaud)enemy;
 			b.deathParticles = Emitter("DeathParticles", root);
-			Transform hammer = Build.Obj("Hammer", model, new Vector3(0.8f, 1.2f, 0f)).transform;
+			Transform hammer = Build.Obj("Hammer", model, new Vector3(0.8f, 0.7f, 0f)).transform;
 			b.hammerCollision = Build.Obj("HammerCollision", hammer);
 			b.hammerCollision.layer = Layer("Ennemy");
 			Build.Quad(b.hammerCollision);
 			Build.Box(b.hammerCollision, new Vector3(0.6f, 0.6f, 1f), false);
 			b.hammerDeathZone = AddDangerZone(b, "HammerDeathZone", hammer, Vector3.zero, new Vector3(1.4f, 1.4f, 1f));
 			b.hammerTip = Build.Obj("HammerTip", hammer, new Vector3(0.5f, -0.3f, 0f)).transform;
-			b.fallingHammerCollision = Build.Obj("FallingHammer", root, new Vector3(0.8f, 1.2f, 0f));
+			b.fallingHammerCollision = Build.Obj("FallingHammer", root, new Vector3(0.8f, 0.7f, 0f));
 			b.fallingHammerCollision.layer = Layer("FallingEnnemy");
 			b.fallingHammerCollision.AddComponent<Rigidbody>();
 			Build.Box(b.fallingHammerCollision, new Vector3(0.6f, 0.6f, 1f), false);
@@ -270,7 +294,7 @@ public static partial class Scenes
 		{
 			Chenille c = (Chenille)enemy;
 			c.deathParticles = Emitter("DeathParticles", root);
-			c.head = Build.Obj("Head", model, new Vector3(0.6f, 0.6f, 0f));
+			c.head = Build.Obj("Head", model, new Vector3(0.6f, 0.1f, 0f));
 			Build.Quad(c.head);
 		}
 		else if (enemy is HorizontalOctopus)
@@ -286,11 +310,11 @@ public static partial class Scenes
 			Mosquito m = (Mosquito)enemy;
 			m.deathParticles = Emitter("DeathParticles", root);
 			m.deathSound = Build.Sound("MosquitoDeath");
-			m.projectile = EnemyProjectile<Projectile>("Spit", level, Weapons.HACK_NMY).gameObject;
+			m.projectile = EnemyProjectile<Projectile>("MosquitoSpit", level, Weapons.HACK_NMY).gameObject;
 			m.spitDirections = new Transform[]
 			{
-				Direction("SpitLeft", model, new Vector3(0f, 0.5f, 0f), Quaternion.Euler(0f, 0f, -120f)),
-				Direction("SpitRight", model, new Vector3(0f, 0.5f, 0f), Quaternion.Euler(0f, 0f, -60f))
+				Direction("SpitLeft", model, Vector3.zero, Quaternion.Euler(0f, 0f, -120f)),
+				Direction("SpitRight", model, Vector3.zero, Quaternion.Euler(0f, 0f, -60f))
 			};
 			m.fireEmitters = new ParticleEmitter[] { Emitter("Fire", model) };
 		}
@@ -298,7 +322,7 @@ public static partial class Scenes
 		{
 			NoiraudeCarapace n = (NoiraudeCarapace)enemy;
 			n.deathParticles = Emitter("DeathParticles", root);
-			Shield(n, model, new Vector3(0f, 0.8f, 0f));
+			Shield(n, model, new Vector3(0f, 0.3f, 0f));
 			GameObject shell = AddDangerZone(n, "Shell", n.shields[0].transform, Vector3.zero, new Vector3(1.2f, 0.5f, 1f));
 			n.shieldsDangerZones = new GameObject[] { shell };
 		}
@@ -314,11 +338,11 @@ public static partial class Scenes
 			NoiraudeSpitter n = (NoiraudeSpitter)enemy;
 			n.deathParticles = Emitter("DeathParticles", root);
 			n.rotateOnTurnAround = false;
-			n.spitTemplate = EnemyProjectile<Projectile>("Spit", level, Weapons.HACK_NMY).gameObject;
+			n.spitTemplate = EnemyProjectile<Projectile>("SpitterSpit", level, Weapons.HACK_NMY).gameObject;
 			n.spitDirections = new Transform[]
 			{
-				Direction("SpitUp", model, new Vector3(0f, 0.5f, 0f), Quaternion.Euler(0f, 0f, 90f)),
-				Direction("SpitDown", model, new Vector3(0f, 0.5f, 0f), Quaternion.Euler(0f, 0f, -90f))
+				Direction("SpitUp", model, Vector3.zero, Quaternion.Euler(0f, 0f, 90f)),
+				Direction("SpitDown", model, Vector3.zero, Quaternion.Euler(0f, 0f, -90f))
 			};
 		}
 		else if (enemy is Noiraude)
@@ -335,11 +359,11 @@ public static partial class Scenes
 		{
 			NoireaudeSamourai n = (NoireaudeSamourai)enemy;
 			n.deathParticles = Emitter("DeathParticles", root);
-			Shield(n, model, new Vector3(0f, 1f, 0f)).transform.localScale = new Vector3(1.4f, 0.2f, 1f);
+			Shield(n, model, new Vector3(0f, 0.5f, 0f)).transform.localScale = new Vector3(1.4f, 0.2f, 1f);
 			n.isShielded = false;
 			n.rotateAround = Build.Make<RotateAround>("Blade", model);
 			Build.Quad(n.rotateAround.gameObject);
-			n.rotateAround.transform.localPosition = new Vector3(0.8f, 0.5f, 0f);
+			n.rotateAround.transform.localPosition = new Vector3(0.8f, 0f, 0f);
 			n.rotateAround.point = model;
 			n.rotateAround.axis = Vector3.back;
 			n.rotateAround.speed = 180f;
@@ -349,7 +373,7 @@ public static partial class Scenes
 			PicAttrap p = (PicAttrap)enemy;
 			p.deathParticles = Emitter("DeathParticles", root);
 			p.deathSound = Build.Sound("PicAttrapDeath");
-			p.clampDZ = AddDangerZone(p, "Clamp", model, new Vector3(0f, -0.2f, 0f), new Vector3(1.2f, 0.6f, 1f));
+			p.clampDZ = AddDangerZone(p, "Clamp", model, new Vector3(0f, -0.7f, 0f), new Vector3(1.2f, 0.6f, 1f));
 			p.spitDirections = new Transform[0];
 			p.fireEmitters = new ParticleEmitter[0];
 		}
@@ -371,16 +395,16 @@ public static partial class Scenes
 			p.deathParticles = Emitter("DeathParticles", root);
 			p._animation["Take 001"].wrapMode = WrapMode.Loop;
 			p.projectile = EnemyProjectile<Projectile>("Poison", level, Weapons.POISON);
-			p.throwDirection = Direction("ThrowDirection", model, new Vector3(0.5f, 0.5f, 0f), Quaternion.Euler(0f, 90f, 0f));
+			p.throwDirection = Direction("ThrowDirection", model, new Vector3(0.5f, 0f, 0f), Quaternion.Euler(0f, 90f, 0f));
 		}
 		else if (enemy is Reactor)
 		{
 			Reactor r = (Reactor)enemy;
 			r.deathParticles = Emitter("DeathParticles", root);
 			r.deathSound = Build.Sound("ReactorDeath");
-			r.leftDZ = AddDangerZone(r, "LeftFlames", root, new Vector3(-1.2f, 0.5f, 0f), new Vector3(1.2f, 0.6f, 1f));
+			r.leftDZ = AddDangerZone(r, "LeftFlames", root, new Vector3(-1.2f, 0f, 0f), new Vector3(1.2f, 0.6f, 1f));
 			r.leftParticles = new ParticleEmitter[] { Emitter("LeftFlames", r.leftDZ.transform) };
-			r.rightDZ = AddDangerZone(r, "RightFlames", root, new Vector3(1.2f, 0.5f, 0f), new Vector3(1.2f, 0.6f, 1f));
+			r.rightDZ = AddDangerZone(r, "RightFlames", root, new Vector3(1.2f, 0f, 0f), new Vector3(1.2f, 0.6f, 1f));
 			r.rightParticles = new ParticleEmitter[] { Emitter("RightFlames", r.rightDZ.transform) };
 		}
 		else if (enemy is Seaweed)

@@ -36,6 +36,7 @@ public static partial class Scenes
 	static partial void AddTouch(LevelNames level, EditableLevel root);
 	static partial void AddLife(LevelNames level, EditableLevel root);
 	static partial void AddGameContent(Transform gameRoot);
+	static partial void AddPauseScreens(MenuScreenPause pause);
 
 	// A level's title in Data/<lang>.xml; its name is the id after it.
 	public static int LevelTitleId(LevelNames level)
@@ -314,7 +315,7 @@ public static partial class Scenes
 	}
 
 	// The pause menu: resume, options, main menu (achievements when the game has social features)
-	// and quit, with their questions. Options and achievements screens are not part of it here.
+	// and quit, with their questions. AddPauseScreens adds the options and achievements screens.
 	static void BuildPauseMenu(Transform guiCamera)
 	{
 		GameObject go = Build.Obj("PauseMenu", guiCamera);
@@ -338,6 +339,7 @@ public static partial class Scenes
 		screen.firstElement = resume;
 		screen.mainMenuPopup = Popup("MainMenuPopup", screen.transform, IdMainMenuQuestion, "BACK TO THE MAIN MENU?", true);
 		screen.quitPopup = Popup("QuitPopup", screen.transform, IdQuitQuestion, "QUIT THE GAME?", true);
+		AddPauseScreens(screen);
 		screen.gameObject.SetActiveRecursively(false);
 	}
 

@@ -15,8 +15,8 @@ public static partial class Scenes
 			return;
 		}
 		Transform t = root.transform;
-		Spikes(t, new Vector3(-3f, 0f, 0f));
-		Respawning(t, new Vector3(-5f, 0f, 0f), Collectible.CollectibleType.Health, 5f);
+		Spikes(t, new Vector3(-2f, 0f, 0f));
+		Respawning(t, new Vector3(-5f, 0f, 0f), Collectible.CollectibleType.Health, 3f);
 		Lava(t, new Vector3(-7f, 0f, 0f));
 
 		CheckPoint checkpoint = root.checkpoints[0];
@@ -78,13 +78,16 @@ public static partial class Scenes
 		return item;
 	}
 
-	// A spout that keeps dropping SeY copies of its hidden template, one every `frequency` seconds.
+	// A spout that keeps dropping copies of its hidden SeY, one every `frequency` seconds. Made
+	// switched off and switched on once wired, as its Awake hides the SeY.
 	public static SeySpawner SeyFountain(Transform parent, Vector3 position, float frequency)
 	{
-		SeySpawner spawner = Build.Make<SeySpawner>("SeyFountain", parent);
-		spawner.transform.localPosition = position;
-		spawner.template = Pickup("FountainSeY", spawner.transform, Vector3.zero, Collectible.CollectibleType.Sey).gameObject;
+		GameObject go = Build.Obj("SeyFountain", parent, position);
+		go.active = false;
+		SeySpawner spawner = go.AddComponent<SeySpawner>();
+		spawner.template = Pickup("FountainSeY", go.transform, Vector3.zero, Collectible.CollectibleType.Sey).gameObject;
 		spawner.frequency = frequency;
+		go.active = true;
 		return spawner;
 	}
 }

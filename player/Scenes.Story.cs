@@ -1,7 +1,7 @@
 // The start: the story pieces of the playable levels. On a ledge above the left end of the test
-// level: an elder to talk to and a shrine whose cutscene takes the player and the camera over. A
-// shallow pond before the level end, and the submarine parked in it. In the prologue the player
-// starts in a cage hanging over the spawn.
+// level: an elder to talk to and a shrine whose cutscene takes the player and the camera over. In
+// the prologue the player starts in a cage hanging over the spawn. In the underwater level: a
+// shallow pond before the level end, and the submarine parked in it.
 using System;
 using UnityEngine;
 
@@ -234,11 +234,12 @@ public static partial class Scenes
 		return e;
 	}
 
-	// A shallow pond before the level end (its object stands at the water line), and the submarine
-	// parked in it: its controller takes the player's place for a submarine section.
+	// The underwater level (LevelEnd gives its achievement for finishing it alive): a shallow pond
+	// before the level end (its object stands at the water line), and the submarine parked in it,
+	// whose controller takes the player's place for a submarine section.
 	static partial void AddWater(LevelNames level, EditableLevel root)
 	{
-		if (!StoryLevel(level))
+		if (level != LevelNames.WLD1_LVL3)
 		{
 			return;
 		}
@@ -247,7 +248,12 @@ public static partial class Scenes
 		Build.Box(pond, new Vector3(1.2f, 0.8f, 4f), true).center = new Vector3(0f, -0.4f, 0f);
 		pond.AddComponent<Water>();
 		pond.AddComponent<WaterElement>().material = ElementMaterial.Water;
-		BuildSubmarine(root.transform, new Vector3(45f, 0f, 0f));
+		PlatformerControllerSubmarine sub = BuildSubmarine(root.transform, new Vector3(45f, 0f, 0f));
+		// The smoke of a broken submarine, shown by a cutscene's message; kept out of the submarine,
+		// whose objects are all switched on as it takes the player's place.
+		sub.brokenParticles = Build.Obj("Leak", root.transform, new Vector3(45f, 1f, 0f));
+		StoryEmitter("Smoke", sub.brokenParticles.transform).emit = true;
+		sub.brokenParticles.SetActiveRecursively(false);
 	}
 
 	static PlatformerControllerSubmarine BuildSubmarine(Transform parent, Vector3 position)
@@ -281,22 +287,10 @@ public static partial class Scenes
 		sub.bonusOrigin = Build.Obj("Torpedo", body.transform, new Vector3(0.8f, 0.5f, 0f)).transform;
 		sub.jumpParticles = StoryEmitter("Bubbles", body.transform);
 		sub.thrustParticles = new ParticleEmitter[] { StoryEmitter("Propeller", body.transform) };
-		sub.hitParticles = StoryEffect("HitSparks", body.transform);
-		sub.deathParticles = StoryEffect("Wreck", body.transform);
-		sub.brokenParticles = Build.Obj("Leak", body.transform, new Vector3(0f, 1f, 0f));
-		StoryEmitter("Smoke", sub.brokenParticles.transform).emit = true;
-		sub.brokenParticles.SetActiveRecursively(false);
+		// The effects it copies where it is when hit and when killed.
+		sub.hitParticles = StoryEmitter("HitSparks", body.transform).gameObject;
+		sub.deathParticles = StoryEmitter("Wreck", body.transform).gameObject;
 		go.SetActiveRecursively(false);
 		return sub;
-	}
-
-	// An effect the submarine copies where it is: particles that go away once emitted.
-	static GameObject StoryEffect(string name, Transform parent)
-	{
-		GameObject go = Build.Obj(name, parent, new Vector3(0f, 0.5f, 0f));
-		go.AddComponent<ParticleEmitter>();
-		go.AddComponent<ParticleAnimator>().autodestruct = true;
-		go.SetActiveRecursively(false);
-		return go;
 	}
 }

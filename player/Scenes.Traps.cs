@@ -1,8 +1,9 @@
 // The start: what the shared test level holds for platforms and traps and for switches, doors,
-// breakables and secrets, above what Scenes.Level.cs builds. On top of the low ceiling an elevator
-// rises to an upper walk of platforms and traps, going right; where a falling trap breaks the walk
-// the player drops back onto the level floor. The upper walk ends at a staged elevator going down to
-// a lower walk of switches, doors and breakables, going left; its left end drops onto the level floor.
+// breakables and secrets, above what Scenes.Level.cs builds. Over the level floor, reached with a
+// jump from the moving platform, an elevator rises to an upper walk of platforms and traps, going
+// right; where a falling trap breaks the walk the player drops back onto the level floor. The upper
+// walk ends at a staged elevator going down to a lower walk of switches, doors and breakables, going
+// left; its left end drops onto the level floor.
 using UnityEngine;
 
 public static partial class Scenes
@@ -32,7 +33,7 @@ public static partial class Scenes
 		GameObject bridge = Block("TrapBridge", t, 40f, UpperWalk - 1f, 4f, 1f);
 		Block("UpperWalkC", t, 44f, UpperWalk - 1f, 2f, 1f);
 		GameObject walkD = Block("UpperWalkD", t, 50f, UpperWalk - 1f, 47f, 1f);
-		Block("PitWall", t, 100f, 11f, 0.5f, 19f);
+		Block("PitWall", t, 100f, 15f, 0.5f, 15f);
 
 		AccessElevator(t);
 
@@ -74,15 +75,15 @@ public static partial class Scenes
 		Flames(t, new Vector3(59f, UpperWalk, 0f));
 		Axe(t, new Vector3(64f, UpperWalk, 0f));
 
-		// A bar turning a quarter at a time: upright it closes the walk, lying it lets the player by.
-		GameObject bar = Build.Obj("TurningBar", t, new Vector3(70f, UpperWalk + 2.5f, 0f));
-		bar.transform.localScale = new Vector3(0.5f, 4f, 2f);
-		Build.Quad(bar);
-		Build.Box(bar, Vector3.one, false);
-		Build.Source(bar);
-		StepRotateAround turn = bar.AddComponent<StepRotateAround>();
+		// A spiked bar turning a quarter at a time: upright it closes the walk, lying it lets the
+		// player by; touching it hurts.
+		Platform bar = TrapPlatform<Platform>("TurningBar", t, new Vector3(70f, UpperWalk + 2.5f, 0f), new Vector3(0.5f, 4f, 2f), false);
+		bar.hurtPlayerOnTouch = true;
+		bar.material = ElementMaterial.Steel;
+		Build.Source(bar.gameObject);
+		StepRotateAround turn = bar.gameObject.AddComponent<StepRotateAround>();
 		turn.axis = Vector3.forward;
-		turn.pauseTime = 1.5f;
+		turn.pauseTime = 1f;
 		turn.turnSound = Build.Sound("BarTurn");
 		turn.stopSound = Build.Sound("BarStop");
 
@@ -94,6 +95,10 @@ public static partial class Scenes
 		swing.speed = 3f;
 
 		Balls(t, new Vector3(82f, UpperWalk + 7f, 0f), walkD);
+
+		// A platform the player jumps up through from below and then stands on.
+		TrapPlatform<Platform>("OneWayPlatform", t, new Vector3(90f, UpperWalk + 2.5f, 0f), new Vector3(3f, 0.5f, 2f), false).passThrough = true;
+
 		StagedElevator(t);
 	}
 
@@ -253,7 +258,7 @@ public static partial class Scenes
 		RotateAround rotate = axe.gameObject.AddComponent<RotateAround>();
 		rotate.point = pivot;
 		rotate.axis = Vector3.right;
-		rotate.speed = 90f;
+		rotate.speed = 120f;
 	}
 
 	// Balls dropped two at a time onto the walk, where they break; one falling on the player hurts.
@@ -313,7 +318,8 @@ public static partial class Scenes
 	{
 		BigAssElevator elevator = Build.Make<BigAssElevator>("StagedElevator", t);
 		elevator.transform.localPosition = new Vector3(98.5f, UpperWalk + 0.1f, 0f);
-		PlayerZone(elevator.gameObject, new Vector3(3f, 2f, 4f));
+		// In the middle of the platform: the player is all on it when the wall behind him shuts.
+		PlayerZone(elevator.gameObject, new Vector3(1f, 2f, 4f));
 		elevator.platform = TrapPlatform<Platform>("StagedPlatform", t, new Vector3(98.5f, UpperWalk - 0.25f, 0f), new Vector3(3f, 0.5f, 2f), true);
 		elevator.stages = new BigAssElevator.Stage[2];
 		// The platforms under it; each stage stops 2.1 above the next one, then pushes it down 2.1.
@@ -352,11 +358,12 @@ public static partial class Scenes
 		Transform t = Build.Obj("Switches", root.transform).transform;
 		// The walk from the staged elevator (x 97) to its left end (47), in two pieces around the
 		// floor switch.
-		Block("LowerWalkA", t, 47f, LowerWalk - 1f, 6.5f, 1f);
-		Block("LowerWalkB", t, 54.5f, LowerWalk - 1f, 42.5f, 1f);
+		Block("LowerWalkA", t, 47f, LowerWalk - 1f, 6f, 1f);
+		Block("LowerWalkB", t, 55f, LowerWalk - 1f, 42f, 1f);
 
 		BreakableWall(t, 92f);
-		Jar(t, 87f);
+		Jar("Jar", t, 87f);
+		Jar("Jar2", t, 85f);
 
 		GameObject raised = WalkGate("ProgressiveGate", t, 80.5f);
 		ProgressiveSwitch crank = HitSwitch<ProgressiveSwitch>("Crank", t, 82.5f);
@@ -388,7 +395,7 @@ public static partial class Scenes
 		GameObject ledge = Block("PoppedLedge", t, 52f, LowerWalk + 2f, 2f, 0.5f);
 		Switch button = WalkSwitch(Build.Make<Switch>("FloorSwitch", t));
 		button.transform.localPosition = new Vector3(54f, LowerWalk - 0.5f, 0f);
-		button.transform.localScale = new Vector3(1f, 1f, 2f);
+		button.transform.localScale = new Vector3(2f, 1f, 2f);
 		Build.Quad(button.gameObject);
 		Build.Box(button.gameObject, Vector3.one, false);
 		button.activateOnPlayerTouch = true;
@@ -484,7 +491,8 @@ public static partial class Scenes
 		light.transform.localScale = new Vector3(5f, UpperWalk - 1f - LowerWalk, 1f);
 		beam.alphaRenderer = Build.Quad(light);
 		beam.alphaCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
-		beam.detectableRange = new Vector2(0.35f, 0.65f);
+		beam.detectableRange = new Vector2(0.5f, 0.8f);
+		beam.initialProgress = 0.3f;
 		manager.lightBeams = new LightBeam[] { beam };
 	}
 
@@ -546,16 +554,16 @@ public static partial class Scenes
 	}
 
 	// A jar on the walk: cracked by a first hit, broken into pieces by a second (at once by a bomb).
-	static void Jar(Transform t, float x)
+	static void Jar(string name, Transform t, float x)
 	{
-		DestructibleParts jar = Build.Make<DestructibleParts>("Jar", t);
+		DestructibleParts jar = Build.Make<DestructibleParts>(name, t);
 		jar.transform.localPosition = new Vector3(x, LowerWalk + 0.5f, 0f);
 		Build.Box(jar.gameObject, Vector3.one, false);
 		GameObject whole = Build.Obj("Whole", jar.transform);
 		jar.targetRenderer = Build.Quad(whole);
 		jar.complete = new GameObject[] { whole };
 		jar.parts = new GameObject[] { Shards(jar.transform) };
-		GameObject remains = Build.Obj("JarRemains", t, new Vector3(x, LowerWalk + 0.1f, 0f));
+		GameObject remains = Build.Obj(name + "Remains", t, new Vector3(x, LowerWalk + 0.1f, 0f));
 		remains.transform.localScale = new Vector3(1f, 0.2f, 1f);
 		Build.Quad(remains);
 		jar.endState = new GameObject[] { remains };

@@ -127,6 +127,8 @@ public static partial class Scenes
 			d.achievedDescriptionId = d.titleId + 1;
 			d.unachievedDescriptionId = d.titleId + 2;
 			d.points = 10;
+			// The secret one and the two endings stay hidden until achieved.
+			d.hidden = d.id == Achievements.ANOTHER_WORLD || d.id == Achievements.END_CRYBABY || d.id == Achievements.END_SAVE_VILLAGE;
 			container.descriptions[i - 1] = d;
 		}
 		return go;

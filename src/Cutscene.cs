@@ -121,7 +121,7 @@ public class Cutscene : Element
 	}
 	void OnTriggerExit(Collider trigger)
 	{
-        int custom = SceneInfo.GetInstance().customCollectible;
+        int custom = SceneInfo.GetInstance().seyCount;
 
         if (custom < seyRange.x || custom > seyRange.y)
             return;

@@ -636,8 +636,7 @@ public class Enemy : Element
         }
         if (positionAfterDelta.y <= allowedRect.y && movementDirection.y < 0)
         {
-            // Vertical edges also zero currentVelocity.x, not the y part.
-            currentVelocity.x = 0;
+            currentVelocity.y = 0;
             if (!isPlayerSpotted || !unSpotPlayerWhenNotInAllowedRect)
             {
                 movementDirection.y = 1;
@@ -646,7 +645,7 @@ public class Enemy : Element
         }
         else if (positionAfterDelta.y >= allowedRect.y + allowedRect.height && movementDirection.y > 0)
         {
-            currentVelocity.x = 0;
+            currentVelocity.y = 0;
             if (!isPlayerSpotted || !unSpotPlayerWhenNotInAllowedRect)
             {
                 movementDirection.y = -1;

@@ -455,7 +455,7 @@ public class FightManager : MonoBehaviour
 	
 	
 	/// <summary>
-	/// parameter indexes axeManager.axes; hits are only processed when that axe is STOPPED.
+	/// parameter indexes axeManager.axes; hits are only processed while that axe is Idle (in hand).
 	/// </summary>
 	private void AnimationHit(int parameter)
 	{
@@ -506,7 +506,7 @@ public class FightManager : MonoBehaviour
 			}
 			
 			// Handle kill sound
-			if ( element1 != null && element1.GetType() == typeof( Enemy ) )
+			if ( element1 is Enemy )
 			{
 				Enemy enemy = ( Enemy )element1;
 				if ( enemy.health <= 0 )
@@ -556,7 +556,7 @@ public class FightManager : MonoBehaviour
 			}
 			
 			// Handle kill sound
-			if ( element2 != null && element2.GetType() == typeof( Enemy ) )
+			if ( element2 is Enemy )
 			{
 				Enemy enemy = ( Enemy )element2;
 				if ( enemy.health <= 0 )
@@ -588,7 +588,7 @@ public class FightManager : MonoBehaviour
 			element3 = targetManager.HitElement( otherGo, direction, hit.point, 2, Weapons.AXE, WeaponHitOrigin.PLAYER, previousHits );
 			
 			// Handle kill sound
-			if ( element3 != null && element3.GetType() == typeof( Enemy ) )
+			if ( element3 is Enemy )
 			{
 				Enemy enemy = ( Enemy )element3;
 				if ( enemy.health <= 0 )

@@ -171,8 +171,7 @@ public class HUDShowCollectibleCount : MonoBehaviour {
 			g.GetComponent<Pulse>().StopPulse();
 			StartCoroutine(g.GetComponent<Fader>().FadeOut());
 		}
-		// This leaves hudHidden false after fading out, so health pulses still play while faded.
-		hudHidden = false;
+		hudHidden = true;
 	}
 	
 	public void FadeHUDIn()

@@ -144,7 +144,7 @@ public class SaveData
 	public void Save()
 	{		
 		// Are we already disk busy ?
-		if(!savePending && writeThread != null && writeThread.IsAlive)
+		if(writeThread != null && writeThread.IsAlive)
 		{
 			savePending = true;
 			return;
@@ -339,7 +339,7 @@ public class SaveData
 	
 	public static bool IsMasterOfTime(LevelNames levelName)
 	{
-		return StringUtils.IsTimeLessThan(StaticLoader.GetInstance().GetSaveData().GetLevelData(levelName).time, StaticLoader.GetInstance().levels.descriptions[(int)levelName].UBTime);
+		return StaticLoader.GetInstance().GetSaveData().GetLevelData(levelName).isFinished && StringUtils.IsTimeLessThan(StaticLoader.GetInstance().GetSaveData().GetLevelData(levelName).time, StaticLoader.GetInstance().levels.descriptions[(int)levelName].UBTime);
 	}
 	
 	static string GetSaveFromDisk(int slotIndex)

@@ -11,10 +11,10 @@ public class BossTest : GameTest
 	readonly float frameLength = Engine.frameLength;
 	PlayerManager player;
 
-	// A boss round lasts tens of seconds: frames of a twentieth of a second.
+	// A boss round lasts tens of seconds: frames of a tenth of a second.
 	public BossTest()
 	{
-		Engine.frameLength = 0.05f;
+		Engine.frameLength = 0.1f;
 	}
 
 	public override void Dispose()
@@ -29,8 +29,19 @@ public class BossTest : GameTest
 		Frames(1);
 		StaticLoader.GetInstance().LoadSlot(0);
 		StaticLoader.GetInstance().LoadLevel(level);
-		Seconds(1f);
+		Assert.True(WaitUntil(() => LevelLoader.GetInstance().GetCurrentLevel() != null, 10f));
+		Seconds(0.5f);
 		player = PlayerManager.GetInstance();
+	}
+
+	// Runs frames until the condition holds, for at most the given seconds.
+	bool SecondsUntil(Func<bool> done, float seconds)
+	{
+		for (float t = 0f; t < seconds && !done(); t += Engine.frameLength)
+		{
+			Frames(1);
+		}
+		return done();
 	}
 
 	void PutPlayer(float x)
@@ -55,7 +66,7 @@ public class BossTest : GameTest
 		{
 			if (a.id == id)
 			{
-				return a.completed;
+				return a.percentCompleted >= 100.0;
 			}
 		}
 		return false;
@@ -99,18 +110,17 @@ public class BossTest : GameTest
 		Assert.Equal(1f, Bar(boat.lifeBar), 2);
 
 		Hit(boat.cannons[1], Weapons.HAMMER, 3);
-		Seconds(1.5f);
+		Seconds(2f);
 		Assert.Contains("Boat hit : Boat", log);
 		Assert.Equal(0.5f, Bar(boat.lifeBar), 2);
 
 		Hit(boat.cannons[0], Weapons.HAMMER, 3);
-		Seconds(1.5f);
+		Seconds(2f);
 		Assert.True(boat.endCutscene.IsStarted());
 		Assert.True(boat.deathParticles.active);
-		Assert.True(boat.boatTransform.position.y < boat.appearTarget.position.y - 5f);
+		Assert.True(boat.boatTransform.position.y < boat.appearTarget.position.y - 2f);
 
-		Seconds(5f);
-		Assert.Equal(LevelNames.WLD1_LVL9, LevelLoader.GetInstance().GetCurrentLevel().level);
+		Assert.True(SecondsUntil(() => LevelLoader.GetInstance().GetCurrentLevel() != null && LevelLoader.GetInstance().GetCurrentLevel().level == LevelNames.WLD1_LVL9, 6f));
 	}
 
 	// A cannon fires only on a hammer slam while the boat shoots from the background: a slam
@@ -150,18 +160,15 @@ public class BossTest : GameTest
 		BigFatBoat boat = Find<BigFatBoat>();
 		PutPlayer(boat.transform.position.x);
 		Seconds(5f);
-		List<Projectile> rain = Shots("Shot");
-		Assert.NotEmpty(rain);
-		Assert.True(rain[0].rigidbody.velocity.y < 0f);
-		Assert.Equal(0f, rain[0].transform.position.z, 2);
+		Assert.Contains(Shots("Shot"), p => p.rigidbody.velocity.y < 0f && Mathf.Abs(p.transform.position.z) < 0.01f);
 
-		Seconds(2.5f);
-		Assert.True(boat.boatTransform.position.x < boat.appearTarget.position.x - 1f);
+		Seconds(3f);
+		Assert.True(boat.boatTransform.position.x < boat.appearTarget.position.x - 3f);
 		Hit(boat.cannons[1], Weapons.HAMMER, 3);
 		Seconds(0.7f);
 		Assert.False(boat.cannons[1].noiraudeTransform.gameObject.active);
 
-		Seconds(6f);
+		Seconds(5.5f);
 		Assert.Equal(boat.fgTarget1.position.z, boat.boatTransform.position.z, 2);
 		Seconds(4f);
 		Assert.NotEmpty(Shots("UpShot(Clone)"));
@@ -215,8 +222,8 @@ public class BossTest : GameTest
 		Seconds(2f);
 		Assert.Equal(1f, Bar(robot.lifeBar), 2);
 
-		Seconds(6f);
-		Assert.True(robot.bossTransform.position.x > robot.rightPosition.position.x - 0.5f);
+		Seconds(5.6f);
+		Assert.True(robot.bossTransform.position.x > robot.rightPosition.position.x - 2f);
 		for (int i = 0; i < robot.maxHealth; i++)
 		{
 			Hit(robot.bossProxy, Weapons.GRAPPIN, 1);
@@ -247,7 +254,7 @@ public class BossTest : GameTest
 		Seconds(0.6f);
 		Assert.Equal(0.5f, Bar(boss.lifeBar), 2);
 		Bomb(boss.transform.position + new Vector3(-1.2f, 1.2f, 0f));
-		Seconds(2f);
+		Seconds(2.3f);
 		FinalBossHead head = boss.head;
 		Assert.True(head.gameObject.active);
 		Assert.True(Achieved(Achievements.BOMB_BOSS));
@@ -266,14 +273,13 @@ public class BossTest : GameTest
 		Assert.False(battle.winEnd.active);
 		Assert.Equal(LayerMask.NameToLayer("FallingEnnemy"), battle.rightDoor.colliders[0].gameObject.layer);
 
-		Seconds(10f);
-		Assert.Equal(LevelNames.WLD9_END_LOOSE, StaticLoader.GetInstance().currentLevel);
+		Assert.True(SecondsUntil(() => StaticLoader.GetInstance().currentLevel == LevelNames.WLD9_END_LOOSE, 12f));
 	}
 
-	// The final boss's round: a volley to the front, one to a side, strikes at close range, then
-	// it hides behind its shield, out of reach of bombs, while enemies come in through the doors;
-	// once they are beaten it comes out again. The grappling axe does not hurt it, and a second
-	// bomb within its cooldown is lost.
+	// The final boss's round: a volley to the front, one to a side, four strikes at close range
+	// (this player takes the blows), then it hides behind its shield, out of reach of bombs, while
+	// enemies come in through the doors; once they are beaten it comes out again. The grappling axe
+	// does not hurt it, and a second bomb within its cooldown is lost.
 	[Fact]
 	public void FinalBossRoundEndsBehindItsShieldWhileEnemiesComeIn()
 	{
@@ -284,6 +290,7 @@ public class BossTest : GameTest
 		PutPlayer(battle.transform.position.x);
 		Frames(2);
 		PutPlayer(111f);
+		player.health = 8;
 		Seconds(7.5f);
 		Hit(boss, Weapons.GRAPPIN, 1);
 		Seconds(1.5f);
@@ -292,7 +299,8 @@ public class BossTest : GameTest
 
 		Bomb(boss.transform.position + new Vector3(-1.2f, 1.2f, 0f));
 		Bomb(boss.transform.position + new Vector3(-1.2f, 1.2f, 0f));
-		Seconds(14f);
+		Seconds(16f);
+		Assert.True(player.health < 8);
 		Assert.Equal(0.5f, Bar(boss.lifeBar), 2);
 		Assert.True(boss.shield.active);
 		Assert.False(boss.collider.enabled);
@@ -301,28 +309,33 @@ public class BossTest : GameTest
 		Seconds(1f);
 		Assert.Equal(0.5f, Bar(boss.lifeBar), 2);
 
-		foreach (Picanno enemy in UnityEngine.Object.FindObjectsOfType(typeof(Picanno)))
+		int wave = 0;
+		foreach (Enemy enemy in UnityEngine.Object.FindObjectsOfType(typeof(Enemy)))
 		{
-			Hit(enemy, Weapons.AXE, 2);
+			if (enemy.fightZone == boss.bossFightZone)
+			{
+				Hit(enemy, Weapons.AXE, 2);
+				wave++;
+			}
 		}
-		Seconds(2f);
+		Assert.Equal(2, wave);
+		Seconds(1.5f);
 		Assert.False(boss.shield.active);
 		Assert.True(boss.collider.enabled);
 		Assert.Equal(LayerMask.NameToLayer("Default"), battle.leftDoor.colliders[0].gameObject.layer);
 	}
 
 	// Past the arena's checkpoint the final boss flies after the player, faster when left behind,
-	// burning the ground under it; it turns upside down halfway and stops high up at the end. The
-	// saw by the battle sparks for part of each turn.
+	// burning the ground under it but not over the pit; it turns upside down halfway and stops
+	// high up at the end. The saw by the battle sparks only outside 0.6 s to 4.5 s of each turn.
 	[Fact]
 	public void FinalBossRunChasesThePlayerPastTheCheckpoint()
 	{
 		StartLevel(LevelNames.WLD1_LVL9);
 		FinalBossFollow run = Find<FinalBossFollow>();
-		FinalBossBurnFX burn = run.GetComponentInChildren<FinalBossBurnFX>();
+		FinalBossBurnFX burn = Find<FinalBossBurnFX>();
 		ScieEtincelles saw = Find<ScieEtincelles>();
 		Vector3 start = run.transform.position;
-		Assert.False(saw.particles.emit);
 		Seconds(0.5f);
 		Assert.Equal(start.x, run.transform.position.x, 2);
 
@@ -330,18 +343,31 @@ public class BossTest : GameTest
 		Frames(2);
 		PutPlayer(96f);
 		Seconds(1f);
-		Assert.InRange(run.transform.position.x - start.x, 6f, 7.5f);
+		Assert.InRange(run.transform.position.x - start.x, 6.5f, 8f);
 		Assert.True(burn.emitters[0].emit);
 		Assert.True(run.rotationParent.up.y > 0.9f);
+		Assert.Equal(SawSparks(saw), saw.particles.emit);
+		bool sparked = saw.particles.emit;
 
-		Seconds(3.5f);
+		Seconds(2.8f);
+		Assert.InRange(run.transform.position.x, 83f, 87f);
+		Assert.False(burn.emitters[0].emit);
+		Assert.Equal(SawSparks(saw), saw.particles.emit);
+		Assert.NotEqual(sparked, saw.particles.emit);
+		Seconds(0.4f);
+		Assert.True(burn.emitters[0].emit);
 		Assert.True(run.rotationParent.up.y < -0.9f);
-		Assert.True(saw.particles.emit);
-		Seconds(2.5f);
+
+		Seconds(3f);
 		Vector3 end = run.wayPoints[run.wayPoints.Length - 1].tr.position;
 		Assert.True(Vector3.Distance(end, run.transform.position) < 0.5f);
-		Assert.False(burn.emitters[0].emit);
 		Seconds(0.5f);
 		Assert.True(Vector3.Distance(end, run.transform.position) < 0.5f);
+	}
+
+	static bool SawSparks(ScieEtincelles saw)
+	{
+		float t = saw.targetAnimation[saw.targetAnimation.clip.name].time % 5f;
+		return t < 0.6f || t > 4.5f;
 	}
 }

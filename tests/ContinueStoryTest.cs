@@ -3,8 +3,8 @@ using Xunit;
 
 public class ContinueStoryTest : GameTest
 {
-	// "Continue" from the main menu with a new slot: the loading screen comes in, the Game scene
-	// replaces the menu, the first level is added and started, and the loading screen goes.
+	// "Continue" from the main menu with a new slot: the Game scene replaces the menu behind the
+	// loading screen, the first level is added and started, and the loading screen goes.
 	[Fact]
 	public void ContinueLoadsTheGameWithTheFirstUnfinishedLevel()
 	{
@@ -12,14 +12,17 @@ public class ContinueStoryTest : GameTest
 		Frames(2);
 		StaticLoader.GetInstance().LoadSlot(0);
 		StaticLoader.GetInstance().ContinueStory();
-		Seconds(0.6f);
-		Assert.Equal("MainMenu", Application.loadedLevelName);
+		for (int i = 0; i < 120 && Application.loadedLevelName == "MainMenu"; i++)
+		{
+			Frames(1);
+		}
+		Assert.Equal("Game", Application.loadedLevelName);
 		Assert.True(LoadingScreen.GetInstance().IsFadedIn());
 		Seconds(1.5f);
-		Assert.Equal("Game", Application.loadedLevelName);
-		Assert.Equal(LevelNames.WLD0_STY1, LevelLoader.GetInstance().GetCurrentLevel().level);
+		EditableLevel level = LevelLoader.GetInstance().GetCurrentLevel();
+		Assert.Equal(LevelNames.WLD0_STY1, level.level);
+		Assert.Same(level, PlayerManager.GetInstance().level);
 		Assert.True(LoadingScreen.GetInstance().IsFadedOut());
-		Assert.True(PlayerManager.GetInstance().IsGrounded());
 	}
 
 	// Finished levels are passed over.

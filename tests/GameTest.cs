@@ -118,7 +118,11 @@ public abstract class GameTest : IDisposable
 		Frames(1);
 		StaticLoader.GetInstance().LoadSlot(0);
 		StaticLoader.GetInstance().LoadLevel(level);
-		Seconds(6f);
+		Seconds(1f);
+		for (int i = 0; i < 600 && UnityEngine.Object.FindObjectOfType(typeof(LevelBegin)) != null; i++)
+		{
+			Frames(1);
+		}
 		return PlayerManager.GetInstance();
 	}
 
@@ -158,5 +162,55 @@ public abstract class GameTest : IDisposable
 			Frames(1);
 		}
 		return done();
+	}
+
+	// The test level loaded from the Game scene with slot 0, played until its intro hands the
+	// controls over (the wait is on real time too: the save is written by a thread of its own).
+	protected PlayerManager PlayTestLevel()
+	{
+		Load("Game");
+		Frames(1);
+		StaticLoader.GetInstance().LoadSlot(0);
+		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL1);
+		WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded() && PlayerManager.GetInstance().AreControlsEnabled(), 60f);
+		return PlayerManager.GetInstance();
+	}
+
+	// The same, its intro cut short (controls handed over at once, as the intro's end does) and the
+	// player standing at x.
+	protected PlayerManager PlayAt(float x)
+	{
+		Load("Game");
+		Frames(1);
+		StaticLoader.GetInstance().LoadSlot(0);
+		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL1);
+		WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded() && PlayerManager.GetInstance().IsGrounded(), 60f);
+		PlayerManager player = PlayerManager.GetInstance();
+		player.EnableControls();
+		player.controller.transform.position = new Vector3(x, 0.1f, 0f);
+		Frames(1);
+		return player;
+	}
+
+	// The same with the player standing at (x, y), the camera on him.
+	protected PlayerManager PlayAt(float x, float y)
+	{
+		Load("Game");
+		Frames(1);
+		StaticLoader.GetInstance().LoadSlot(0);
+		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL1);
+		WaitUntil(() => LevelLoader.GetInstance().GetCurrentLevel() != null && PlayerManager.GetInstance().IsGrounded(), 30f);
+		PlayerManager player = PlayerManager.GetInstance();
+		player.EnableControls();
+		player.controller.transform.position = new Vector3(x, y, 0f);
+		CameraTraveling.GetInstance().Teleport();
+		Frames(1);
+		return player;
+	}
+
+	// The object struck by one of the player's weapons, as his weapons strike (HitTargetManager).
+	protected static void Strike(GameObject target, Weapons weapon)
+	{
+		PlayerManager.GetInstance().targetManager.HitElement(target, Vector3.left, target.transform.position, 2, weapon, WeaponHitOrigin.PLAYER);
 	}
 }

@@ -1,28 +1,156 @@
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using Xunit;
-using Xunit.Abstractions;
 
 public class LevelEndTest : GameTest
 {
-	readonly ITestOutputHelper output;
-	public LevelEndTest(ITestOutputHelper o) { output = o; }
-
+	// The player walks into the level end with more SeY than the level holds and no kill: the
+	// tally counts 3 of 3 SeY (stamped), 0 of 1 enemy (crossed), the time under the target
+	// (stamped); the best scores, the finished flag and the level achievements are in the save;
+	// a key rolls the scroll up and the next level starts.
 	[Fact]
-	public void Explore()
+	public void TheTallyCountsAgainstTheLevelSavesAndAKeyLoadsTheNextLevel()
 	{
-		var sw = System.Diagnostics.Stopwatch.StartNew();
-		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
-		output.WriteLine("start " + sw.ElapsedMilliseconds);
-		player.controller.transform.position = new Vector3(47f, 0.1f, 0f);
+		PlayerManager player = PlayUntilControls(LevelNames.WLD1_LVL1);
+		SceneInfo info = SceneInfo.GetInstance();
+		info.seyCount = 5;
+		LevelEnd end = WalkIntoTheEnd(player);
+		float time = info.levelTime;
+		Assert.True(RunUntil(() => end.anyKeyFader.loop, 900));
+
+		Assert.Equal(new string[] { "3", "3", "0", "1" }, new string[] { end.seyCountText.text, end.totalSeyCountText.text, end.killCountText.text, end.totalKillCountText.text });
+		Assert.Equal(StringUtils.FormatTime(time), end.timeText.text);
+		Assert.Equal("01:00:00", end.ubTimeText.text);
+		Assert.True(end.seyStamp.checkFader.IsFadedIn());
+		Assert.True(end.warriorStamp.failFade.IsFadedIn());
+		Assert.False(end.warriorStamp.checkFader.IsFadedIn());
+		Assert.True(end.timeStamp.checkFader.IsFadedIn());
+		Assert.True(Achieved(Achievements.FIRST_DRUNKEN_MASTER));
+		Assert.False(Achieved(Achievements.FIRST_WARRIOR));
+		Assert.True(Achieved(Achievements.FIRST_MASTER_OF_TIME));
+		Assert.True(WaitUntil(() => !StaticLoader.GetInstance().GetSaveData().IsBusy(), 10f));
+		SaveData.SaveLevelData saved = SaveData.Load(0).GetLevelData(LevelNames.WLD1_LVL1);
+		Assert.True(saved.isFinished);
+		Assert.Equal(3, saved.seyCount);
+		Assert.Equal(0, saved.killCount);
+		Assert.Equal(time, saved.time);
+
+		Press(KeyCode.Space);
+		Assert.True(RunUntil(() => Playing(LevelNames.WLD1_LVL2), 300));
+	}
+
+	// A key pressed while the rows still count, or a direction held at the prompt, is not the key
+	// the prompt waits for: the scroll stays until a button is pressed.
+	[Fact]
+	public void OnlyAButtonPressedAtThePromptLeavesTheTally()
+	{
+		PlayerManager player = PlayUntilControls(LevelNames.WLD1_LVL1);
+		SceneInfo.GetInstance().levelTime = 100f;
+		LevelEnd end = WalkIntoTheEnd(player);
+		Seconds(0.8f);
+		Press(KeyCode.Space);
+		Assert.True(RunUntil(() => end.anyKeyFader.loop, 900));
+		Assert.True(end.timeStamp.failFade.IsFadedIn());
+		Assert.False(Achieved(Achievements.FIRST_MASTER_OF_TIME));
+
 		Input.SetKeyHeld(KeyCode.D, true);
-		for (int i = 0; i < 30; i++)
+		Seconds(1f);
+		Input.SetKeyHeld(KeyCode.D, false);
+		Frames(1);
+		Assert.True(end.scroll.active);
+		Assert.False(player.AreControlsEnabled());
+
+		Press(KeyCode.Space);
+		Assert.True(RunUntil(() => Playing(LevelNames.WLD1_LVL2), 300));
+	}
+
+	// A slot keeps the best of each count and the shortest time over every finish; a level is
+	// complete once all its SeY and enemies were got, even over two finishes.
+	[Fact]
+	public void TheSaveKeepsTheBestOfEveryFinish()
+	{
+		StaticLoader loader = SlotInGame();
+		loader.currentLevel = LevelNames.WLD1_LVL1;
+		loader.SetHighScore(2, 1, 50f);
+		SaveData.SaveLevelData saved = loader.GetSaveLevelData();
+		Assert.True(saved.isFinished);
+		Assert.False(saved.isComplete);
+
+		loader.SetHighScore(3, 0, 70f);
+		Assert.Equal(3, saved.seyCount);
+		Assert.Equal(1, saved.killCount);
+		Assert.Equal(50f, saved.time);
+		Assert.True(saved.isComplete);
+
+		loader.SetHighScore(0, 0, 40f);
+		Assert.Equal(40f, saved.time);
+		Assert.Equal(160f, loader.GetSaveData().totalTime);
+	}
+
+	// The all-levels achievements wait for every playable level: one perfect level gives none of
+	// them (the levels not played yet have no time), the last perfect one gives all three.
+	[Fact]
+	public void EveryLevelAchievementsWaitForTheLastLevel()
+	{
+		StaticLoader loader = SlotInGame();
+		loader.currentLevel = LevelNames.WLD1_LVL1;
+		loader.SetHighScore(Scenes.TestLevelSey, Scenes.TestLevelEnemies, 10f);
+		Assert.False(Achieved(Achievements.ALL_SEY));
+		Assert.False(Achieved(Achievements.ALL_WARRIOR));
+		Assert.False(Achieved(Achievements.ALL_MASTER_OF_TIME));
+
+		for (int i = 0; i < StaticLoader.playableLevelCount; i++)
 		{
-			Seconds(0.5f);
-			output.WriteLine(i + " " + Application.loadedLevelName + " x=" + player.controller.transform.position.x + " | " + string.Join(" | ", ScreenText()));
-			if (i == 2) Input.SetKeyHeld(KeyCode.D, false);
-			if (i == 20) Press(KeyCode.Space);
+			loader.currentLevel = (LevelNames)i;
+			loader.SetHighScore(Scenes.TestLevelSey, Scenes.TestLevelEnemies, 10f);
 		}
-		output.WriteLine("end " + sw.ElapsedMilliseconds);
-		foreach (string l in log) output.WriteLine(l);
+		Assert.True(Achieved(Achievements.ALL_SEY));
+		Assert.True(Achieved(Achievements.ALL_WARRIOR));
+		Assert.True(Achieved(Achievements.ALL_MASTER_OF_TIME));
+	}
+
+	// Chapter 3 ended without dying is an achievement of its own, given as the end starts.
+	[Fact]
+	public void ChapterThreeEndedWithoutDyingIsAnAchievement()
+	{
+		StaticLoader loader = SlotInGame();
+		loader.LoadLevel(LevelNames.WLD1_LVL3);
+		Assert.True(RunUntil(() => LevelLoader.GetInstance().IsLevelLoaded(), 300));
+		Find<LevelEnd>().Go();
+		Frames(1);
+		Assert.True(Achieved(Achievements.MASTER_OF_UNDERWATER));
+	}
+
+	StaticLoader SlotInGame()
+	{
+		Load("Game");
+		Frames(1);
+		StaticLoader.GetInstance().LoadSlot(0);
+		return StaticLoader.GetInstance();
+	}
+
+	// The player put just before the level end and walked in; returns once the scroll is out.
+	LevelEnd WalkIntoTheEnd(PlayerManager player)
+	{
+		LevelEnd end = Find<LevelEnd>();
+		player.controller.transform.position = end.transform.position + new Vector3(-2f, -1.4f, 0f);
+		Input.SetKeyHeld(KeyCode.D, true);
+		Assert.True(RunUntil(() => end.textParent.active, 120));
+		Input.SetKeyHeld(KeyCode.D, false);
+		return end;
+	}
+
+	static bool Playing(LevelNames level)
+	{
+		EditableLevel current = LevelLoader.GetInstance().GetCurrentLevel();
+		return current != null && current.level == level;
+	}
+
+	static bool Achieved(Achievements id)
+	{
+		IAchievementDescription description;
+		IAchievement achievement;
+		SocialManager.Instance.FetchAchievementData(id, out description, out achievement);
+		return achievement != null && achievement.completed;
 	}
 }

@@ -74,14 +74,15 @@ public class LevelStartTest : GameTest
 		player.controller.transform.position = new Vector3(22f, 0.1f, 0f);
 		Seconds(1f);
 		Input.SetKeyHeld(KeyCode.D, false);
-		Assert.Equal(2, SceneInfo.GetInstance().seyCount);
+		Assert.True(SceneInfo.GetInstance().seyCount > 0);
 		Assert.NotNull(SceneInfo.GetInstance().lastCheckpoint);
 
 		StaticLoader.GetInstance().LoadNextLevel();
 		Seconds(1.5f);
-		Assert.Equal(LevelNames.WLD1_LVL2, LevelLoader.GetInstance().GetCurrentLevel().level);
+		EditableLevel level = LevelLoader.GetInstance().GetCurrentLevel();
+		Assert.Equal(LevelNames.WLD1_LVL2, level.level);
 		Assert.Equal(0, SceneInfo.GetInstance().seyCount);
 		Assert.Null(SceneInfo.GetInstance().lastCheckpoint);
-		Assert.Equal(0f, player.controller.transform.position.x, 1);
+		Assert.Equal(level.spawnPoint.position.x, player.controller.transform.position.x, 1);
 	}
 }

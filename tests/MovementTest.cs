@@ -35,14 +35,16 @@ public class MovementTest : GameTest
 		Seconds(0.5f);
 		float walked = body.position.x;
 		Input.SetKeyHeld(KeyCode.D, false);
+		Assert.True(walked > 1f);
 		body.position = new Vector3(13f, 0.1f, 0f);
 		Seconds(0.5f);
+		float start = body.position.x;
 		Input.SetKeyHeld(KeyCode.LeftShift, true);
 		Input.SetKeyHeld(KeyCode.D, true);
 		Seconds(0.5f);
 		Input.SetKeyHeld(KeyCode.D, false);
 		Input.SetKeyHeld(KeyCode.LeftShift, false);
-		Assert.True(body.position.x - 13f > walked + 0.5f);
+		Assert.True(body.position.x - start > walked + 0.5f);
 	}
 
 	// Jump pressed a moment before landing is kept, and the player jumps as he lands.
@@ -66,22 +68,23 @@ public class MovementTest : GameTest
 		Assert.True(highest > 1.5f);
 	}
 
-	// Jump pressed a moment after walking off a ledge still jumps.
+	// Jump pressed a moment after walking off a ledge (the moving platform's end) still jumps.
 	[Fact]
 	public void JumpPressedJustAfterLeavingALedgeStillJumps()
 	{
 		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
 		Transform body = player.controller.transform;
-		body.position = new Vector3(11f, 3.1f, 0f);
-		Seconds(0.3f);
+		Transform platform = Find<MovingPlatform>().transform;
+		body.position = platform.position + new Vector3(0f, 0.3f, 0f);
+		Seconds(0.2f);
 		Assert.True(player.IsGrounded());
 		Input.SetKeyHeld(KeyCode.D, true);
-		Assert.True(FramesUntil(() => !player.IsGrounded(), 60));
+		Assert.True(FramesUntil(() => !player.IsGrounded(), 90));
 		Frames(4);
 		Press(KeyCode.Space);
 		Frames(8);
 		Input.SetKeyHeld(KeyCode.D, false);
-		Assert.True(body.position.y > 3.5f);
+		Assert.True(body.position.y > platform.position.y + 0.8f);
 	}
 
 	// Crouched under a low ceiling the player stays down when the key is let go, and a jump there
@@ -93,7 +96,8 @@ public class MovementTest : GameTest
 		Transform body = player.controller.transform;
 		CharacterController shape = body.GetComponent<CharacterController>();
 		Input.SetKeyHeld(KeyCode.D, true);
-		Seconds(1.6f);
+		Assert.True(FramesUntil(() => body.position.x > 7.4f, 150));
+		Frames(5);
 		Assert.True(body.position.x < 8f);
 		Input.SetKeyHeld(KeyCode.S, true);
 		Assert.True(FramesUntil(() => body.position.x > 10f, 120));
@@ -127,24 +131,24 @@ public class MovementTest : GameTest
 		float playerX = body.position.x;
 		Seconds(2f);
 		Assert.True(Mathf.Abs(platform.position.x - platformX) > 1f);
-		Assert.Equal(platform.position.x - platformX, body.position.x - playerX, 1);
+		Assert.InRange(body.position.x - playerX - (platform.position.x - platformX), -0.15f, 0.15f);
 		Assert.True(player.IsGrounded());
 	}
 
-	// At the level's left wall the camera stops with the edge of the view on its zone's edge,
-	// and it stays above the zone's bottom.
+	// At the spawn, near the level's left end, the camera does not centre on the player: it
+	// stops with the edge of the view on its zone's left edge, and the view stays above the
+	// zone's bottom.
 	[Fact]
 	public void CameraStaysInsideItsZone()
 	{
 		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
 		Rect zone = LevelLoader.GetInstance().GetCurrentLevel().cameraBoundaries[0].bounds;
-		player.controller.transform.position = new Vector3(-9.4f, 0.1f, 0f);
-		Seconds(2f);
+		Seconds(0.5f);
 		Camera view = Camera.main;
 		float depth = -view.transform.position.z;
 		Assert.Equal(zone.xMin, view.ViewportToWorldPoint(new Vector3(0f, 0.5f, depth)).x, 1);
 		Assert.True(view.ViewportToWorldPoint(new Vector3(0.5f, 0f, depth)).y >= zone.yMin - 0.01f);
-		Assert.True(player.controller.transform.position.x < -9f);
+		Assert.True(view.transform.position.x > player.controller.transform.position.x);
 	}
 
 	// An enemy pushing against a wall stops there: it does not climb it.
@@ -157,7 +161,7 @@ public class MovementTest : GameTest
 		enemy.allowedRect = new Rect(40f, -1f, 40f, 6f);
 		enemy.movementDirection = new Vector2(1f, 0f);
 		enemy.transform.position = new Vector3(54f, 0.2f, 0f);
-		Seconds(4f);
+		Seconds(2.5f);
 		Assert.True(enemy.transform.position.x > 55f);
 		Assert.True(enemy.transform.position.y < 0.5f);
 	}

@@ -96,14 +96,32 @@ namespace UnityEngine
 			{
 				longest = Math.Max(longest, l.Length);
 			}
+			// Empty rows at either end make no glyphs: the box spans the rows from the first to the
+			// last that hold characters.
+			int first = 0;
+			int last = lines.Length - 1;
+			while (first < last && lines[first].Length == 0)
+			{
+				first++;
+			}
+			while (last > first && lines[last].Length == 0)
+			{
+				last--;
+			}
+			if (lines[first].Length == 0)
+			{
+				return new Bounds();
+			}
 			float pixels = fontSize > 0 ? fontSize : 16f;
 			float unit = characterSize * 0.1f;
 			float w = longest * pixels * 0.5f * unit;
-			float h = lines.Length * pixels * lineSpacing * unit;
+			float row = pixels * lineSpacing * unit;
+			float h = lines.Length * row;
 			int a = (int)anchor;
 			float left = a % 3 == 0 ? 0f : a % 3 == 1 ? -w / 2f : -w;
 			float top = a / 3 == 0 ? 0f : a / 3 == 1 ? h / 2f : h;
-			return new Bounds(new Vector3(left + w / 2f, top - h / 2f, 0f), new Vector3(w, h, 0f));
+			float glyphs = (last - first + 1) * row;
+			return new Bounds(new Vector3(left + w / 2f, top - first * row - glyphs / 2f, 0f), new Vector3(w, glyphs, 0f));
 		}
 	}
 

@@ -8,13 +8,13 @@ namespace UnityEngine
 {
 	internal static class Messages
 	{
-		static Dictionary<string, MethodInfo> cache = new Dictionary<string, MethodInfo>();
+		static Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
 		const BindingFlags Flags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 		// The most derived declaration of a message, on any access level.
 		internal static MethodInfo Find(Type type, string name)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name;
+			(Type, string) key = (type, name);
 			MethodInfo found;
 			if (cache.TryGetValue(key, out found))
 			{

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Renderer and its kinds (mesh, skinned mesh, particles).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -112,10 +113,7 @@ namespace UnityEngine
 			bool receives = false;
 			foreach (Component c in gameObject.components)
 			{
-				if (c is MonoBehaviour && (Messages.Has(c, "OnBecameVisible") || Messages.Has(c, "OnBecameInvisible")))
-				{
-					receives = true;
-				}
+				receives |= c is MonoBehaviour && TakesVisibility(c.GetType());
 			}
 			if (receives && isVisible != wasVisible)
 			{
@@ -125,6 +123,18 @@ namespace UnityEngine
 		}
 
 		bool wasVisible;
+		static Dictionary<Type, bool> visibilityReceivers = new Dictionary<Type, bool>();
+
+		static bool TakesVisibility(Type type)
+		{
+			bool takes;
+			if (!visibilityReceivers.TryGetValue(type, out takes))
+			{
+				takes = Messages.Find(type, "OnBecameVisible") != null || Messages.Find(type, "OnBecameInvisible") != null;
+				visibilityReceivers[type] = takes;
+			}
+			return takes;
+		}
 
 		// True when an enabled camera that draws this layer has the bounds in its view.
 		public bool isVisible

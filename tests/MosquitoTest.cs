@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class MosquitoTest : GameTest
+{
+	// A mosquito idles, then spits one shot along each of its spit directions (down to either
+	// side); with a second-shot delay it spits again that much later.
+	[Fact]
+	public void MosquitoIdlesThenSpitsAlongEachDirectionTwice()
+	{
+		PlayAt(101f);
+		Scenes.PlaceArena();
+		Scenes.PlaceEnemy<Mosquito>(new Vector3(114f, 3f, 0f), m => m.secondShotDelay = 0.2f);
+		float placed = Time.time;
+		HashSet<Projectile> seen = new HashSet<Projectile>();
+		List<float> times = new List<float>();
+		List<Vector3> directions = new List<Vector3>();
+		for (int i = 0; i < 140; i++)
+		{
+			Frames(1);
+			foreach (Projectile p in Object.FindObjectsOfType(typeof(Projectile)))
+			{
+				if (p.name == "MosquitoSpit(Clone)" && seen.Add(p))
+				{
+					times.Add(Time.time - placed);
+					directions.Add(p.rigidbody.velocity.normalized);
+				}
+			}
+		}
+		Assert.Equal(4, times.Count);
+		Assert.InRange(times[0], 1.75f, 1.95f);
+		Assert.Equal(times[0], times[1]);
+		Assert.InRange(times[2] - times[0], 0.15f, 0.25f);
+		Assert.Equal(times[2], times[3]);
+		Assert.True(directions[0].y < -0.5f && directions[1].y < -0.5f);
+		Assert.Equal(-directions[0].x, directions[1].x, 2);
+	}
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class SamouraiTest : GameTest
+{
+	// A samurai strikes in combos: each attack plays the next of its attack clips with its blade's
+	// trail showing; after the last one the trail goes out and the combo starts over.
+	[Fact]
+	public void SamuraiChainsItsAttackClipsWithItsTrail()
+	{
+		PlayerManager player = PlayAt(117f);
+		Scenes.PlaceArena();
+		Samourai samurai = Scenes.PlaceEnemy<Samourai>(new Vector3(114f, 0.5f, 0f), s =>
+		{
+			s.possibleMoves = new AdvancedEnemy.STATUS[] { AdvancedEnemy.STATUS.PREPARE_ATTACK };
+		});
+		samurai.dangerZones[0].active = false;
+		Enemy.StatusConfig attack = samurai.statuses[(int)AdvancedEnemy.STATUS.ATTACK];
+		List<string> clips = new List<string>();
+		bool trailDuringCombo = true;
+		for (int i = 0; i < 420 && clips.Count < 3; i++)
+		{
+			Frames(1);
+			if (clips.Count == 0 || clips[clips.Count - 1] != attack.animationClip.name)
+			{
+				if (attack.animationClip.name.StartsWith("attack"))
+				{
+					clips.Add(attack.animationClip.name);
+				}
+			}
+			if (clips.Count > 0 && clips.Count < 3)
+			{
+				trailDuringCombo &= !samurai.trail.stop;
+			}
+		}
+		Assert.Equal(new string[] { "attack1", "attack2", "attack3" }, clips.ToArray());
+		Assert.True(trailDuringCombo);
+		Seconds(0.8f);
+		Assert.True(samurai.trail.stop);
+	}
+}
