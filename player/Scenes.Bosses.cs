@@ -1,14 +1,15 @@
-// The start: the bosses. The boat boss holds the end of WLD1_LVL8; the last playable level,
-// WLD1_LVL9, holds the final boss's run and the end battle (the mechanical boss, then the final
-// boss and its head), whose end leads to the endings. Each boss stands in an arena of its own on
-// the right of the test level, past its right wall; the player comes in at BossArenaEntry.
+// The start: the bosses. The boat boss holds WLD1_LVL8; the last playable level, WLD1_LVL9, holds
+// the final boss's run and the end battle (the mechanical boss, then the final boss and its head),
+// whose end leads to the endings. Each stands in an arena of its own on the right of the test
+// level, past its right wall, where these two levels start; the boss's end hands over to the test
+// level's LevelEnd (found by the end cutscene's END_LEVEL event).
 using System;
 using UnityEngine;
 
 public static partial class Scenes
 {
-	// Where the player comes into a boss arena.
-	public static readonly Vector3 BossArenaEntry = new Vector3(62f, 0f, 0f);
+	// Where the player starts in a boss level: the arena's entry.
+	static readonly Vector3 BossArenaEntry = new Vector3(62f, 1f, 0f);
 
 	// Boss sound names (the scripts play them by name; the head also plays its second one by index).
 	static readonly string[] MechanicalBossSounds = { "fightzone" };
@@ -30,10 +31,11 @@ public static partial class Scenes
 	}
 
 	// The arena floor (with a pit of the given width at x = 83, if any) and walls, its camera zone,
-	// and a checkpoint at its entry.
+	// the level's spawn point at its entry and a checkpoint past it.
 	static CheckPoint BossArena(EditableLevel root, string name, float pit)
 	{
 		Transform t = Build.Obj(name, root.transform).transform;
+		root.spawnPoint = Build.Obj("ArenaSpawn", t, BossArenaEntry).transform;
 		Block("ArenaFloor", t, 57f, -1f, 26f, 1f);
 		Block("ArenaFloor2", t, 83f + pit, -1f, 87f - pit, 1f);
 		Block("ArenaRightWall", t, 150f, 0f, 1f, 14f);
@@ -292,9 +294,9 @@ public static partial class Scenes
 
 	// ---- the final boss's run (WLD1_LVL9) ----
 
-	// Past the arena's checkpoint the final boss flies after the player along its waypoints, turning
-	// upside down over the middle one, burning the ground under it; it hurts on touch and stops
-	// high up before the end battle.
+	// Past the arena's checkpoint the final boss flies after the player along its waypoints, upside
+	// down from the middle one to the next, burning the ground under it (the player jumps the pit);
+	// it hurts on touch and stops high up before the end battle.
 	static FinalBossFollow BuildFinalBossRun(Transform t, CheckPoint checkpoint)
 	{
 		GameObject go = Build.Obj("FinalBossRun", t, new Vector3(59.5f, 1f, 0f));

@@ -1,8 +1,9 @@
-// The start: the end of a level and what the pause menu leads to. The level end of the shared test
-// level gets its tally: a scroll unrolls over the end of the level and counts the SeY, the kills and
-// the time against the level's totals and target time, with a stamp per row; a key rolls it up and
-// the player walks on to the next level. The boss levels keep the plain walk-off: their end cutscene
-// hands over to it. The pause menu gets the options screens and the achievements screen the main
+// The start: the end of a level, the lines of the credits, and what the pause menu leads to. The
+// level end of the shared test level gets its tally: a scroll unrolls over the end of the level and
+// counts the SeY, the kills and the time against the level's totals and target time, with a stamp
+// per row; a key rolls it up and the player walks on to the next level. The boss levels keep the
+// plain walk-off: their end cutscene hands over to it. The credits of the endings get their lines
+// under their title. The pause menu gets the options screens and the achievements screen the main
 // menu has.
 using UnityEngine;
 
@@ -22,12 +23,17 @@ public static partial class Scenes
 	const int IdTargetBeaten = 3703;
 	const int IdTargetTime = 3603;
 	const int IdTallyPressAnyKey = 3008;
+	const int IdFirstCreditLine = 3910;
 
 	// How long the tally's pieces take to fade in and the stamps to shrink to their size.
 	const float TallyFadeTime = 0.2f;
 
 	static partial void AddLevelEnd(LevelNames level, EditableLevel root)
 	{
+		if (level == LevelNames.WLD9_END_LOOSE || level == LevelNames.WLD9_END_WIN)
+		{
+			AddCreditLines(root.GetComponentInChildren<Credits>());
+		}
 		if (level >= LevelNames.WLD9_0_GAME_OVER || level == LevelNames.WLD1_LVL8 || level == LevelNames.WLD1_LVL9)
 		{
 			return;
@@ -95,6 +101,16 @@ public static partial class Scenes
 		TextMesh anyKey = Caption("PressAnyKey", text, IdTallyPressAnyKey, "PRESS ANY KEY");
 		anyKey.transform.localPosition = new Vector3(0f, -1.7f, 0f);
 		end.anyKeyFader = TallyFader(anyKey.gameObject);
+	}
+
+	// The lines that scroll up after the ending's sentences, below the credits' title.
+	static void AddCreditLines(Credits credits)
+	{
+		string[] lines = { "GAME DESIGN", "PROGRAMMING", "ART", "MUSIC AND SOUND", "TESTING", "SPECIAL THANKS", "THANKS FOR PLAYING!" };
+		for (int i = 0; i < lines.Length; i++)
+		{
+			Caption("Credit" + i, credits.scrollParent, IdFirstCreditLine + i, lines[i]).transform.localPosition = new Vector3(0f, -2f - i, 0f);
+		}
 	}
 
 	static TextMesh TallyText(string name, Transform parent, Vector3 position)

@@ -190,11 +190,13 @@ public static partial class Scenes
 		return shield;
 	}
 
-	// A projectile the enemy clones.
+	// A projectile the enemy clones, on the layer of thrown things (moving enemies and other shots
+	// let it through).
 	static T EnemyProjectile<T>(string name, Transform parent, Weapons weapon) where T : Projectile
 	{
 		GameObject go = Build.Obj(name, parent);
 		go.active = false;
+		go.layer = Layer("shuriken");
 		go.AddComponent<SphereCollider>().radius = 0.2f;
 		go.AddComponent<Rigidbody>().useGravity = false;
 		Build.Quad(go);
@@ -247,6 +249,7 @@ public static partial class Scenes
 		else if (enemy is Bat)
 		{
 			((Bat)enemy).deathParticles = Emitter("DeathParticles", root);
+			enemy.speed = 6f;
 		}
 		else if (enemy is BlobBomb)
 		{
@@ -406,6 +409,9 @@ public static partial class Scenes
 			r.leftParticles = new ParticleEmitter[] { Emitter("LeftFlames", r.leftDZ.transform) };
 			r.rightDZ = AddDangerZone(r, "RightFlames", root, new Vector3(1.2f, 0f, 0f), new Vector3(1.2f, 0.6f, 1f));
 			r.rightParticles = new ParticleEmitter[] { Emitter("RightFlames", r.rightDZ.transform) };
+			// Out until it moves, flames and zones together.
+			r.leftDZ.active = false;
+			r.rightDZ.active = false;
 		}
 		else if (enemy is Seaweed)
 		{

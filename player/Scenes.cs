@@ -98,6 +98,7 @@ public static partial class Scenes
 		go.AddComponent<CustomInputManager>();
 		go.AddComponent<SettingsManager>();
 		go.AddComponent<SocialManager>();
+		go.AddComponent<GUIDebug>();
 		return go;
 	}
 

@@ -86,7 +86,7 @@ public class FinalBossFollow : Platform
 			{
 				progress = turnTimer.GetProgress();
 			}
-			rotationParent.rotation = Quaternion.Lerp(downRotation, upRotation, Mathfx.Hermite(0, 1, progress));
+			rotationParent.rotation = up != isTurning ? Quaternion.Lerp(downRotation, upRotation, Mathfx.Hermite(0, 1, progress)) : Quaternion.Lerp(upRotation, downRotation, Mathfx.Hermite(0, 1, progress));
 		}
 		
 		Vector3 vel = currentWaypoint.tr.position - _transform.position;

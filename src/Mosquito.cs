@@ -102,7 +102,7 @@ public class Mosquito : Enemy {
 					if(secondShotDelay >= 0) {
 						fireDelayTimer.SetInterval(secondShotDelay);
 					}
-				} else if(!hasFiredSecondShot && secondShotDelay >= 0 && fireDelayTimer.Update()) {
+				} else if(hasFired && !hasFiredSecondShot && secondShotDelay >= 0 && fireDelayTimer.Update()) {
 					Fire();
 					hasFiredSecondShot = true;
 				}

@@ -4,8 +4,8 @@ using Xunit;
 public class BatTest : GameTest
 {
 	// A bat waits until it sees the player, then hovers five units from him at its own height and
-	// dives at him when its idle time is up; running into it hurts the player and sends it back to
-	// hovering.
+	// dives at him when its idle time is up; the player jumping into it gets hurt, and it goes back
+	// to hovering.
 	[Fact]
 	public void BatHoversOffThenDivesAtThePlayer()
 	{
@@ -13,22 +13,21 @@ public class BatTest : GameTest
 		Scenes.PlaceArena();
 		Bat bat = Scenes.PlaceEnemy<Bat>(new Vector3(115f, 2f, 0f));
 		Seconds(1f);
-		Assert.InRange(bat.transform.position.x, 112.8f, 113.6f);
+		Assert.InRange(bat.transform.position.x, 112.8f, 113.3f);
 		Assert.Equal(2f, bat.transform.position.y, 1);
 
-		for (int i = 0; i < 60 && bat.transform.position.x < 115f; i++)
+		for (int i = 0; i < 60 && bat.transform.position.x < 117f; i++)
 		{
 			Frames(1);
 		}
-		Input.SetKeyHeld(KeyCode.A, true);
-		for (int i = 0; i < 60 && player.health == 4; i++)
+		Assert.True(bat.transform.position.x >= 117f);
+		Press(KeyCode.Space);
+		for (int i = 0; i < 30 && player.health == 4; i++)
 		{
 			Frames(1);
 		}
-		Input.SetKeyHeld(KeyCode.A, false);
 		Assert.Equal(3, player.health);
-		float hit = bat.transform.position.x;
 		Seconds(0.5f);
-		Assert.True(Mathf.Abs(bat.transform.position.x - player.controller.transform.position.x) > Mathf.Abs(hit - player.controller.transform.position.x) + 0.5f);
+		Assert.True(Mathf.Abs(bat.transform.position.x - player.controller.transform.position.x) > 3f);
 	}
 }

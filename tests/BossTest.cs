@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The bosses (J17): the boat boss ending WLD1_LVL8, the final boss's run and the end battle of
-// WLD1_LVL9. The player comes into a boss's arena at its trigger; hits come as the player's
-// weapons give them (HitTargetManager.HitElement for a blow, AreaOfEffect for a bomb).
+// The bosses (J17): the boat boss of WLD1_LVL8, the final boss's run and the end battle of
+// WLD1_LVL9 (both levels start at the boss's arena). Past the first test the player is put at a
+// boss's trigger; hits come as the player's weapons give them (HitTargetManager.HitElement for a
+// blow, AreaOfEffect for a bomb).
 public class BossTest : GameTest
 {
 	readonly float frameLength = Engine.frameLength;
@@ -96,14 +97,17 @@ public class BossTest : GameTest
 		return CameraTraveling.GetInstance().cameraTransform;
 	}
 
-	// The boat comes in behind the arena and shows its bar; two cannon bombs sink it, and its end
-	// cutscene ends the level: the next one loads.
+	// The level starts at the arena; walking in brings the boat behind it and shows its bar; two
+	// cannon bombs sink it, and its end cutscene ends the level: the next one loads.
 	[Fact]
 	public void BoatSinksUnderTwoCannonBombsAndItsCutsceneEndsTheLevel()
 	{
 		StartLevel(LevelNames.WLD1_LVL8);
 		BigFatBoat boat = Find<BigFatBoat>();
-		PutPlayer(boat.transform.position.x);
+		Assert.True(SecondsUntil(() => player.AreControlsEnabled(), 6f));
+		Input.SetKeyHeld(KeyCode.D, true);
+		Assert.True(SecondsUntil(() => !boat.collider.enabled, 3f));
+		Input.SetKeyHeld(KeyCode.D, false);
 		Seconds(3.5f);
 		Assert.True(Vector3.Distance(boat.appearTarget.position, boat.boatTransform.position) < 0.1f);
 		Assert.Same(Camera(), boat.lifeBar.transform.parent);
@@ -326,8 +330,8 @@ public class BossTest : GameTest
 	}
 
 	// Past the arena's checkpoint the final boss flies after the player, faster when left behind,
-	// burning the ground under it but not over the pit; it turns upside down halfway and stops
-	// high up at the end. The saw by the battle sparks only outside 0.6 s to 4.5 s of each turn.
+	// burning the ground under it but not over the pit; it turns upside down over the middle of
+	// the run, back the right way up after, and stops high up at the end. The saw by the battle sparks only outside 0.6 s to 4.5 s of each turn.
 	[Fact]
 	public void FinalBossRunChasesThePlayerPastTheCheckpoint()
 	{
@@ -361,6 +365,7 @@ public class BossTest : GameTest
 		Seconds(3f);
 		Vector3 end = run.wayPoints[run.wayPoints.Length - 1].tr.position;
 		Assert.True(Vector3.Distance(end, run.transform.position) < 0.5f);
+		Assert.True(run.rotationParent.up.y > 0.9f);
 		Seconds(0.5f);
 		Assert.True(Vector3.Distance(end, run.transform.position) < 0.5f);
 	}

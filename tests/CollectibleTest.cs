@@ -15,12 +15,12 @@ public class CollectibleTest : GameTest
 		return false;
 	}
 
-	// Walking right from the spawn over the two SeY: each counts, flies to the camera and is gone,
+	// Walking right over the two SeY: each counts, flies to the camera and is gone,
 	// a trail runs to the HUD's SeY counter, which shows 2 and pulses when the trail gets there.
 	[Fact]
 	public void SeyWalkedOverCountsAndTrailsToTheCounter()
 	{
-		PlayerManager player = PlayTestLevel();
+		PlayAt(1f);
 		HUDShowCollectibleCount hud = HUDShowCollectibleCount.GetInstance();
 		GameObject sey = GameObject.Find("SeY1");
 		Input.SetKeyHeld(KeyCode.D, true);

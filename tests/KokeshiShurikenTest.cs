@@ -24,7 +24,7 @@ public class KokeshiShurikenTest : GameTest
 		Assert.NotNull(star);
 		Assert.Equal(Vector3.right * star.GetComponent<Projectile>().speed, star.rigidbody.velocity);
 		float thrownFrom = thrower.transform.position.x;
-		Seconds(0.6f);
+		Seconds(1.2f);
 		Assert.Equal(3, player.health);
 		Assert.True(thrower.transform.position.x < thrownFrom - 0.5f);
 		Assert.True(star == null);

@@ -29,9 +29,9 @@ public class MosquitoTest : GameTest
 			}
 		}
 		Assert.Equal(4, times.Count);
-		Assert.InRange(times[0], 1.75f, 1.95f);
+		Assert.InRange(times[0], 1.78f, 1.85f);
 		Assert.Equal(times[0], times[1]);
-		Assert.InRange(times[2] - times[0], 0.15f, 0.25f);
+		Assert.InRange(times[2] - times[0], 0.18f, 0.22f);
 		Assert.Equal(times[2], times[3]);
 		Assert.True(directions[0].y < -0.5f && directions[1].y < -0.5f);
 		Assert.Equal(-directions[0].x, directions[1].x, 2);

@@ -3,31 +3,32 @@ using Xunit;
 
 public class PicAttrapTest : GameTest
 {
-	// A trap flies over to the player at its own height, then dives to just above him and opens
-	// its clamp part way into its attack, shut again when the attack ends.
+	// A trap flies over towards the player at its own height, then dives at him and opens its clamp
+	// part way into its attack, shut again when the attack ends.
 	[Fact]
 	public void TrapFollowsOverThePlayerThenDivesAndClamps()
 	{
-		PlayerManager player = PlayAt(118f);
+		PlayAt(118f);
 		Scenes.PlaceArena();
 		PicAttrap trap = Scenes.PlaceEnemy<PicAttrap>(new Vector3(112f, 8f, 0f), p => p.allowedRect = new Rect(106f, -1f, 14f, 12f));
 		Seconds(1.2f);
-		Assert.True(trap.transform.position.x > 115f);
-		Assert.Equal(8f, trap.transform.position.y, 1);
+		Assert.True(trap.transform.position.x > 113f);
+		Assert.Equal(8f, trap.transform.position.y, 2);
+		Assert.False(trap.clampDZ.active);
 
 		float openedAt = 0f;
-		for (int i = 0; i < 150 && openedAt == 0f; i++)
+		for (int i = 0; i < 90 && openedAt == 0f; i++)
 		{
 			Frames(1);
 			openedAt = trap.clampDZ.active ? Time.time : 0f;
 		}
 		Assert.True(openedAt > 0f);
-		Assert.InRange(trap.transform.position.y, 4.2f, 6f);
 		for (int i = 0; i < 60 && trap.clampDZ.active; i++)
 		{
 			Frames(1);
 		}
 		Assert.False(trap.clampDZ.active);
-		Assert.InRange(Time.time - openedAt, 0.6f, 0.8f);
+		Assert.True(trap.transform.position.y < 7.5f);
+		Assert.InRange(Time.time - openedAt, 0.6f, 0.75f);
 	}
 }

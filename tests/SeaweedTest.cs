@@ -18,11 +18,19 @@ public class SeaweedTest : GameTest
 		}
 		Assert.Equal(3, player.health);
 		Assert.False(weed.collider.enabled);
-		Seconds(1f);
+		for (int i = 0; i < 90 && player.controller.transform.position.x < 113f; i++)
+		{
+			Frames(1);
+		}
 		Input.SetKeyHeld(KeyCode.D, false);
-		Assert.True(player.controller.transform.position.x > 114f);
+		Assert.True(player.IsCoolingDown());
+		Assert.True(player.controller.transform.position.x >= 113f);
 		Assert.Equal(3, player.health);
-		Seconds(0.5f);
+		for (int i = 0; i < 90 && player.IsCoolingDown(); i++)
+		{
+			Frames(1);
+		}
+		Frames(1);
 		Assert.True(weed.collider.enabled);
 
 		PlayerManager.GetInstance().targetManager.HitElement(weed.gameObject, Vector3.right, weed.transform.position, 100, Weapons.AXE, WeaponHitOrigin.PLAYER);

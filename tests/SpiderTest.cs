@@ -3,7 +3,7 @@ using Xunit;
 
 public class SpiderTest : GameTest
 {
-	// A kamikaze spider that sees the player runs at him; when he runs into it, it hurts him and
+	// A kamikaze spider that sees the player runs at him; when he comes down on it, it hurts him and
 	// dies of it. A plain spider waits a second, then walks its zone.
 	[Fact]
 	public void KamikazeRunsAtThePlayerAndDiesOnTouchingHim()
@@ -25,12 +25,11 @@ public class SpiderTest : GameTest
 		Frames(60);
 		Assert.True(walker.transform.position.x > waiting + 0.5f);
 
-		Input.SetKeyHeld(KeyCode.A, true);
-		for (int i = 0; i < 90 && kamikaze != null; i++)
+		player.controller.transform.position = kamikaze.transform.position + new Vector3(0f, 1.5f, 0f);
+		for (int i = 0; i < 30 && kamikaze != null; i++)
 		{
 			Frames(1);
 		}
-		Input.SetKeyHeld(KeyCode.A, false);
 		Assert.True(kamikaze == null);
 		Assert.Equal(3, player.health);
 		Assert.Equal(1, SceneInfo.GetInstance().killCount);
