@@ -130,12 +130,11 @@ public static partial class Scenes
 		cutscene.playerAnimationProxy = animated.AddComponent<PlayerAnimationProxy>();
 		cutscene.genericAnimationProxy = animated.AddComponent<GenericAnimationProxy>();
 		cutscene.genericAnimationProxy.childAnimations = new Animation[0];
-		cutscene.playerTransform = animated.transform;
 		cutscene.cameraTransform = Build.Obj("CameraPosition", animated.transform, new Vector3(0f, 2f, -10f)).transform;
 		return cutscene;
 	}
 
-	// A projectile template, off until a script clones it.
+	// A projectile (its template is turned off: scripts clone it).
 	static Projectile BossProjectile(string name, Transform parent, Vector3 localPosition, float speed, float travelLength)
 	{
 		GameObject go = Build.Obj(name, parent, localPosition);
@@ -221,6 +220,7 @@ public static partial class Scenes
 			far.appearPositions[i] = Build.Obj("ShotAppear" + i, parent, new Vector3(78f + 7f * i, 12f, 0f)).transform;
 			far.appearPositions[i].localRotation = Quaternion.Euler(90f, 0f, 0f);
 		}
+		farShot.SetActiveRecursively(false);
 		boat.farProjectile = far;
 		boat.farProjectileLaunchFX = BossEffect("LaunchFX", go.transform, Vector3.zero);
 
@@ -228,6 +228,7 @@ public static partial class Scenes
 		boat.upProjectile = BossProjectile("UpShot", go.transform, Vector3.zero, 14f, 30f);
 		boat.upProjectile.applyGravity = true;
 		boat.upProjectile.applyGravityDelay = 0.5f;
+		boat.upProjectile.gameObject.SetActiveRecursively(false);
 
 		boat.cannons = new BigFatBoatCannon[3];
 		for (int i = 0; i < boat.cannons.Length; i++)
@@ -288,6 +289,7 @@ public static partial class Scenes
 		falling.boat = boat;
 		falling.fallingNoiraudeDisappearHeight = cannon.fallingNoiraudeDisappearHeight;
 		falling.explosionParticle = Emitter("Explosion", bomb.transform);
+		bomb.SetActiveRecursively(false);
 		cannon.fallingNoiraude = bomb;
 		return cannon;
 	}
@@ -412,7 +414,8 @@ public static partial class Scenes
 	}
 
 	// The robot comes down from above to the left of the arena, then crosses it again and again,
-	// flames under it; the player stands on its base. Any hit on its body hurts it.
+	// flames under it, too low to walk under: the player jumps on its base. Any hit on its body
+	// hurts it.
 	static EpicMechanicalBoss BuildMechanicalBoss(Transform parent, EpicEndBattle battle)
 	{
 		GameObject go = Build.Obj("MechanicalBoss", parent, new Vector3(115f, 0f, 0f));
@@ -422,9 +425,9 @@ public static partial class Scenes
 		boss.manager = battle;
 		boss.maxHealth = 30;
 		boss.soundBank = BossSounds(go, "MechanicalBoss", MechanicalBossSounds);
-		boss.leftPosition = Build.Obj("LeftPosition", parent, new Vector3(106f, 3f, 0f)).transform;
-		boss.rightPosition = Build.Obj("RightPosition", parent, new Vector3(124f, 3f, 0f)).transform;
-		boss.goingDownCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1.5f), new Keyframe(1f, 0f));
+		boss.leftPosition = Build.Obj("LeftPosition", parent, new Vector3(106f, 2f, 0f)).transform;
+		boss.rightPosition = Build.Obj("RightPosition", parent, new Vector3(124f, 2f, 0f)).transform;
+		boss.goingDownCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
 		boss.deathParticles = BossEffect("DeathParticles", go.transform, Vector3.zero);
 
 		GameObject robot = Build.Obj("Robot", parent, new Vector3(115f, 14f, 0f));
@@ -444,8 +447,8 @@ public static partial class Scenes
 		proxy.dangerZones = new GameObject[0];
 		boss.bossProxy = proxy;
 
-		GameObject top = Build.Obj("robot_final_base4", robot.transform, new Vector3(0f, 0.8f, 0f));
-		top.transform.localScale = new Vector3(3f, 0.4f, 3f);
+		GameObject top = Build.Obj("robot_final_base4", robot.transform, new Vector3(0f, 0.7f, 0f));
+		top.transform.localScale = new Vector3(3f, 0.2f, 3f);
 		Build.Quad(top);
 		Build.Box(top, Vector3.one, false);
 		Rigidbody topBody = top.AddComponent<Rigidbody>();
@@ -463,12 +466,12 @@ public static partial class Scenes
 		return boss;
 	}
 
-	// A jet of flame under the robot that burns the player.
+	// A jet of flame under the robot, down to the ground, that burns the player.
 	static Transform RobotFlame(Transform robot, string name, float x)
 	{
-		GameObject go = Build.Obj(name, robot, new Vector3(x, -1.6f, 0f));
+		GameObject go = Build.Obj(name, robot, new Vector3(x, -1.4f, 0f));
 		Build.Quad(go);
-		BossTrigger(go, new Vector3(0.8f, 2f, 2f));
+		BossTrigger(go, new Vector3(0.8f, 1.6f, 2f));
 		go.AddComponent<DangerZone>().dangerZones = new GameObject[0];
 		return go.transform;
 	}

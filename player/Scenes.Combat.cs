@@ -33,7 +33,7 @@ public static partial class Scenes
 		HammerSign(t, new Vector3(-1f, 10.3f, 1f));
 
 		// The arena: left of the ledge, between the level's left wall and its own wall.
-		FightZone arena = Arena("Arena", t, new Bounds(new Vector3(-4.25f, 9f, 0f), new Vector3(1.5f, 3f, 4f)), new Vector2(-6.25f, 9.5f));
+		FightZone arena = Arena("Arena", t, new Bounds(new Vector3(-4.25f, 9f, 0f), new Vector3(1.5f, 2f, 4f)), new Vector2(-6.25f, 9.5f));
 		Block("ArenaWall", arena.collisionZone.transform, -2.5f, 7.5f, 0.5f, 4f);
 		Rect arenaRect = new Rect(-10f, 7f, 7.5f, 5f);
 		arena.waves = new FightZone.Wave[]

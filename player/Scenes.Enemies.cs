@@ -249,7 +249,10 @@ public static partial class Scenes
 		else if (enemy is Bat)
 		{
 			((Bat)enemy).deathParticles = Emitter("DeathParticles", root);
+			// Quick on the wing.
 			enemy.speed = 6f;
+			enemy.turnTime = 0.2f;
+			enemy.velocitySmoothFactor = 6f;
 		}
 		else if (enemy is BlobBomb)
 		{

@@ -30,7 +30,7 @@ public static partial class Scenes
 	}
 
 	// A low strip of spikes on the floor: touching it costs one health point and throws back.
-	public static DangerZone Spikes(Transform parent, Vector3 position)
+	static DangerZone Spikes(Transform parent, Vector3 position)
 	{
 		DangerZone spikes = Build.Make<DangerZone>("Spikes", parent);
 		spikes.transform.localPosition = position;
@@ -44,7 +44,7 @@ public static partial class Scenes
 	}
 
 	// Lava on the floor: touching it kills.
-	public static Generic Lava(Transform parent, Vector3 position)
+	static Generic Lava(Transform parent, Vector3 position)
 	{
 		Generic lava = Build.Make<Generic>("Lava", parent);
 		lava.transform.localPosition = position + new Vector3(0f, 0.15f, 0f);
@@ -57,7 +57,7 @@ public static partial class Scenes
 	}
 
 	// A pickup that is back some seconds after it is taken.
-	public static Respawner Respawning(Transform parent, Vector3 position, Collectible.CollectibleType type, float respawnTime)
+	static Respawner Respawning(Transform parent, Vector3 position, Collectible.CollectibleType type, float respawnTime)
 	{
 		Respawner respawner = Build.Make<Respawner>(type + "Respawner", parent);
 		respawner.transform.localPosition = position;
@@ -67,7 +67,7 @@ public static partial class Scenes
 	}
 
 	// The level's own item: shown above the player when taken, counted on screen.
-	public static Collectible LevelItem(Transform parent, Vector3 position)
+	static Collectible LevelItem(Transform parent, Vector3 position)
 	{
 		Collectible item = Pickup("LevelItem", parent, position, Collectible.CollectibleType.Custom);
 		item.goToCamera = false;

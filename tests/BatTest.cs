@@ -13,10 +13,10 @@ public class BatTest : GameTest
 		Scenes.PlaceArena();
 		Bat bat = Scenes.PlaceEnemy<Bat>(new Vector3(115f, 2f, 0f));
 		Seconds(1f);
-		Assert.InRange(bat.transform.position.x, 112.8f, 113.3f);
+		Assert.InRange(bat.transform.position.x, 112.5f, 113.5f);
 		Assert.Equal(2f, bat.transform.position.y, 1);
 
-		for (int i = 0; i < 60 && bat.transform.position.x < 117f; i++)
+		for (int i = 0; i < 90 && bat.transform.position.x < 117f; i++)
 		{
 			Frames(1);
 		}

@@ -179,8 +179,9 @@ public class BossTest : GameTest
 		Assert.True(boat.boatTransform.position.x > boat.fgTarget1.position.x + 10f);
 	}
 
-	// The robot comes down, the left door shuts behind the player and its bar shows; two bombs
-	// on its body break it, the screen flashes white and the final boss comes in.
+	// The robot comes down, the left door shuts behind the player and its bar shows; the player
+	// jumps on its base and stays there while two bombs on its body break it (BOSS_AIR_BENDER, not
+	// BOSS_ASSHOLE); the screen flashes white and the final boss comes in.
 	[Fact]
 	public void MechanicalBossFallsToBombsAndTheFinalBossComesIn()
 	{
@@ -195,13 +196,21 @@ public class BossTest : GameTest
 		Seconds(4.2f);
 		Assert.True(Vector3.Distance(robot.leftPosition.position, robot.bossTransform.position) < 0.1f);
 		Assert.Equal(LayerMask.NameToLayer("Default"), battle.leftDoor.colliders[0].gameObject.layer);
+		player.controller.transform.position = robot.leftPosition.position + Vector3.up * 1.1f;
 		Seconds(2f);
 		Assert.Same(Camera(), robot.lifeBar.transform.parent);
+		Press(KeyCode.Space);
+		Seconds(1f);
+		Assert.True(player.IsGrounded());
+		Assert.Equal("robot_final_base4", player.controller.lastGround.name);
 
 		Bomb(robot.bossProxy.transform.position + Vector3.down * 1.2f);
 		Seconds(0.5f);
 		Assert.Equal(0.5f, Bar(robot.lifeBar), 2);
 		Bomb(robot.bossProxy.transform.position + Vector3.down * 1.2f);
+		Frames(1);
+		Assert.True(Achieved(Achievements.BOSS_AIR_BENDER));
+		Assert.False(Achieved(Achievements.BOSS_ASSHOLE));
 		Seconds(3.5f);
 		Assert.True(robot == null);
 		Assert.Contains("Mechanical boss ended.", log);

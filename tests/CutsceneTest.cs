@@ -115,6 +115,23 @@ public class CutsceneTest : GameTest
 		Assert.True(player.controller.transform.position.y > 1f);
 	}
 
+	// A level-load event gives way to the level's own end when the level has one (every playable
+	// level here does): the end of the level starts and the level named is not loaded.
+	[Fact]
+	public void ALoadLevelEventGivesWayToTheLevelEnd()
+	{
+		PlayerManager player = Play(LevelNames.WLD1_LVL1);
+		GameObject animated = GameObject.Find("Shrine").GetComponent<Cutscene>().anim.gameObject;
+		CustomAnimationEvent load = new CustomAnimationEvent();
+		load.type = CustomAnimationEvent.Type.LOAD_LEVEL;
+		load.iParam1 = (int)LevelNames.WLD1_LVL5;
+		animated.SendMessage("OnCustomAnimationEvent", load.Serialize());
+		Frames(2);
+		Assert.False(SceneInfo.updateLevelTime);
+		Assert.False(player.AreControlsEnabled());
+		Assert.Equal(LevelNames.WLD1_LVL1, StaticLoader.GetInstance().currentLevel);
+	}
+
 	static float Angle(Transform t)
 	{
 		float z = t.rotation.eulerAngles.z;

@@ -173,6 +173,36 @@ public class DialogTest : GameTest
 		Assert.False(DialogManager.GetInstance().IsDialogInProgress());
 	}
 
+	// After a kill the player says something, a tenth of a second later; kills close together give
+	// one quote only.
+	[Fact]
+	public void ThePlayerQuipsOnceAfterKillsCloseTogether()
+	{
+		PlayerManager player = Play(LevelNames.WLD1_LVL1);
+		player.gameObject.SendMessage("OnPlayerKilledEnnemy");
+		Frames(2);
+		player.gameObject.SendMessage("OnPlayerKilledEnnemy");
+		Frames(3);
+		Assert.Equal(0, Quotes());
+		Seconds(0.1f);
+		Assert.Equal(1, Quotes());
+	}
+
+	// The sources playing one of the player's quotes.
+	static int Quotes()
+	{
+		SoundBank.SoundBankClips quotes = Array.Find(SoundBank._GetBank("Player").clips, c => c.name == "Quotes");
+		int playing = 0;
+		foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)))
+		{
+			if (source.isPlaying && Array.IndexOf(quotes.clips, source.clip) >= 0)
+			{
+				playing++;
+			}
+		}
+		return playing;
+	}
+
 	// The action key away from anyone to talk to opens nothing: it is a jump.
 	[Fact]
 	public void TheActionKeyAwayFromTheElderJustJumps()

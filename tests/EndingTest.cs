@@ -30,7 +30,7 @@ public class EndingTest : GameTest
 
 		Assert.True(RunUntil(() => Find<Credits>() != null, 300));
 		Credits credits = Find<Credits>();
-		Assert.Equal(LevelNames.WLD9_END_WIN, LevelLoader.GetInstance().GetCurrentLevel().level);
+		Assert.Equal(LevelNames.WLD9_END_WIN, Find<EditableLevel>().level);
 		Assert.True(RunUntil(() => credits.winFaders[0].IsFadedIn(), 120));
 		Assert.True(credits.looseFaders[0].IsFadedOut());
 		Assert.Contains(Localization.GetString(3916).ToUpper(), ScreenText());
@@ -54,8 +54,9 @@ public class EndingTest : GameTest
 
 		Assert.True(RunUntil(() => Find<Credits>() != null, 300));
 		Credits credits = Find<Credits>();
-		Assert.Equal(LevelNames.WLD9_END_LOOSE, LevelLoader.GetInstance().GetCurrentLevel().level);
+		Assert.Equal(LevelNames.WLD9_END_LOOSE, Find<EditableLevel>().level);
 		Assert.True(RunUntil(() => credits.looseFaders[0].IsFadedIn(), 120));
+		System.IO.File.WriteAllText("/tmp/hB2dbg.txt", credits.winFaders[0].name + " " + credits.winFaders[0].renderer.material.color + " " + credits.looseFaders[0].renderer.material.color + " " + (credits.winFaders[0].renderer.material == credits.looseFaders[0].renderer.material) + " " + credits.winFaders.Length + " " + credits.looseFaders.Length);
 		Assert.True(credits.winFaders[0].IsFadedOut());
 	}
 

@@ -49,8 +49,10 @@ public class FightZoneTest : GameTest
 		Input.SetKeyHeld(KeyCode.A, false);
 		Assert.True(RunUntil(() => Enemies(arena).Length == 1, 60));
 
+		float highest = 0f;
 		Press(KeyCode.Space);
-		Assert.True(RunUntil(() => player.IsGrounded(), 90));
+		Assert.True(RunUntil(() => (highest = Mathf.Max(highest, player.controller.transform.position.y)) > 8f && player.IsGrounded(), 90));
+		Assert.True(highest > 10f);
 		Seconds(1f);
 		Assert.Single(Enemies(arena));
 		Assert.Equal(1, arena.waves[0].enemies[0].spawnedCount);

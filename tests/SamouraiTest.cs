@@ -23,12 +23,9 @@ public class SamouraiTest : GameTest
 		for (int i = 0; i < 420 && clips.Count < 3; i++)
 		{
 			Frames(1);
-			if (clips.Count == 0 || clips[clips.Count - 1] != attack.animationClip.name)
+			if (System.Array.IndexOf(samurai.attacks, attack.animationClip) >= 0 && (clips.Count == 0 || clips[clips.Count - 1] != attack.animationClip.name))
 			{
-				if (attack.animationClip.name.StartsWith("attack"))
-				{
-					clips.Add(attack.animationClip.name);
-				}
+				clips.Add(attack.animationClip.name);
 			}
 			if (clips.Count > 0 && clips.Count < 3)
 			{

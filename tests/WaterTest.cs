@@ -21,6 +21,19 @@ public class WaterTest : GameTest
 		return done();
 	}
 
+	// The one-shot source playing the clip, if one does.
+	static AudioSource Playing(AudioClip clip)
+	{
+		foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)))
+		{
+			if (source.isPlaying && source.clip == clip)
+			{
+				return source;
+			}
+		}
+		return null;
+	}
+
 	// Walking through the pond of the underwater level: going in splashes at the water line and
 	// the player is in the water; coming out he is not, and the splash stops.
 	[Fact]
@@ -36,6 +49,10 @@ public class WaterTest : GameTest
 		Assert.True(Until(() => player.IsOnWaterSurface(), 30));
 		Assert.True(splash.emit);
 		Assert.Equal(pond.position.y + 0.03f, splash.transform.position.y, 3);
+		AudioClip splashSound = SceneInfo.GetInstance().hitEffects[(int)ElementMaterial.Water].SFX[0];
+		AudioSource sound = Playing(splashSound);
+		Assert.NotNull(sound);
+		Assert.Equal(pond.position.y, sound.transform.position.y, 3);
 		Assert.True(Until(() => !player.IsOnWaterSurface(), 60));
 		Input.SetKeyHeld(KeyCode.D, false);
 		Assert.False(splash.emit);
