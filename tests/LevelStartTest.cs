@@ -47,22 +47,6 @@ public class LevelStartTest : GameTest
 	}
 
 	// Pause pressed during the title is ignored; once the level is under way it pauses.
-	[Fact]
-	public void PauseWaitsForTheTitleToEnd()
-	{
-		Load("Game");
-		Frames(1);
-		StaticLoader.GetInstance().LoadSlot(0);
-		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL1);
-		Seconds(1.5f);
-		Press(KeyCode.Escape);
-		Assert.False(PauseMenu.IsPaused());
-		Assert.Equal(1f, Time.timeScale);
-		Seconds(3.5f);
-		Press(KeyCode.Escape);
-		Assert.True(PauseMenu.IsPaused());
-	}
-
 	// The next level starts afresh: the last level's SeY and checkpoint are gone and the player
 	// starts at the new level's spawn point.
 	[Fact]

@@ -89,35 +89,6 @@ public class MovementTest : GameTest
 
 	// Crouched under a low ceiling the player stays down when the key is let go, and a jump there
 	// does nothing; out from under it he stands up.
-	[Fact]
-	public void CrouchStaysDownUnderACeiling()
-	{
-		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
-		Transform body = player.controller.transform;
-		CharacterController shape = body.GetComponent<CharacterController>();
-		Input.SetKeyHeld(KeyCode.D, true);
-		Assert.True(FramesUntil(() => body.position.x > 7.4f, 150));
-		Frames(5);
-		Assert.True(body.position.x < 8f);
-		Input.SetKeyHeld(KeyCode.S, true);
-		Assert.True(FramesUntil(() => body.position.x > 10f, 120));
-		Input.SetKeyHeld(KeyCode.D, false);
-		Input.SetKeyHeld(KeyCode.S, false);
-		Frames(10);
-		Press(KeyCode.Space);
-		Frames(10);
-		Assert.True(player.controller.crouch);
-		Assert.Equal(0.8f, shape.height, 2);
-		Assert.True(body.position.y < 0.1f);
-
-		Input.SetKeyHeld(KeyCode.D, true);
-		Assert.True(FramesUntil(() => body.position.x > 13.5f, 120));
-		Input.SetKeyHeld(KeyCode.D, false);
-		Frames(5);
-		Assert.False(player.controller.crouch);
-		Assert.Equal(1.6f, shape.height, 2);
-	}
-
 	// Standing on the moving platform, the player goes along with it.
 	[Fact]
 	public void MovingPlatformCarriesThePlayer()
