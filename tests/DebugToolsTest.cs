@@ -23,8 +23,7 @@ public class DebugToolsTest : GameTest
 
 		GUI.ClickButton("Unlock all levels");
 		Frames(1);
-		WaitUntil(() => !StaticLoader.GetInstance().GetSaveData().IsBusy(), 5f);
-		Assert.True(SaveData.Load(0).GetLevelData(LevelNames.WLD1_LVL9).isFinished);
+		Assert.True(StaticLoader.GetInstance().GetSaveData().GetLevelData(LevelNames.WLD1_LVL9).isFinished);
 	}
 
 	[Fact]
