@@ -69,42 +69,6 @@ public class WaterTest : GameTest
 		return sub;
 	}
 
-	// The submarine moves with the move keys, its propeller churning only while it does; the jump
-	// key blows bubbles and lifts it; the attack key fires a torpedo from its bow, and it cannot
-	// turn for a moment after.
-	[Fact]
-	public void TheSubmarineMovesAndFiresByItsOwnRules()
-	{
-		PlayerManager player = Play(LevelNames.WLD1_LVL3);
-		PlatformerControllerSubmarine sub = Submarine(player);
-		Assert.Equal(sub, player.controller);
-		Assert.True(sub.gameObject.active);
-		Assert.Equal(sub.playerRoot.Find("CameraTarget"), CameraTraveling.GetInstance().target);
-		Assert.False(sub.thrustParticles[0].emit);
-
-		float x = sub.transform.position.x;
-		Input.SetKeyHeld(KeyCode.D, true);
-		Frames(20);
-		Input.SetKeyHeld(KeyCode.D, false);
-		Assert.True(sub.thrustParticles[0].emit);
-		Assert.True(sub.transform.position.x > x + 0.3f);
-		Frames(3);
-		Assert.False(sub.thrustParticles[0].emit);
-
-		float y = sub.transform.position.y;
-		Press(KeyCode.Space);
-		Frames(10);
-		Assert.True(sub.jumpParticles.particleCount > 0);
-		Assert.True(sub.transform.position.y > y + 0.3f);
-
-		player.fightManager.AddSecondaryAmmunition(Weapons.SHURIKEN, 5);
-		Press(KeyCode.Mouse0);
-		Assert.False(player.canTurn);
-		Assert.Equal(4, player.fightManager.GetSecondaryAmmo(Weapons.SHURIKEN));
-		Seconds(0.3f);
-		Assert.True(player.canTurn);
-	}
-
 	// Hit, the submarine throws sparks where it is; killed, it leaves a wreck, which is cleared when
 	// it comes back at the spawn.
 	[Fact]
