@@ -40,7 +40,6 @@ public static partial class Scenes
 		}
 		LevelEnd end = root.GetComponentInChildren<LevelEnd>();
 		end.directEnd = false;
-		end.controlPlayer = true;
 		Build.Source(end.gameObject);
 		end.countSound = Build.Sound("TallyCount");
 
@@ -56,15 +55,15 @@ public static partial class Scenes
 
 		end.textParent = Build.Obj("Text", tally, new Vector3(0f, 0f, -0.1f));
 		Transform text = end.textParent.transform;
-		end.levelNameText = TallyText("LevelName", text, new Vector3(0f, 1.5f, 0f));
+		end.levelNameText = TallyText("LevelName", text, new Vector3(0f, 1.5f, 0f), "");
 
 		// SeY row: icon, count / total, stamp.
 		GameObject seyIcon = TallyIcon("SeYIcon", text, new Vector3(-1.8f, 0.7f, 0f));
 		end.seyIconFader = TallyFader(seyIcon);
 		end.seyIconPulse = TallyPulse(seyIcon);
-		end.seyCountText = TallyText("SeYCount", text, new Vector3(-1f, 0.7f, 0f));
-		end.totalSeyCountText = TallyText("TotalSeYCount", text, new Vector3(-0.2f, 0.7f, 0f));
-		end.seyGroupFaders = RowFaders(end.seyCountText, TallyText("SeYSlash", text, new Vector3(-0.6f, 0.7f, 0f)), end.totalSeyCountText);
+		end.seyCountText = TallyText("SeYCount", text, new Vector3(-1f, 0.7f, 0f), "");
+		end.totalSeyCountText = TallyText("TotalSeYCount", text, new Vector3(-0.2f, 0.7f, 0f), "");
+		end.seyGroupFaders = RowFaders(end.seyCountText, TallyText("SeYSlash", text, new Vector3(-0.6f, 0.7f, 0f), "/"), end.totalSeyCountText);
 		end.seyGroupPulse = TallyPulse(end.seyCountText.gameObject);
 		end.seyStamp = Stamp("SeYStamp", text, new Vector3(1.3f, 0.7f, 0f), IdAllSey, "ALL SEY FOUND!");
 
@@ -72,9 +71,9 @@ public static partial class Scenes
 		GameObject killIcon = TallyIcon("KillIcon", text, new Vector3(-1.8f, 0.1f, 0f));
 		end.killIconFader = TallyFader(killIcon);
 		end.killIconPulse = TallyPulse(killIcon);
-		end.killCountText = TallyText("KillCount", text, new Vector3(-1f, 0.1f, 0f));
-		end.totalKillCountText = TallyText("TotalKillCount", text, new Vector3(-0.2f, 0.1f, 0f));
-		end.killGroupFaders = RowFaders(end.killCountText, TallyText("KillSlash", text, new Vector3(-0.6f, 0.1f, 0f)), end.totalKillCountText);
+		end.killCountText = TallyText("KillCount", text, new Vector3(-1f, 0.1f, 0f), "");
+		end.totalKillCountText = TallyText("TotalKillCount", text, new Vector3(-0.2f, 0.1f, 0f), "");
+		end.killGroupFaders = RowFaders(end.killCountText, TallyText("KillSlash", text, new Vector3(-0.6f, 0.1f, 0f), "/"), end.totalKillCountText);
 		end.killGroupPulse = TallyPulse(end.killCountText.gameObject);
 		end.warriorStamp = Stamp("WarriorStamp", text, new Vector3(1.3f, 0.1f, 0f), IdAllEnemies, "ALL ENEMIES BEATEN!");
 
@@ -86,14 +85,14 @@ public static partial class Scenes
 		GameObject timeIcon = TallyIcon("TimeIcon", text, new Vector3(-1.8f, -0.8f, 0f));
 		end.timeIconFader = TallyFader(timeIcon);
 		end.timeIconPulse = TallyPulse(timeIcon);
-		end.timeText = TallyText("Time", text, new Vector3(-1f, -0.8f, 0f));
+		end.timeText = TallyText("Time", text, new Vector3(-1f, -0.8f, 0f), "");
 		end.timeTextFader = TallyFader(end.timeText.gameObject);
 		end.timeTextPulse = TallyPulse(end.timeText.gameObject);
 		TextMesh ubIcon = Caption("TargetTimeTitle", text, IdTargetTime, "TARGET TIME");
 		ubIcon.transform.localPosition = new Vector3(-1.8f, -1.2f, 0f);
 		end.ubTimeIconFader = TallyFader(ubIcon.gameObject);
 		end.ubTimeIconPulse = TallyPulse(ubIcon.gameObject);
-		end.ubTimeText = TallyText("TargetTime", text, new Vector3(-0.6f, -1.2f, 0f));
+		end.ubTimeText = TallyText("TargetTime", text, new Vector3(-0.6f, -1.2f, 0f), "");
 		end.ubTimeTextFader = TallyFader(end.ubTimeText.gameObject);
 		end.ubTimeTextPulse = TallyPulse(end.ubTimeText.gameObject);
 		end.timeStamp = Stamp("TimeStamp", text, new Vector3(1.3f, -1f, 0f), IdTargetBeaten, "TARGET TIME BEATEN!");
@@ -113,9 +112,9 @@ public static partial class Scenes
 		}
 	}
 
-	static TextMesh TallyText(string name, Transform parent, Vector3 position)
+	static TextMesh TallyText(string name, Transform parent, Vector3 position, string caption)
 	{
-		TextMesh t = Build.Text(name, parent, "");
+		TextMesh t = Build.Text(name, parent, caption);
 		t.transform.localPosition = position;
 		return t;
 	}
@@ -137,7 +136,7 @@ public static partial class Scenes
 
 	static Pulse TallyPulse(GameObject go)
 	{
-		Pulse p = go.GetComponent<Pulse>() ?? go.AddComponent<Pulse>();
+		Pulse p = go.AddComponent<Pulse>();
 		p.time = 0.1f;
 		return p;
 	}
@@ -149,7 +148,6 @@ public static partial class Scenes
 		{
 			faders[i] = TallyFader(texts[i].gameObject);
 		}
-		texts[1].text = "/";
 		return faders;
 	}
 

@@ -429,6 +429,27 @@ public static partial class Scenes
 		}
 	}
 
+	// A launcher block that shoots a noiraude along its spawn's up axis each second, while the player
+	// is within 30 units of it.
+	public static NoiraudeLauncher PlaceNoiraudeLauncher(Vector3 position)
+	{
+		Transform level = CurrentLevel();
+		GameObject go = Build.Obj("NoiraudeLauncher", level);
+		go.active = false;
+		go.transform.position = position;
+		Build.Quad(go);
+		Build.Box(go, Vector3.one, false);
+		NoiraudeLauncher launcher = go.AddComponent<NoiraudeLauncher>();
+		launcher.dangerZones = new GameObject[0];
+		launcher.material = ElementMaterial.Stone;
+		launcher.noiraude = EnemyProjectile<Projectile>("Noiraude", level, Weapons.HACK_NMY).gameObject;
+		launcher.projectileSpawn = Build.Obj("ProjectileSpawn", go.transform, new Vector3(0f, 0.8f, 0f)).transform;
+		launcher.launchParticles = Emitter("LaunchParticles", launcher.projectileSpawn);
+		launcher.launchClip = Build.Sound("NoiraudeLaunch");
+		go.active = true;
+		return launcher;
+	}
+
 	// A Respawner holding an enemy of the given kind as its template: a new one comes back
 	// respawnTime seconds after each death.
 	public static Respawner PlaceRespawner<T>(Vector3 position, float respawnTime) where T : Enemy

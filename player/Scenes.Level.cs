@@ -87,14 +87,14 @@ public static partial class Scenes
 		guiCamera.clearFlags = CameraClearFlags.Depth;
 		guiCamera.depth = 1;
 
-		SoundBank bank = BuildGameSound(root);
+		BuildGameSound(root);
 		SceneInfo info = BuildSceneInfo(root, mainCamera.transform);
 		HUDShowCollectibleCount hud = BuildHud(guiCamera.transform, info);
 		BuildAchievementPopup(guiCamera.transform);
 		BuildPauseMenu(guiCamera.transform);
 		BuildDialogManager(root, hud);
 
-		PlayerManager player = BuildPlayer(root, traveling, bank);
+		PlayerManager player = BuildPlayer(root, traveling);
 		info.playerTransform = player.playerRoot.transform;
 		Build.Make<LevelLoader>("LevelLoader", root).playerManager = player;
 
@@ -113,40 +113,17 @@ public static partial class Scenes
 
 	// The scene's SoundManager (music, voice, effect channels) and the sound banks the scripts
 	// name: the player's and the enemies'.
-	static SoundBank BuildGameSound(Transform root)
+	static void BuildGameSound(Transform root)
 	{
-		GameObject go = Build.Obj("SoundManager", root);
-		SoundManager sound = go.AddComponent<SoundManager>();
-		GameObject music = Build.Obj("Music", go.transform);
-		GaplessMusicPlayer player = music.AddComponent<GaplessMusicPlayer>();
-		player.musicSource = Build.Source(music);
-		player.musicSource.loop = true;
-		player.musicFader = Fade(music);
-		player.testSongs = new Song[0];
-		sound.musicPlayer = player;
-		sound.musicFader = player.musicFader;
-		GameObject voice = Build.Obj("Voice", go.transform);
-		sound.voiceSource = Build.Source(voice);
-		sound.voiceFader = Fade(voice);
-		sound.sfxSources = new AudioSource[3];
-		sound.sfxFaders = new AudioSourceFader[3];
-		for (int i = 0; i < sound.sfxSources.Length; i++)
-		{
-			GameObject sfx = Build.Obj("Sfx" + i, go.transform);
-			sound.sfxSources[i] = Build.Source(sfx);
-			sound.sfxFaders[i] = Fade(sfx);
-		}
-		Song song = Build.Make<Song>("GameSong", go.transform);
-		song.music = AudioClip.CreatePlaceholder("GameMusic", 120f);
-		sound.defaultMusic = song;
+		SoundManager sound = BuildSoundManager(root, "Game");
+		sound.musicPlayer.testSongs = new Song[0];
 
-		SoundBank bank = go.AddComponent<SoundBank>();
+		SoundBank bank = sound.gameObject.AddComponent<SoundBank>();
 		bank.sounds = new SoundBank.SoundBankCollection[]
 		{
 			SoundCollection("Player", "Jump", "Suffer", "Die", "Laugh", "Launch", "Attack", "Attack2", "Attack3", "Quotes"),
 			SoundCollection("Enemy", "laugh", "suffer", "die", "attack", "spot")
 		};
-		return bank;
 	}
 
 	static SoundBank.SoundBankCollection SoundCollection(string name, params string[] sounds)
@@ -368,7 +345,7 @@ public static partial class Scenes
 
 	// The player: PlayerManager and its managers on the root, the walking controller (tagged
 	// Player) carrying the graphic root, and the body that swings on the grappling rope.
-	static PlayerManager BuildPlayer(Transform root, CameraTraveling traveling, SoundBank bank)
+	static PlayerManager BuildPlayer(Transform root, CameraTraveling traveling)
 	{
 		int playerLayer = Layer("Player");
 		GameObject go = Build.Obj("Player", root);

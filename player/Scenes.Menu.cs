@@ -115,10 +115,19 @@ public static partial class Scenes
 	// The scene's SoundManager: music player and fader, voice and effect channels; returns the menu song.
 	static Song BuildMenuSound()
 	{
-		GameObject go = Build.Obj("SoundManager", null);
-		SoundManager sound = go.AddComponent<SoundManager>();
+		SoundManager sound = BuildSoundManager(null, "Menu");
 		// MainMenu starts the menu song itself, after the intro on a first launch.
 		sound.autoPlayMusic = false;
+		return sound.defaultMusic;
+	}
+
+	// A scene's SoundManager: music player, voice and three effect channels, each with its fader,
+	// and a placeholder song as the default music (SettingsManager plays it when it applies the
+	// settings).
+	static SoundManager BuildSoundManager(Transform parent, string songName)
+	{
+		GameObject go = Build.Obj("SoundManager", parent);
+		SoundManager sound = go.AddComponent<SoundManager>();
 
 		GameObject music = Build.Obj("Music", go.transform);
 		GaplessMusicPlayer player = music.AddComponent<GaplessMusicPlayer>();
@@ -141,11 +150,10 @@ public static partial class Scenes
 			sound.sfxFaders[i] = Fade(sfx);
 		}
 
-		Song song = Build.Make<Song>("MenuSong", go.transform);
-		song.music = AudioClip.CreatePlaceholder("MenuMusic", 120f);
-		// SettingsManager plays the default music when it applies the settings: the menu song.
+		Song song = Build.Make<Song>(songName + "Song", go.transform);
+		song.music = AudioClip.CreatePlaceholder(songName + "Music", 120f);
 		sound.defaultMusic = song;
-		return song;
+		return sound;
 	}
 
 	static AudioSourceFader Fade(GameObject go)

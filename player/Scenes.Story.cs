@@ -109,13 +109,13 @@ public static partial class Scenes
 		return e;
 	}
 
-	// The shrine at the left end of the ledge: walking in starts its cutscene, once. The player walks
-	// up, faces the statue and is posed by the animation; the camera goes to a fixed view; a bell, a
-	// rumble, the shrine's words, the axes given back (the prologue's cage takes them), a fade to
-	// black and back; the camera comes back to a close view kept while the player stays by the shrine.
+	// Every level scene holds the camera it was edited with, which removes itself. The shrine at the
+	// left end of the ledge: walking in starts its cutscene, once. The player walks up, faces the
+	// statue and is posed by the animation; the camera goes to a fixed view; a bell, a rumble, the
+	// shrine's words, the axes given back (the prologue's cage takes them), a fade to black and back;
+	// the camera comes back to a close view kept while the player stays by the shrine.
 	static partial void AddCutscenes(LevelNames level, EditableLevel root)
 	{
-		// The level's own editing camera, removed as the level loads.
 		GameObject editorCamera = Build.Obj("LevelCamera", root.transform, new Vector3(0f, 2f, -10f));
 		editorCamera.tag = "MainCamera";
 		editorCamera.AddComponent<Camera>();
@@ -168,11 +168,12 @@ public static partial class Scenes
 		AddStoryEvent(clip, 0.4f, StoryEvent(CustomAnimationEvent.Type.ACTIVATE_WEAPONS, 0, true));
 		AddStoryEvent(clip, 0.5f, StoryEvent(CustomAnimationEvent.Type.ACTIVATE_CAMERA_ZONE, levelZone, false));
 		AddStoryEvent(clip, 0.5f, StoryEvent(CustomAnimationEvent.Type.ACTIVATE_CAMERA_ZONE, viewZone, true));
-		CustomAnimationEvent fade = StoryEvent(CustomAnimationEvent.Type.FADE_CAMERA, 0, true);
-		fade.colorParam = Color.black;
-		AddStoryEvent(clip, 0.6f, fade);
-		fade.bParam1 = false;
-		AddStoryEvent(clip, 1.1f, fade);
+		CustomAnimationEvent fadeIn = StoryEvent(CustomAnimationEvent.Type.FADE_CAMERA, 0, true);
+		fadeIn.colorParam = Color.black;
+		AddStoryEvent(clip, 0.6f, fadeIn);
+		CustomAnimationEvent fadeOut = StoryEvent(CustomAnimationEvent.Type.FADE_CAMERA, 0, false);
+		fadeOut.colorParam = Color.black;
+		AddStoryEvent(clip, 1.1f, fadeOut);
 		AddStoryEvent(clip, 1.2f, StoryEvent(CustomAnimationEvent.Type.PLAYER_LOOK_AT, 0, false));
 		AddStoryEvent(clip, 1.3f, StoryEvent(CustomAnimationEvent.Type.PLAYER_FULL_CONTROL, 0, false));
 		CustomAnimationEvent back = StoryEvent(CustomAnimationEvent.Type.CONTROL_CAMERA, 0, false);

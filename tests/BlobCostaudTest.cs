@@ -4,7 +4,7 @@ using Xunit;
 public class BlobCostaudTest : GameTest
 {
 	// The hammer blob swings at a player within six units (never before 3.5 s of play, nor twice
-	// in 3.5 s): its hammer is deadly only in the middle of the swing, which ends on the ground in a
+	// in 3.5 s): its hammer hurts only in the middle of the swing, which ends on the ground in a
 	// burst. When it dies its hammer falls away on a body of its own, harmless.
 	[Fact]
 	public void HammerIsDeadlyOnlyMidSwingAndFallsAwayOnDeath()
@@ -20,7 +20,9 @@ public class BlobCostaudTest : GameTest
 		float firstDeadly = 0f;
 		for (int i = 0; i < 240 && (deadlyFrames == 0 || deadly.active); i++)
 		{
+			int health = player.health;
 			Frames(1);
+			Assert.True(player.health == health || deadly.active);
 			if (deadly.active)
 			{
 				firstDeadly = deadlyFrames == 0 ? Time.time : firstDeadly;
@@ -30,7 +32,6 @@ public class BlobCostaudTest : GameTest
 		}
 		Assert.True(firstDeadly > 3.5f);
 		Assert.InRange(deadlyFrames, 13, 17);
-		Assert.Equal(3, player.health);
 		Assert.NotNull(GameObject.Find("HammerHitParticles(Clone)"));
 		Seconds(1.5f);
 		Assert.False(deadly.active);

@@ -92,7 +92,7 @@ public class BossTest : GameTest
 		return shots;
 	}
 
-	static Transform Camera()
+	static Transform GameCamera()
 	{
 		return CameraTraveling.GetInstance().cameraTransform;
 	}
@@ -110,7 +110,7 @@ public class BossTest : GameTest
 		Input.SetKeyHeld(KeyCode.D, false);
 		Seconds(3.5f);
 		Assert.True(Vector3.Distance(boat.appearTarget.position, boat.boatTransform.position) < 0.1f);
-		Assert.Same(Camera(), boat.lifeBar.transform.parent);
+		Assert.Same(GameCamera(), boat.lifeBar.transform.parent);
 		Assert.Equal(1f, Bar(boat.lifeBar), 2);
 
 		Hit(boat.cannons[1], Weapons.HAMMER, 3);
@@ -198,7 +198,7 @@ public class BossTest : GameTest
 		Assert.Equal(LayerMask.NameToLayer("Default"), battle.leftDoor.colliders[0].gameObject.layer);
 		player.controller.transform.position = robot.leftPosition.position + Vector3.up * 1.1f;
 		Seconds(2f);
-		Assert.Same(Camera(), robot.lifeBar.transform.parent);
+		Assert.Same(GameCamera(), robot.lifeBar.transform.parent);
 		Press(KeyCode.Space);
 		Seconds(1f);
 		Assert.True(player.IsGrounded());
@@ -261,7 +261,7 @@ public class BossTest : GameTest
 		PutPlayer(101.5f);
 		Assert.True(boss.gameObject.active);
 		Seconds(4.2f);
-		Assert.Same(Camera(), boss.lifeBar.transform.parent);
+		Assert.Same(GameCamera(), boss.lifeBar.transform.parent);
 
 		Bomb(boss.transform.position + new Vector3(-1.2f, 1.2f, 0f));
 		Seconds(0.6f);

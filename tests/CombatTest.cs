@@ -121,8 +121,9 @@ public class CombatTest : GameTest
 		Assert.False(axe.rope.renderer.enabled);
 	}
 
-	// Bombs picked up are chosen over shuriken and counted down as they are thrown, at most one
-	// at a time; a bomb bursts where it strikes; when they are gone the shuriken comes back.
+	// Bombs picked up are chosen over shuriken and counted down as they are thrown, a second press
+	// too soon after a throw throwing nothing; a bomb bursts where it strikes; when they are gone
+	// the shuriken is the weapon again.
 	[Fact]
 	public void PickedUpBombsAreThrownUntilNoneLeft()
 	{

@@ -12,13 +12,10 @@ public class ContinueStoryTest : GameTest
 		Frames(2);
 		StaticLoader.GetInstance().LoadSlot(0);
 		StaticLoader.GetInstance().ContinueStory();
-		for (int i = 0; i < 120 && Application.loadedLevelName == "MainMenu"; i++)
-		{
-			Frames(1);
-		}
-		Assert.Equal("Game", Application.loadedLevelName);
+		Assert.True(WaitUntil(() => Application.loadedLevelName == "Game", 60f));
 		Assert.True(LoadingScreen.GetInstance().IsFadedIn());
-		Seconds(1.5f);
+		Assert.True(WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded(), 60f));
+		Seconds(1f);
 		EditableLevel level = LevelLoader.GetInstance().GetCurrentLevel();
 		Assert.Equal(LevelNames.WLD0_STY1, level.level);
 		Assert.Same(level, PlayerManager.GetInstance().level);
@@ -35,7 +32,7 @@ public class ContinueStoryTest : GameTest
 			loader.GetSaveData().GetLevelData((LevelNames)i).isFinished = true;
 		}
 		loader.ContinueStory();
-		Seconds(1f);
+		Assert.True(WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded(), 60f));
 		Assert.Equal(LevelNames.WLD1_LVL3, LevelLoader.GetInstance().GetCurrentLevel().level);
 	}
 
@@ -50,7 +47,7 @@ public class ContinueStoryTest : GameTest
 			loader.GetSaveData().GetLevelData((LevelNames)i).isFinished = true;
 		}
 		loader.ContinueStory();
-		Seconds(1f);
+		Assert.True(WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded(), 60f));
 		Assert.Equal(LevelNames.WLD1_LVL9, LevelLoader.GetInstance().GetCurrentLevel().level);
 	}
 

@@ -5,23 +5,6 @@ using Xunit;
 
 public class CutsceneTest : GameTest
 {
-	// The level started and its title gone (the controls handed over).
-	PlayerManager Play(LevelNames level)
-	{
-		PlayerManager player = PlayLevel(level);
-		Until(() => LevelLoader.GetInstance().IsLevelLoaded() && Find<LevelBegin>() == null, 600);
-		return player;
-	}
-
-	bool Until(Func<bool> done, int frames)
-	{
-		for (int i = 0; i < frames && !done(); i++)
-		{
-			Frames(1);
-		}
-		return done();
-	}
-
 	static DialogBubble Bubble()
 	{
 		return DialogManager.GetInstance().bubble;
@@ -48,13 +31,13 @@ public class CutsceneTest : GameTest
 	[Fact]
 	public void TheShrineTakesThePlayerAndTheCameraOver()
 	{
-		PlayerManager player = Play(LevelNames.WLD1_LVL1);
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
 		player.SetWeaponsEnabled(false);
 		Cutscene shrine = GameObject.Find("Shrine").GetComponent<Cutscene>();
 		CameraTraveling camera = CameraTraveling.GetInstance();
 		player.controller.transform.position = new Vector3(-7.6f, Scenes.StoryLedge + 0.1f, 0f);
 		Input.SetKeyHeld(KeyCode.A, true);
-		Assert.True(Until(() => shrine.IsStarted(), 30));
+		Assert.True(RunUntil(() => shrine.IsStarted(), 30));
 		Input.SetKeyHeld(KeyCode.A, false);
 		Assert.False(player.AreControlsEnabled());
 		Frames(10);
@@ -63,17 +46,17 @@ public class CutsceneTest : GameTest
 		Assert.NotNull(bell);
 		Assert.Equal(GameObject.Find("Statue").transform.position, bell.transform.position);
 
-		Assert.True(Until(() => Bubble().nextIndicator.active, 60));
+		Assert.True(RunUntil(() => Bubble().nextIndicator.active, 60));
 		Assert.Equal(Localization.GetString(4004) ?? "", Bubble().textMesh.text);
 		Assert.Equal(shrine.playerTransform.position.x, player.playerRoot.transform.position.x, 1);
 		Assert.True(player.controller._animation["idle1"].enabled);
 		Assert.False(player.axeManager.axes[0].axeParent.gameObject.active);
 		Press(KeyCode.Space);
 
-		Assert.True(Until(() => camera.fullScreenFader.IsFadedIn(), 60));
+		Assert.True(RunUntil(() => camera.fullScreenFader.IsFadedIn(), 60));
 		Assert.True(player.axeManager.axes[0].axeParent.gameObject.active);
 		Assert.True(player.canAttack);
-		Assert.True(Until(() => !shrine.IsStarted(), 90));
+		Assert.True(RunUntil(() => !shrine.IsStarted(), 90));
 		Assert.True(player.AreControlsEnabled());
 		Assert.Null(camera.targetTransform);
 		Assert.False(camera.fullScreenFader.IsFadedIn());
@@ -88,7 +71,7 @@ public class CutsceneTest : GameTest
 	[Fact]
 	public void TheSeyRangeGatesTheElderBothWays()
 	{
-		PlayerManager player = Play(LevelNames.WLD1_LVL1);
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
 		Cutscene talk = GameObject.Find("Elder").GetComponent<Cutscene>();
 		talk.seyRange = new Vector2(2f, float.PositiveInfinity);
 		Vector3 beside = new Vector3(-4.6f, Scenes.StoryLedge + 0.1f, 0f);
@@ -120,7 +103,7 @@ public class CutsceneTest : GameTest
 	[Fact]
 	public void ALoadLevelEventGivesWayToTheLevelEnd()
 	{
-		PlayerManager player = Play(LevelNames.WLD1_LVL1);
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
 		GameObject animated = GameObject.Find("Shrine").GetComponent<Cutscene>().anim.gameObject;
 		CustomAnimationEvent load = new CustomAnimationEvent();
 		load.type = CustomAnimationEvent.Type.LOAD_LEVEL;
@@ -175,7 +158,7 @@ public class CutsceneTest : GameTest
 	[Fact]
 	public void TheCageBreaksAtFullSwingAndFallsOnTheGuard()
 	{
-		PlayerManager player = Play(LevelNames.WLD0_STY1);
+		PlayerManager player = PlayLevel(LevelNames.WLD0_STY1);
 		BeginningCage cage = Find<BeginningCage>();
 		Frames(1);
 		Assert.False(player.AreControlsEnabled());
@@ -201,7 +184,7 @@ public class CutsceneTest : GameTest
 	[Fact]
 	public void PushingAgainstTheSwingLosesIt()
 	{
-		Play(LevelNames.WLD0_STY1);
+		PlayLevel(LevelNames.WLD0_STY1);
 		BeginningCage cage = Find<BeginningCage>();
 		Swing(cage, 60, true);
 		float built = cage.currentAmplitude;

@@ -23,7 +23,8 @@ public class DebugToolsTest : GameTest
 
 		GUI.ClickButton("Unlock all levels");
 		Frames(1);
-		Assert.True(StaticLoader.GetInstance().GetSaveData().GetLevelData(LevelNames.WLD1_LVL9).isFinished);
+		WaitUntil(() => !StaticLoader.GetInstance().GetSaveData().IsBusy(), 5f);
+		Assert.True(SaveData.Load(0).GetLevelData(LevelNames.WLD1_LVL9).isFinished);
 	}
 
 	[Fact]

@@ -14,27 +14,10 @@ public class DialogTest : GameTest
 	// On the ledge beside the elder (his trigger spans x -7 to -4).
 	PlayerManager BesideTheElder()
 	{
-		PlayerManager player = Play(LevelNames.WLD1_LVL1);
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
 		player.controller.transform.position = new Vector3(-4.6f, Scenes.StoryLedge + 0.1f, 0f);
 		Frames(3);
 		return player;
-	}
-
-	// The level started and its title gone (the controls handed over).
-	PlayerManager Play(LevelNames level)
-	{
-		PlayerManager player = PlayLevel(level);
-		Until(() => LevelLoader.GetInstance().IsLevelLoaded() && Find<LevelBegin>() == null, 600);
-		return player;
-	}
-
-	bool Until(Func<bool> done, int frames)
-	{
-		for (int i = 0; i < frames && !done(); i++)
-		{
-			Frames(1);
-		}
-		return done();
 	}
 
 	static DialogBubble Bubble()
@@ -45,7 +28,7 @@ public class DialogTest : GameTest
 	// Waits for the bubble to show a whole line, the "next" mark with it.
 	bool LineShown(int frames)
 	{
-		return Until(() => Bubble().nextIndicator.active, frames);
+		return RunUntil(() => Bubble().nextIndicator.active, frames);
 	}
 
 	// Near the elder the talk prompt shows; the action key opens the bubble and his first line types
@@ -62,7 +45,7 @@ public class DialogTest : GameTest
 		Press(KeyCode.Space);
 		Assert.False(player.AreControlsEnabled());
 		Assert.False(dialogs.canTalk.active);
-		Assert.True(Until(() => Bubble().textMesh.text.Length > 2, 40));
+		Assert.True(RunUntil(() => Bubble().textMesh.text.Length > 2, 40));
 		Assert.NotEqual(Localization.GetString(4001), Bubble().textMesh.text);
 		Assert.StartsWith(Bubble().textMesh.text, Localization.GetString(4001));
 		foreach (int id in new int[] { 4001, 4002, 4003 })
@@ -150,12 +133,12 @@ public class DialogTest : GameTest
 	[Fact]
 	public void AnAutoTriggeredNpcSpeaksOnlyOnce()
 	{
-		PlayerManager player = Play(LevelNames.WLD1_LVL1);
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
 		NPC villager = GameObject.Find("NPC").GetComponent<NPC>();
 		Assert.True(villager.autoTrigger);
 		player.controller.transform.position = villager.transform.position + new Vector3(-1.5f, 0.1f, 0f);
 		Input.SetKeyHeld(KeyCode.D, true);
-		Assert.True(Until(() => DialogManager.GetInstance().IsDialogInProgress(), 30));
+		Assert.True(RunUntil(() => DialogManager.GetInstance().IsDialogInProgress(), 30));
 		Input.SetKeyHeld(KeyCode.D, false);
 		Assert.False(player.AreControlsEnabled());
 		Assert.False(villager.autoTrigger);
@@ -178,7 +161,7 @@ public class DialogTest : GameTest
 	[Fact]
 	public void ThePlayerQuipsOnceAfterKillsCloseTogether()
 	{
-		PlayerManager player = Play(LevelNames.WLD1_LVL1);
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
 		player.gameObject.SendMessage("OnPlayerKilledEnnemy");
 		Frames(2);
 		player.gameObject.SendMessage("OnPlayerKilledEnnemy");

@@ -37,8 +37,8 @@ public class FightZoneTest : GameTest
 		Assert.True(RunUntil(() => camera.position.x > -2f, 120));
 	}
 
-	// Coming back through the arena's entrance while its fight is on changes nothing: the wave
-	// does not start over.
+	// Jumping up out of the arena's entrance and landing back in it while the fight is on changes
+	// nothing: the wave does not start over.
 	[Fact]
 	public void ArenaEntranceCrossedAgainDoesNotStartTheFightOver()
 	{

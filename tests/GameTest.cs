@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
 		Directory.CreateDirectory(appData);
 		Environment.SetEnvironmentVariable("APPDATA", appData);
 		Scenes.Setup();
+		UnityEngine.Random.seed = 1;
 	}
 
 	public virtual void Dispose()
@@ -111,19 +112,24 @@ public abstract class GameTest : IDisposable
 		return null;
 	}
 
-	// A level played as from the Game scene with slot 0: loaded, started, its intro over.
-	protected PlayerManager PlayLevel(LevelNames level)
+	// A level started as from the Game scene with slot 0 (the wait is on real time too: the save
+	// is written by a thread of its own before the level loads).
+	protected PlayerManager StartLevel(LevelNames level)
 	{
 		Load("Game");
 		Frames(1);
 		StaticLoader.GetInstance().LoadSlot(0);
 		StaticLoader.GetInstance().LoadLevel(level);
-		Seconds(1f);
-		for (int i = 0; i < 600 && UnityEngine.Object.FindObjectOfType(typeof(LevelBegin)) != null; i++)
-		{
-			Frames(1);
-		}
+		WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded(), 60f);
 		return PlayerManager.GetInstance();
+	}
+
+	// The same, played until its intro is over.
+	protected PlayerManager PlayLevel(LevelNames level)
+	{
+		PlayerManager player = StartLevel(level);
+		WaitUntil(() => UnityEngine.Object.FindObjectOfType(typeof(LevelBegin)) == null, 60f);
+		return player;
 	}
 
 	// A level loaded from the Game scene with slot 0, its intro cut short (controls handed over at
@@ -143,14 +149,16 @@ public abstract class GameTest : IDisposable
 		return player;
 	}
 
-	// A level played as from the Game scene with slot 0, until its intro hands the controls over.
+	// A level played as from the Game scene with slot 0 (the save is written by a thread of its
+	// own before the level loads), until its intro hands the controls over.
 	protected PlayerManager PlayUntilControls(LevelNames level)
 	{
 		Load("Game");
 		Frames(1);
 		StaticLoader.GetInstance().LoadSlot(0);
 		StaticLoader.GetInstance().LoadLevel(level);
-		RunUntil(() => LevelLoader.GetInstance().IsLevelLoaded() && PlayerManager.GetInstance().AreControlsEnabled(), 600);
+		WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded(), 60f);
+		RunUntil(() => PlayerManager.GetInstance().AreControlsEnabled(), 600);
 		return PlayerManager.GetInstance();
 	}
 

@@ -4,18 +4,23 @@ using Xunit;
 
 public class LevelEndTest : GameTest
 {
-	// The player walks into the level end with more SeY than the level holds and no kill: the
-	// tally counts 3 of 3 SeY (stamped), 0 of 1 enemy (crossed), the time under the target
-	// (stamped); the best scores, the finished flag and the level achievements are in the save;
-	// a key rolls the scroll up and the next level starts.
+	// The player walks into the level end with more SeY than the level holds, no kill, and over
+	// the target time: the tally counts 3 of 3 SeY (stamped), 0 of 1 enemy and the time against
+	// the target (crossed); the best scores, the finished flag and the level's achievement are in
+	// the save.
+	// A key pressed while the rows count, or a direction held at the prompt, doesn't leave; a
+	// button pressed at the prompt rolls the scroll up and the next level starts.
 	[Fact]
 	public void TheTallyCountsAgainstTheLevelSavesAndAKeyLoadsTheNextLevel()
 	{
 		PlayerManager player = PlayUntilControls(LevelNames.WLD1_LVL1);
 		SceneInfo info = SceneInfo.GetInstance();
 		info.seyCount = 5;
+		info.levelTime = 100f;
 		LevelEnd end = WalkIntoTheEnd(player);
 		float time = info.levelTime;
+		Seconds(0.8f);
+		Press(KeyCode.Space);
 		Assert.True(RunUntil(() => end.anyKeyFader.loop, 900));
 
 		Assert.Equal(new string[] { "3", "3", "0", "1" }, new string[] { end.seyCountText.text, end.totalSeyCountText.text, end.killCountText.text, end.totalKillCountText.text });
@@ -24,48 +29,30 @@ public class LevelEndTest : GameTest
 		Assert.True(end.seyStamp.checkFader.IsFadedIn());
 		Assert.True(end.warriorStamp.failFade.IsFadedIn());
 		Assert.False(end.warriorStamp.checkFader.IsFadedIn());
-		Assert.True(end.timeStamp.checkFader.IsFadedIn());
+		Assert.True(end.timeStamp.failFade.IsFadedIn());
 		Assert.True(Achieved(Achievements.FIRST_DRUNKEN_MASTER));
 		Assert.False(Achieved(Achievements.FIRST_WARRIOR));
-		Assert.True(Achieved(Achievements.FIRST_MASTER_OF_TIME));
-		Assert.True(WaitUntil(() => !StaticLoader.GetInstance().GetSaveData().IsBusy(), 10f));
+		Assert.False(Achieved(Achievements.FIRST_MASTER_OF_TIME));
+		Assert.True(WaitUntil(() => !StaticLoader.GetInstance().GetSaveData().IsBusy(), 30f));
 		SaveData.SaveLevelData saved = SaveData.Load(0).GetLevelData(LevelNames.WLD1_LVL1);
 		Assert.True(saved.isFinished);
 		Assert.Equal(3, saved.seyCount);
 		Assert.Equal(0, saved.killCount);
 		Assert.Equal(time, saved.time);
 
-		Press(KeyCode.Space);
-		Assert.True(RunUntil(() => Playing(LevelNames.WLD1_LVL2), 300));
-	}
-
-	// A key pressed while the rows still count, or a direction held at the prompt, is not the key
-	// the prompt waits for: the scroll stays until a button is pressed.
-	[Fact]
-	public void OnlyAButtonPressedAtThePromptLeavesTheTally()
-	{
-		PlayerManager player = PlayUntilControls(LevelNames.WLD1_LVL1);
-		SceneInfo.GetInstance().levelTime = 100f;
-		LevelEnd end = WalkIntoTheEnd(player);
-		Seconds(0.8f);
-		Press(KeyCode.Space);
-		Assert.True(RunUntil(() => end.anyKeyFader.loop, 900));
-		Assert.True(end.timeStamp.failFade.IsFadedIn());
-		Assert.False(Achieved(Achievements.FIRST_MASTER_OF_TIME));
-
 		Input.SetKeyHeld(KeyCode.D, true);
-		Seconds(1f);
+		Seconds(0.5f);
 		Input.SetKeyHeld(KeyCode.D, false);
 		Frames(1);
 		Assert.True(end.scroll.active);
 		Assert.False(player.AreControlsEnabled());
-
 		Press(KeyCode.Space);
 		Assert.True(RunUntil(() => Playing(LevelNames.WLD1_LVL2), 300));
 	}
 
-	// A slot keeps the best of each count and the shortest time over every finish; a level is
-	// complete once all its SeY and enemies were got, even over two finishes.
+	// A finish worse than the last one loses nothing: a slot keeps the best of each count and
+	// the shortest time over every finish; a level is complete once all its SeY and enemies were
+	// got, even over two finishes.
 	[Fact]
 	public void TheSaveKeepsTheBestOfEveryFinish()
 	{

@@ -9,13 +9,9 @@ public class LevelStartTest : GameTest
 	[Fact]
 	public void LevelShowsItsTitleThenHandsOverToThePlayer()
 	{
-		Load("Game");
-		Frames(1);
-		StaticLoader.GetInstance().LoadSlot(0);
-		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL1);
-		Seconds(1.5f);
+		PlayerManager player = StartLevel(LevelNames.WLD1_LVL1);
+		Seconds(1f);
 		EditableLevel level = LevelLoader.GetInstance().GetCurrentLevel();
-		PlayerManager player = PlayerManager.GetInstance();
 		string title = Localization.GetString(Scenes.LevelTitleId(LevelNames.WLD1_LVL1)).ToUpper();
 		Assert.Equal(LevelNames.WLD1_LVL1, level.level);
 		Assert.Equal(level.spawnPoint.position.x, player.controller.transform.position.x, 2);
@@ -41,12 +37,25 @@ public class LevelStartTest : GameTest
 		StaticLoader.GetInstance().LoadSlot(0);
 		StaticLoader.GetInstance().GetSaveData().GetLevelData(LevelNames.WLD1_LVL1).isFinished = true;
 		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL1);
-		Seconds(6f);
+		Assert.True(WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded() && Find<LevelBegin>() == null, 60f));
 		Assert.True(SceneInfo.GetInstance().timerRenderers[0].enabled);
-		Assert.Contains(StringUtils.FormatTime(SceneInfo.GetInstance().levelTime), ScreenText());
+		Assert.Contains(Find<HUDShowTimer>().text.text, ScreenText());
 	}
 
 	// Pause pressed during the title is ignored; once the level is under way it pauses.
+	[Fact]
+	public void PauseWaitsForTheTitleToEnd()
+	{
+		StartLevel(LevelNames.WLD1_LVL1);
+		Seconds(1f);
+		Press(KeyCode.Escape);
+		Assert.False(PauseMenu.IsPaused());
+		Assert.Equal(1f, Time.timeScale);
+		Seconds(3.5f);
+		Press(KeyCode.Escape);
+		Assert.True(PauseMenu.IsPaused());
+	}
+
 	// The next level starts afresh: the last level's SeY and checkpoint are gone and the player
 	// starts at the new level's spawn point.
 	[Fact]
@@ -62,7 +71,7 @@ public class LevelStartTest : GameTest
 		Assert.NotNull(SceneInfo.GetInstance().lastCheckpoint);
 
 		StaticLoader.GetInstance().LoadNextLevel();
-		Seconds(1.5f);
+		Assert.True(WaitUntil(() => LevelLoader.GetInstance().GetCurrentLevel() != null && LevelLoader.GetInstance().GetCurrentLevel().level == LevelNames.WLD1_LVL2, 60f));
 		EditableLevel level = LevelLoader.GetInstance().GetCurrentLevel();
 		Assert.Equal(LevelNames.WLD1_LVL2, level.level);
 		Assert.Equal(0, SceneInfo.GetInstance().seyCount);

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -54,7 +53,7 @@ public class MovementTest : GameTest
 		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
 		Transform body = player.controller.transform;
 		body.position = new Vector3(2f, 4f, 0f);
-		Assert.True(FramesUntil(() => body.position.y < 1.2f, 60));
+		Assert.True(RunUntil(() => body.position.y < 1.2f, 60));
 		Press(KeyCode.Space);
 		float lowest = body.position.y;
 		float highest = 0f;
@@ -79,7 +78,7 @@ public class MovementTest : GameTest
 		Seconds(0.2f);
 		Assert.True(player.IsGrounded());
 		Input.SetKeyHeld(KeyCode.D, true);
-		Assert.True(FramesUntil(() => !player.IsGrounded(), 90));
+		Assert.True(RunUntil(() => !player.IsGrounded(), 90));
 		Frames(4);
 		Press(KeyCode.Space);
 		Frames(8);
@@ -89,6 +88,35 @@ public class MovementTest : GameTest
 
 	// Crouched under a low ceiling the player stays down when the key is let go, and a jump there
 	// does nothing; out from under it he stands up.
+	[Fact]
+	public void CrouchStaysDownUnderACeiling()
+	{
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
+		Transform body = player.controller.transform;
+		CharacterController shape = body.GetComponent<CharacterController>();
+		Input.SetKeyHeld(KeyCode.D, true);
+		Assert.True(RunUntil(() => body.position.x > 7.4f, 150));
+		Frames(5);
+		Assert.True(body.position.x < 8f);
+		Input.SetKeyHeld(KeyCode.S, true);
+		Assert.True(RunUntil(() => body.position.x > 10f, 120));
+		Input.SetKeyHeld(KeyCode.D, false);
+		Input.SetKeyHeld(KeyCode.S, false);
+		Frames(10);
+		Press(KeyCode.Space);
+		Frames(10);
+		Assert.True(player.controller.crouch);
+		Assert.Equal(0.8f, shape.height, 2);
+		Assert.True(body.position.y < 0.1f);
+
+		Input.SetKeyHeld(KeyCode.D, true);
+		Assert.True(RunUntil(() => body.position.x > 13.5f, 120));
+		Input.SetKeyHeld(KeyCode.D, false);
+		Frames(5);
+		Assert.False(player.controller.crouch);
+		Assert.Equal(1.6f, shape.height, 2);
+	}
+
 	// Standing on the moving platform, the player goes along with it.
 	[Fact]
 	public void MovingPlatformCarriesThePlayer()
@@ -135,15 +163,5 @@ public class MovementTest : GameTest
 		Seconds(2.5f);
 		Assert.True(enemy.transform.position.x > 55f);
 		Assert.True(enemy.transform.position.y < 0.5f);
-	}
-
-	// Runs frames until the condition holds, at most the given number; tells whether it did.
-	bool FramesUntil(Func<bool> done, int frames)
-	{
-		for (int i = 0; i < frames && !done(); i++)
-		{
-			Frames(1);
-		}
-		return done();
 	}
 }

@@ -66,6 +66,27 @@ public class PauseTest : GameTest
 		Assert.True(PauseMenu.IsPaused());
 	}
 
+	// Back to the main menu (the last entry, with a question first) saves the slot on the way:
+	// progress the slot held only in memory is on disk when the main menu shows, and time runs.
+	[Fact]
+	public void BackToTheMainMenuSavesFirst()
+	{
+		PlayerManager player = PlayUntilControls(LevelNames.WLD1_LVL1);
+		Input.SetKeyHeld(KeyCode.D, true);
+		Assert.True(RunUntil(() => SceneInfo.GetInstance().seyCount == 1, 120));
+		Input.SetKeyHeld(KeyCode.D, false);
+		Assert.True(WaitUntil(() => !StaticLoader.GetInstance().GetSaveData().IsBusy(), 30f));
+		Assert.Equal(0f, Progress(SaveData.Load(0), Achievements.LOT_OF_SEY));
+
+		OpenTheMainMenuQuestion();
+		MenuPress(KeyCode.RightArrow);
+		MenuPress(KeyCode.Return);
+		Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenu", 600));
+		Assert.True(WaitUntil(() => !StaticLoader.GetInstance().GetSaveData().IsBusy(), 30f));
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(100.0 / 4000.0, Progress(SaveData.Load(0), Achievements.LOT_OF_SEY), 6);
+	}
+
 	// Answering no to the main menu question leaves the game paused where it was.
 	[Fact]
 	public void AnsweringNoStaysInThePausedLevel()

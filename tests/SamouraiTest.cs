@@ -5,18 +5,19 @@ using Xunit;
 public class SamouraiTest : GameTest
 {
 	// A samurai strikes in combos: each attack plays the next of its attack clips with its blade's
-	// trail showing; after the last one the trail goes out and the combo starts over. (The player
-	// stands still, controls off, and takes no blows.)
+	// trail showing; after the last one the trail goes out and the combo starts over. (Its zone
+	// covers the arena, so the blows that throw the player back do not make it lose him.)
 	[Fact]
 	public void SamuraiChainsItsAttackClipsWithItsTrail()
 	{
 		PlayerManager player = PlayAt(117f);
 		Scenes.PlaceArena();
-		player.DisableControls();
 		Samourai samurai = Scenes.PlaceEnemy<Samourai>(new Vector3(114f, 0.5f, 0f), s =>
 		{
 			s.possibleMoves = new AdvancedEnemy.STATUS[] { AdvancedEnemy.STATUS.PREPARE_ATTACK };
+			s.allowedRect = new Rect(Scenes.ArenaLeft, -4f, Scenes.ArenaRight - Scenes.ArenaLeft, 10f);
 		});
+		samurai.dangerZones[0].active = false;
 		Enemy.StatusConfig attack = samurai.statuses[(int)AdvancedEnemy.STATUS.ATTACK];
 		List<string> clips = new List<string>();
 		bool trailDuringCombo = true;

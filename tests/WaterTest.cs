@@ -4,23 +4,6 @@ using Xunit;
 
 public class WaterTest : GameTest
 {
-	// The level started and its title gone (the controls handed over).
-	PlayerManager Play(LevelNames level)
-	{
-		PlayerManager player = PlayLevel(level);
-		Until(() => LevelLoader.GetInstance().IsLevelLoaded() && Find<LevelBegin>() == null, 600);
-		return player;
-	}
-
-	bool Until(Func<bool> done, int frames)
-	{
-		for (int i = 0; i < frames && !done(); i++)
-		{
-			Frames(1);
-		}
-		return done();
-	}
-
 	// The one-shot source playing the clip, if one does.
 	static AudioSource Playing(AudioClip clip)
 	{
@@ -39,21 +22,21 @@ public class WaterTest : GameTest
 	[Fact]
 	public void WalkingThroughThePondSplashesInAndOut()
 	{
-		PlayerManager player = Play(LevelNames.WLD1_LVL3);
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL3);
 		Transform pond = GameObject.Find("Pond").transform;
 		ParticleEmitter splash = player.waterSurfaceSplash.particleEmitter;
 		player.controller.transform.position = pond.position + new Vector3(-1.5f, -0.2f, 0f);
 		Frames(3);
 		Assert.False(player.IsOnWaterSurface());
 		Input.SetKeyHeld(KeyCode.D, true);
-		Assert.True(Until(() => player.IsOnWaterSurface(), 30));
+		Assert.True(RunUntil(() => player.IsOnWaterSurface(), 30));
 		Assert.True(splash.emit);
 		Assert.Equal(pond.position.y + 0.03f, splash.transform.position.y, 3);
 		AudioClip splashSound = SceneInfo.GetInstance().hitEffects[(int)ElementMaterial.Water].SFX[0];
 		AudioSource sound = Playing(splashSound);
 		Assert.NotNull(sound);
 		Assert.Equal(pond.position.y, sound.transform.position.y, 3);
-		Assert.True(Until(() => !player.IsOnWaterSurface(), 60));
+		Assert.True(RunUntil(() => !player.IsOnWaterSurface(), 60));
 		Input.SetKeyHeld(KeyCode.D, false);
 		Assert.False(splash.emit);
 		Assert.True(player.controller.transform.position.x > pond.position.x);
@@ -69,12 +52,48 @@ public class WaterTest : GameTest
 		return sub;
 	}
 
+	// The submarine moves with the move keys, its propeller churning only while it does; the jump
+	// key blows bubbles and lifts it; the attack key fires a torpedo from its bow, and it cannot
+	// turn for a moment after.
+	[Fact]
+	public void TheSubmarineMovesAndFiresByItsOwnRules()
+	{
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL3);
+		PlatformerControllerSubmarine sub = Submarine(player);
+		Assert.Equal(sub, player.controller);
+		Assert.True(sub.gameObject.active);
+		Assert.Equal(sub.playerRoot.Find("CameraTarget"), CameraTraveling.GetInstance().target);
+		Assert.False(sub.thrustParticles[0].emit);
+
+		float x = sub.transform.position.x;
+		Input.SetKeyHeld(KeyCode.D, true);
+		Frames(20);
+		Input.SetKeyHeld(KeyCode.D, false);
+		Assert.True(sub.thrustParticles[0].emit);
+		Assert.True(sub.transform.position.x > x + 0.3f);
+		Frames(3);
+		Assert.False(sub.thrustParticles[0].emit);
+
+		float y = sub.transform.position.y;
+		Press(KeyCode.Space);
+		Frames(10);
+		Assert.True(sub.jumpParticles.particleCount > 0);
+		Assert.True(sub.transform.position.y > y + 0.3f);
+
+		player.fightManager.AddSecondaryAmmunition(Weapons.SHURIKEN, 5);
+		Press(KeyCode.Mouse0);
+		Assert.False(player.canTurn);
+		Assert.Equal(4, player.fightManager.GetSecondaryAmmo(Weapons.SHURIKEN));
+		Seconds(0.3f);
+		Assert.True(player.canTurn);
+	}
+
 	// Hit, the submarine throws sparks where it is; killed, it leaves a wreck, which is cleared when
 	// it comes back at the spawn.
 	[Fact]
 	public void TheSubmarineSparksWhenHitAndLeavesAWreckUntilItRespawns()
 	{
-		PlayerManager player = Play(LevelNames.WLD1_LVL3);
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL3);
 		PlatformerControllerSubmarine sub = Submarine(player);
 		Assert.Null(GameObject.Find("HitSparks(Clone)"));
 		Assert.True(player.OnHit(Vector3.left, sub.transform.position, 1, Weapons.NONE, WeaponHitOrigin.ENEMY));
@@ -85,7 +104,7 @@ public class WaterTest : GameTest
 		player.Kill();
 		GameObject wreck = GameObject.Find("Wreck(Clone)");
 		Assert.NotNull(wreck);
-		Assert.True(Until(() => wreck == null, 300));
+		Assert.True(RunUntil(() => wreck == null, 300));
 		Assert.True(player.health > 0);
 	}
 
@@ -94,7 +113,7 @@ public class WaterTest : GameTest
 	[Fact]
 	public void TheSubmarineBreaksOnItsCutsceneMessage()
 	{
-		PlayerManager player = Play(LevelNames.WLD1_LVL3);
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL3);
 		PlatformerControllerSubmarine sub = Submarine(player);
 		sub.SendMessage("OnCustomAnimationMessage", "crack", SendMessageOptions.DontRequireReceiver);
 		Assert.False(sub.brokenParticles.active);
@@ -107,7 +126,7 @@ public class WaterTest : GameTest
 	[Fact]
 	public void FiringWithoutTorpedoesDoesNothing()
 	{
-		PlayerManager player = Play(LevelNames.WLD1_LVL3);
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL3);
 		Submarine(player);
 		Assert.Equal(0, player.fightManager.GetSecondaryAmmo(Weapons.SHURIKEN));
 		Press(KeyCode.Mouse0);

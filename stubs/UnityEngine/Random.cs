@@ -3,7 +3,13 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		static readonly System.Random generator = new System.Random();
+		static System.Random generator = new System.Random();
+
+		// Starts the draws over from a seed (the host sets it so a run repeats).
+		public static int seed
+		{
+			set { generator = new System.Random(value); }
+		}
 
 		// A whole number from min up to max, max left out; min itself when the two are equal.
 		public static int Range(int min, int max)

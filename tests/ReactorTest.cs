@@ -1,0 +1,31 @@
+using UnityEngine;
+using Xunit;
+
+public class ReactorTest : GameTest
+{
+	// A reactor patrols with its flames, and their danger zone, burning behind it: on the left while
+	// it goes right, on the right while it comes back; none while it turns.
+	[Fact]
+	public void FlamesBurnBehindTheReactor()
+	{
+		PlayAt(101f);
+		Scenes.PlaceArena();
+		Reactor reactor = Scenes.PlaceEnemy<Reactor>(new Vector3(113f, 0.5f, 0f), r => r.allowedRect = new Rect(112f, -4f, 2f, 10f));
+		Seconds(0.5f);
+		Assert.True(reactor.leftDZ.active);
+		Assert.True(reactor.leftParticles[0].emit);
+		Assert.False(reactor.rightDZ.active);
+
+		bool bothOut = false;
+		for (int i = 0; i < 80; i++)
+		{
+			Frames(1);
+			bothOut |= !reactor.leftDZ.active && !reactor.rightDZ.active;
+		}
+		Assert.True(bothOut);
+		Assert.True(reactor.rightDZ.active);
+		Assert.True(reactor.rightParticles[0].emit);
+		Assert.False(reactor.leftDZ.active);
+		Assert.False(reactor.leftParticles[0].emit);
+	}
+}
