@@ -9,15 +9,15 @@ public static partial class Scenes
 {
 	// Caption ids in Data/<lang>.xml chosen for the game scenes (the code itself uses 10000 + 1000 *
 	// level for a level's title and the id after it for its name, 2001 for achievements).
-	const int IdResume = 650;
-	const int IdMainMenu = 651;
-	const int IdMainMenuQuestion = 652;
-	const int IdPressAnyKey = 660;
-	const int IdWinSentence = 670;
-	const int IdLooseSentence = 671;
-	const int IdCredits = 672;
-	const int IdNpcLine1 = 9000;
-	const int IdNpcLine2 = 9001;
+	const int IdResume = 3201;
+	const int IdMainMenu = 3006;
+	const int IdMainMenuQuestion = 3202;
+	const int IdPressAnyKey = 3801;
+	const int IdWinSentence = 3901;
+	const int IdLooseSentence = 3903;
+	const int IdCredits = 3900;
+	const int IdNpcLine1 = 4001;
+	const int IdNpcLine2 = 4002;
 
 	// Player size: the controller's height (halved when crouching) and radius.
 	const float PlayerHeight = 1.6f;

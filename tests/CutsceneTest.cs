@@ -46,8 +46,8 @@ public class CutsceneTest : GameTest
 		Assert.NotNull(bell);
 		Assert.Equal(GameObject.Find("Statue").transform.position, bell.transform.position);
 
-		Assert.True(RunUntil(() => Bubble().nextIndicator.active, 60));
-		Assert.Equal(Localization.GetString(4004) ?? "", Bubble().textMesh.text);
+		Assert.True(RunUntil(() => Bubble().nextIndicator.active, 240));
+		Assert.Equal(Localization.GetString(4004), Bubble().textMesh.text);
 		Assert.Equal(shrine.playerTransform.position.x, player.playerRoot.transform.position.x, 1);
 		Assert.True(player.controller._animation["idle1"].enabled);
 		Assert.False(player.axeManager.axes[0].axeParent.gameObject.active);

@@ -17,7 +17,7 @@ public class PauseTest : GameTest
 		Assert.Equal(0f, Time.timeScale);
 		Assert.False(sound.isPlaying);
 		Assert.Equal("Resume", Focused());
-		Assert.Contains("QUIT", ScreenText());
+		Assert.Contains("RESUME", ScreenText());
 
 		float time = SceneInfo.GetInstance().levelTime;
 		float x = player.controller.transform.position.x;
@@ -31,7 +31,7 @@ public class PauseTest : GameTest
 		Assert.False(PauseMenu.IsPaused());
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(sound.isPlaying);
-		Assert.DoesNotContain("QUIT", ScreenText());
+		Assert.DoesNotContain("RESUME", ScreenText());
 		Seconds(0.2f);
 		Assert.True(SceneInfo.GetInstance().levelTime > time);
 	}
