@@ -9,6 +9,12 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		Scenes.Setup();
+		// The platform the game runs on as (GAME_PLATFORM=IPhonePlayer gives the touch controls).
+		string platform = Environment.GetEnvironmentVariable("GAME_PLATFORM");
+		if (platform != null)
+		{
+			Scenes.SetPlatform((RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), platform));
+		}
 		Engine.LoadFirstScene(Scenes.Splash);
 		Engine.RunFrame();
 		Print("start");
@@ -56,10 +62,28 @@ public static class Program
 					Engine.RunFrame();
 					return null;
 				case "wait":
-					Engine.RunSeconds(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+					Engine.RunSeconds(Number(arg));
 					return null;
 				case "frames":
 					Engine.RunFrames(int.Parse(arg));
+					return null;
+				case "touch":
+					// A finger at x y, moved by dx dy since the last frame, in a phase, for some frames.
+					string[] t = arg.Split(' ');
+					Touch finger = new Touch(0, new Vector2(Number(t[0]), Number(t[1])), new Vector2(Number(t[2]), Number(t[3])), (TouchPhase)Enum.Parse(typeof(TouchPhase), t[4], true));
+					Input.SetTouches(new Touch[] { finger });
+					Engine.RunFrames(t.Length > 5 ? int.Parse(t[5]) : 1);
+					Input.SetTouches(new Touch[0]);
+					return null;
+				case "tilt":
+					string[] a = arg.Split(' ');
+					Input.SetAcceleration(new Vector3(Number(a[0]), Number(a[1]), Number(a[2])));
+					Engine.RunFrame();
+					return null;
+				case "suspend":
+				case "resume":
+					Engine.ApplicationPause(words[0] == "suspend");
+					Engine.RunFrame();
 					return null;
 				case "click":
 					GUI.ClickButton(arg);
@@ -71,7 +95,7 @@ public static class Program
 		{
 			return "can't run '" + line + "': " + e.Message;
 		}
-		return "unknown command '" + line + "' (press, hold, release, wait, frames, click, quit)";
+		return "unknown command '" + line + "' (press, hold, release, wait, frames, touch, tilt, suspend, resume, click, quit)";
 	}
 
 	// A KeyCode name (Return, UpArrow...) or a key name as Unity's Input reads it ("space", "up"...).
@@ -83,6 +107,11 @@ public static class Program
 			return code;
 		}
 		return Input.KeyCodeFromName(name);
+	}
+
+	static float Number(string text)
+	{
+		return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	static void Print(string what)

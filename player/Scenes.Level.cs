@@ -353,9 +353,22 @@ public static partial class Scenes
 		AxeManager axes = go.AddComponent<AxeManager>();
 		FightManager fight = go.AddComponent<FightManager>();
 		HitTargetManager targets = go.AddComponent<HitTargetManager>();
-		CharacterControlsDesktop controls = go.AddComponent<CharacterControlsDesktop>();
-		controls.attackMask = Mask("Ennemy");
-		controls.grappinMask = Mask("Default", "SolidPlatform", "Ennemy");
+		// Touch controls on a phone, keys and pads elsewhere.
+		CharacterControls controls;
+		if (Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			CharacterControlsiPhone touch = go.AddComponent<CharacterControlsiPhone>();
+			touch.attackMask = Mask("Ennemy");
+			touch.grappinMask = Mask("Default", "SolidPlatform", "Ennemy");
+			controls = touch;
+		}
+		else
+		{
+			CharacterControlsDesktop desktop = go.AddComponent<CharacterControlsDesktop>();
+			desktop.attackMask = Mask("Ennemy");
+			desktop.grappinMask = Mask("Default", "SolidPlatform", "Ennemy");
+			controls = desktop;
+		}
 		SoundBankPlayer sounds = go.AddComponent<SoundBankPlayer>();
 		sounds.bankName = "Player";
 		go.AddComponent<Quotes>().soundBank = sounds;

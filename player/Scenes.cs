@@ -17,6 +17,7 @@ public static partial class Scenes
 		if (Root != null)
 		{
 			Engine.Reset();
+			SetPlatform(default(RuntimePlatform));
 			return;
 		}
 		Root = FindRoot();
@@ -40,6 +41,30 @@ public static partial class Scenes
 		Engine.RegisterResource("Achievements/AchievementDescriptionContainer", BuildAchievementDescriptions);
 		Engine.resourceFallback = Placeholder;
 		Engine.Reset();
+	}
+
+	// The platform the game runs as. A phone reads its data files from Raw/ in its dataPath: there
+	// the game runs from a copy of its own in the run's folder, with Data/ copied as Data/Raw/.
+	public static void SetPlatform(RuntimePlatform platform)
+	{
+		Application.platform = platform;
+		Application.dataPath = Path.Combine(Root, "Data");
+		if (platform == RuntimePlatform.IPhonePlayer)
+		{
+			string phone = Path.Combine(Environment.GetEnvironmentVariable("APPDATA"), "phone");
+			Copy(Path.Combine(Root, "ProjectSettings"), Path.Combine(phone, "ProjectSettings"));
+			Copy(Application.dataPath, Path.Combine(phone, "Data", "Raw"));
+			Application.dataPath = Path.Combine(phone, "Data");
+		}
+	}
+
+	static void Copy(string from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (string file in Directory.GetFiles(from))
+		{
+			File.Copy(file, Path.Combine(to, Path.GetFileName(file)), true);
+		}
 	}
 
 	static string FindRoot()
@@ -99,6 +124,7 @@ public static partial class Scenes
 		go.AddComponent<SettingsManager>();
 		go.AddComponent<SocialManager>();
 		go.AddComponent<GUIDebug>();
+		go.AddComponent<AudioSourceSuspendHack>();
 		return go;
 	}
 

@@ -83,8 +83,8 @@ public class CharacterControlsiPhone : CharacterControls
 				if ( t.position.y > Screen.height - semiScreenSize.y / 1.5f )
 				{
 					grappinInputDown = true;
-					
-					
+					// A tap at the top holds the grapple, the next one lets it go.
+					grappinInput = !grappinInput;
 				}
 			}
 	

@@ -453,7 +453,14 @@ namespace UnityEngine
 			}
 		}
 
-		static void SendToAll(string message)
+		// Host: the application goes to the background (true) or comes back (false), as a phone
+		// tells every script.
+		public static void ApplicationPause(bool pause)
+		{
+			SendToAll("OnApplicationPause", pause);
+		}
+
+		static void SendToAll(string message, object value = null)
 		{
 			foreach (Component c in AllRunning(true))
 			{
@@ -462,7 +469,7 @@ namespace UnityEngine
 					MethodInfo m = Messages.Find(c.GetType(), message);
 					if (m != null)
 					{
-						Messages.Call(c, m, null);
+						Messages.Call(c, m, value);
 					}
 				}
 			}
