@@ -90,6 +90,15 @@ public static class Build
 		return s;
 	}
 
+	// A body that scripts move and that gravity leaves alone.
+	public static Rigidbody Kinematic(GameObject go)
+	{
+		Rigidbody body = go.AddComponent<Rigidbody>();
+		body.isKinematic = true;
+		body.useGravity = false;
+		return body;
+	}
+
 	public static BoxCollider Box(GameObject go, Vector3 size, bool trigger)
 	{
 		BoxCollider b = go.AddComponent<BoxCollider>();

@@ -281,9 +281,7 @@ public static partial class Scenes
 		GameObject bomb = Build.Obj("FallingBomb", go.transform);
 		bomb.transform.localScale = Vector3.one * 0.8f;
 		Build.Quad(bomb);
-		Rigidbody body = bomb.AddComponent<Rigidbody>();
-		body.isKinematic = true;
-		body.useGravity = false;
+		Build.Kinematic(bomb);
 		bomb.AddComponent<SphereCollider>().radius = 0.5f;
 		BigFatBoatFallingNoiraude falling = bomb.AddComponent<BigFatBoatFallingNoiraude>();
 		falling.boat = boat;
@@ -303,9 +301,7 @@ public static partial class Scenes
 	{
 		GameObject go = Build.Obj("FinalBossRun", t, new Vector3(59.5f, 1f, 0f));
 		Build.Box(go, new Vector3(2f, 1.6f, 2f), false);
-		Rigidbody body = go.AddComponent<Rigidbody>();
-		body.isKinematic = true;
-		body.useGravity = false;
+		Rigidbody body = Build.Kinematic(go);
 		FinalBossFollow run = go.AddComponent<FinalBossFollow>();
 		run.isKinematic = true;
 		run.hurtPlayerOnTouch = true;
@@ -436,9 +432,7 @@ public static partial class Scenes
 		hull.transform.localScale = new Vector3(4f, 1.2f, 3f);
 		Build.Quad(hull);
 		Build.Box(hull, Vector3.one, false);
-		Rigidbody body = hull.AddComponent<Rigidbody>();
-		body.isKinematic = true;
-		body.useGravity = false;
+		Build.Kinematic(hull);
 		PlatformDamageProxy proxy = hull.AddComponent<PlatformDamageProxy>();
 		proxy.target = boss;
 		proxy.isKinematic = true;
@@ -451,9 +445,7 @@ public static partial class Scenes
 		top.transform.localScale = new Vector3(3f, 0.2f, 3f);
 		Build.Quad(top);
 		Build.Box(top, Vector3.one, false);
-		Rigidbody topBody = top.AddComponent<Rigidbody>();
-		topBody.isKinematic = true;
-		topBody.useGravity = false;
+		Build.Kinematic(top);
 		Platform standing = top.AddComponent<Platform>();
 		standing.isKinematic = true;
 		standing.material = ElementMaterial.Mechanical;

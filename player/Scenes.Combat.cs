@@ -49,9 +49,7 @@ public static partial class Scenes
 	static Platform Beam(string name, Transform parent, float x, float y, float width, float height)
 	{
 		GameObject go = Block(name, parent, x, y, width, height);
-		Rigidbody body = go.AddComponent<Rigidbody>();
-		body.isKinematic = true;
-		body.useGravity = false;
+		Build.Kinematic(go);
 		Platform beam = go.AddComponent<Platform>();
 		beam.material = ElementMaterial.Wood;
 		beam.dangerZones = new GameObject[0];
@@ -128,9 +126,7 @@ public static partial class Scenes
 		deck.transform.localScale = new Vector3(3f, 0.5f, 2f);
 		Build.Quad(deck);
 		Build.Box(deck, Vector3.one, false);
-		Rigidbody body = deck.AddComponent<Rigidbody>();
-		body.isKinematic = true;
-		body.useGravity = false;
+		Build.Kinematic(deck);
 		elevator.platform = deck.AddComponent<Platform>();
 		elevator.platform.isKinematic = true;
 		elevator.platform.material = ElementMaterial.Wood;

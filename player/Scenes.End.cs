@@ -189,12 +189,12 @@ public static partial class Scenes
 	static partial void AddPauseScreens(MenuScreenPause pause)
 	{
 		Menu menu = pause.currentMenu;
-		MenuScreenOptions options = PauseScreen<MenuScreenOptions>("Options", menu);
-		MenuScreen audio = PauseScreen<MenuScreen>("Audio", menu);
-		MenuScreenDisplay display = PauseScreen<MenuScreenDisplay>("Display", menu);
-		MenuScreenInput controls = PauseScreen<MenuScreenInput>("Controls", menu);
-		MenuScreenLanguage language = PauseScreen<MenuScreenLanguage>("Language", menu);
-		MenuScreen achievements = PauseScreen<MenuScreen>("Achievements", menu);
+		MenuScreenOptions options = NewScreen<MenuScreenOptions>("Options", menu);
+		MenuScreen audio = NewScreen<MenuScreen>("Audio", menu);
+		MenuScreenDisplay display = NewScreen<MenuScreenDisplay>("Display", menu);
+		MenuScreenInput controls = NewScreen<MenuScreenInput>("Controls", menu);
+		MenuScreenLanguage language = NewScreen<MenuScreenLanguage>("Language", menu);
+		MenuScreen achievements = NewScreen<MenuScreen>("Achievements", menu);
 		BuildOptions(options, display, audio, controls, language);
 		BuildAudio(audio);
 		BuildDisplay(display);
@@ -207,12 +207,5 @@ public static partial class Scenes
 		{
 			s.gameObject.SetActiveRecursively(false);
 		}
-	}
-
-	static T PauseScreen<T>(string name, Menu menu) where T : MenuScreen
-	{
-		T screen = Build.Make<T>(name, menu.transform);
-		screen.currentMenu = menu;
-		return screen;
 	}
 }

@@ -621,9 +621,7 @@ public static partial class Scenes
 		platform.transform.localScale = new Vector3(3f, 0.5f, 2f);
 		Build.Quad(platform.gameObject);
 		Build.Box(platform.gameObject, Vector3.one, false);
-		Rigidbody body = platform.gameObject.AddComponent<Rigidbody>();
-		body.isKinematic = true;
-		body.useGravity = false;
+		Build.Kinematic(platform.gameObject);
 		platform.isKinematic = true;
 		platform.material = ElementMaterial.Wood;
 		platform.dangerZones = new GameObject[0];

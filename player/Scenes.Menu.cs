@@ -472,7 +472,7 @@ public static partial class Scenes
 
 	// ---- pieces ----
 
-	static T NewScreen<T>(string name, MainMenu menu) where T : MenuScreen
+	static T NewScreen<T>(string name, Menu menu) where T : MenuScreen
 	{
 		T screen = Build.Make<T>(name, menu.transform);
 		screen.currentMenu = menu;

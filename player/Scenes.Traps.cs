@@ -114,9 +114,7 @@ public static partial class Scenes
 		p.material = ElementMaterial.Wood;
 		if (kinematic)
 		{
-			Rigidbody body = p.gameObject.AddComponent<Rigidbody>();
-			body.isKinematic = true;
-			body.useGravity = false;
+			Build.Kinematic(p.gameObject);
 			p.isKinematic = true;
 		}
 		return p;

@@ -24,15 +24,24 @@ public class BossTest : GameTest
 		base.Dispose();
 	}
 
-	void StartLevel(LevelNames level)
+	void EnterBossLevel(LevelNames level)
 	{
-		Load("Game");
-		Frames(1);
-		StaticLoader.GetInstance().LoadSlot(0);
-		StaticLoader.GetInstance().LoadLevel(level);
+		LoadFromGame(level);
 		Assert.True(WaitUntil(() => LevelLoader.GetInstance().GetCurrentLevel() != null, 10f));
 		Seconds(0.5f);
 		player = PlayerManager.GetInstance();
+	}
+
+	// The end battle started straight at its final boss (the battle's own switch), the player at x.
+	EpicEndBattle SkipToFinalBoss(float x)
+	{
+		EnterBossLevel(LevelNames.WLD1_LVL9);
+		EpicEndBattle battle = Find<EpicEndBattle>();
+		battle.skipToFinalBoss = true;
+		PutPlayer(battle.transform.position.x);
+		Frames(2);
+		PutPlayer(x);
+		return battle;
 	}
 
 	// Runs frames until the condition holds, for at most the given seconds.
@@ -102,7 +111,7 @@ public class BossTest : GameTest
 	[Fact]
 	public void BoatSinksUnderTwoCannonBombsAndItsCutsceneEndsTheLevel()
 	{
-		StartLevel(LevelNames.WLD1_LVL8);
+		EnterBossLevel(LevelNames.WLD1_LVL8);
 		BigFatBoat boat = Find<BigFatBoat>();
 		Assert.True(SecondsUntil(() => player.AreControlsEnabled(), 6f));
 		Input.SetKeyHeld(KeyCode.D, true);
@@ -133,7 +142,7 @@ public class BossTest : GameTest
 	[Fact]
 	public void CannonFiresOnlyOnAHammerSlamWhileTheBoatShoots()
 	{
-		StartLevel(LevelNames.WLD1_LVL8);
+		EnterBossLevel(LevelNames.WLD1_LVL8);
 		BigFatBoat boat = Find<BigFatBoat>();
 		BigFatBoatCannon cannon = boat.cannons[1];
 		Hit(cannon, Weapons.HAMMER, 3);
@@ -160,7 +169,7 @@ public class BossTest : GameTest
 	[Fact]
 	public void BoatRainsShotsFromBehindThenPassesInFront()
 	{
-		StartLevel(LevelNames.WLD1_LVL8);
+		EnterBossLevel(LevelNames.WLD1_LVL8);
 		BigFatBoat boat = Find<BigFatBoat>();
 		PutPlayer(boat.transform.position.x);
 		Seconds(5f);
@@ -185,7 +194,7 @@ public class BossTest : GameTest
 	[Fact]
 	public void MechanicalBossFallsToBombsAndTheFinalBossComesIn()
 	{
-		StartLevel(LevelNames.WLD1_LVL9);
+		EnterBossLevel(LevelNames.WLD1_LVL9);
 		EpicEndBattle battle = Find<EpicEndBattle>();
 		EpicMechanicalBoss robot = battle.mechanicalBoss;
 		PutPlayer(battle.transform.position.x);
@@ -224,7 +233,7 @@ public class BossTest : GameTest
 	[Fact]
 	public void MechanicalBossCrossesTheArenaAndTakesHitsOnItsBodyOnly()
 	{
-		StartLevel(LevelNames.WLD1_LVL9);
+		EnterBossLevel(LevelNames.WLD1_LVL9);
 		EpicEndBattle battle = Find<EpicEndBattle>();
 		EpicMechanicalBoss robot = battle.mechanicalBoss;
 		PutPlayer(battle.transform.position.x);
@@ -252,13 +261,8 @@ public class BossTest : GameTest
 	[Fact]
 	public void FinalBossFallsItsHeadEndsTheBattleAndTheEndingFollows()
 	{
-		StartLevel(LevelNames.WLD1_LVL9);
-		EpicEndBattle battle = Find<EpicEndBattle>();
+		EpicEndBattle battle = SkipToFinalBoss(101.5f);
 		FinalBoss boss = battle.finalBoss;
-		battle.skipToFinalBoss = true;
-		PutPlayer(battle.transform.position.x);
-		Frames(2);
-		PutPlayer(101.5f);
 		Assert.True(boss.gameObject.active);
 		Seconds(4.2f);
 		Assert.Same(GameCamera(), boss.lifeBar.transform.parent);
@@ -296,13 +300,8 @@ public class BossTest : GameTest
 	[Fact]
 	public void FinalBossRoundEndsBehindItsShieldWhileEnemiesComeIn()
 	{
-		StartLevel(LevelNames.WLD1_LVL9);
-		EpicEndBattle battle = Find<EpicEndBattle>();
+		EpicEndBattle battle = SkipToFinalBoss(111f);
 		FinalBoss boss = battle.finalBoss;
-		battle.skipToFinalBoss = true;
-		PutPlayer(battle.transform.position.x);
-		Frames(2);
-		PutPlayer(111f);
 		player.health = 8;
 		Seconds(7.5f);
 		Hit(boss, Weapons.GRAPPIN, 1);
@@ -344,7 +343,7 @@ public class BossTest : GameTest
 	[Fact]
 	public void FinalBossRunChasesThePlayerPastTheCheckpoint()
 	{
-		StartLevel(LevelNames.WLD1_LVL9);
+		EnterBossLevel(LevelNames.WLD1_LVL9);
 		FinalBossFollow run = Find<FinalBossFollow>();
 		FinalBossBurnFX burn = Find<FinalBossBurnFX>();
 		ScieEtincelles saw = Find<ScieEtincelles>();

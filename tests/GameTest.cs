@@ -112,14 +112,20 @@ public abstract class GameTest : IDisposable
 		return null;
 	}
 
-	// A level started as from the Game scene with slot 0 (the wait is on real time too: the save
-	// is written by a thread of its own before the level loads).
-	protected PlayerManager StartLevel(LevelNames level)
+	// The Game scene with slot 0 loaded, as the start does, and a level asked for.
+	protected void LoadFromGame(LevelNames level)
 	{
 		Load("Game");
 		Frames(1);
 		StaticLoader.GetInstance().LoadSlot(0);
 		StaticLoader.GetInstance().LoadLevel(level);
+	}
+
+	// A level started as from the Game scene with slot 0 (the wait is on real time too: the save
+	// is written by a thread of its own before the level loads).
+	protected PlayerManager StartLevel(LevelNames level)
+	{
+		LoadFromGame(level);
 		WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded(), 60f);
 		return PlayerManager.GetInstance();
 	}
@@ -136,10 +142,7 @@ public abstract class GameTest : IDisposable
 	// once, as the intro's end does), the enemy arena added and the player standing in it at x.
 	protected PlayerManager PlayInArena(float x)
 	{
-		Load("Game");
-		Frames(1);
-		StaticLoader.GetInstance().LoadSlot(0);
-		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL1);
+		LoadFromGame(LevelNames.WLD1_LVL1);
 		WaitUntil(() => LevelLoader.GetInstance().GetCurrentLevel() != null && PlayerManager.GetInstance().IsGrounded(), 30f);
 		Scenes.PlaceArena();
 		PlayerManager player = PlayerManager.GetInstance();
@@ -153,11 +156,7 @@ public abstract class GameTest : IDisposable
 	// own before the level loads), until its intro hands the controls over.
 	protected PlayerManager PlayUntilControls(LevelNames level)
 	{
-		Load("Game");
-		Frames(1);
-		StaticLoader.GetInstance().LoadSlot(0);
-		StaticLoader.GetInstance().LoadLevel(level);
-		WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded(), 60f);
+		StartLevel(level);
 		RunUntil(() => PlayerManager.GetInstance().AreControlsEnabled(), 600);
 		return PlayerManager.GetInstance();
 	}
@@ -176,10 +175,7 @@ public abstract class GameTest : IDisposable
 	// controls over (the wait is on real time too: the save is written by a thread of its own).
 	protected PlayerManager PlayTestLevel()
 	{
-		Load("Game");
-		Frames(1);
-		StaticLoader.GetInstance().LoadSlot(0);
-		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL1);
+		LoadFromGame(LevelNames.WLD1_LVL1);
 		WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded() && PlayerManager.GetInstance().AreControlsEnabled(), 60f);
 		return PlayerManager.GetInstance();
 	}
@@ -188,10 +184,7 @@ public abstract class GameTest : IDisposable
 	// player standing at x.
 	protected PlayerManager PlayAt(float x)
 	{
-		Load("Game");
-		Frames(1);
-		StaticLoader.GetInstance().LoadSlot(0);
-		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL1);
+		LoadFromGame(LevelNames.WLD1_LVL1);
 		WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded() && PlayerManager.GetInstance().IsGrounded(), 60f);
 		PlayerManager player = PlayerManager.GetInstance();
 		player.EnableControls();
@@ -203,10 +196,7 @@ public abstract class GameTest : IDisposable
 	// The same with the player standing at (x, y), the camera on him.
 	protected PlayerManager PlayAt(float x, float y)
 	{
-		Load("Game");
-		Frames(1);
-		StaticLoader.GetInstance().LoadSlot(0);
-		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL1);
+		LoadFromGame(LevelNames.WLD1_LVL1);
 		WaitUntil(() => LevelLoader.GetInstance().GetCurrentLevel() != null && PlayerManager.GetInstance().IsGrounded(), 30f);
 		PlayerManager player = PlayerManager.GetInstance();
 		player.EnableControls();

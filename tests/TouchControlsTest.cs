@@ -3,10 +3,10 @@ using Xunit;
 
 public class TouchControlsTest : GameTest
 {
-	// One finger on the screen until the next call; none for a null phase.
-	static void Finger(float x, float y, float up, TouchPhase? phase)
+	// One finger on the screen until the touches are set again.
+	static void Finger(float x, float y, float up, TouchPhase phase)
 	{
-		Input.SetTouches(phase == null ? new Touch[0] : new Touch[] { new Touch(0, new Vector2(x, y), new Vector2(0f, up), phase.Value) });
+		Input.SetTouches(new Touch[] { new Touch(0, new Vector2(x, y), new Vector2(0f, up), phase) });
 	}
 
 	// A finger put down and lifted at a point.
@@ -16,7 +16,7 @@ public class TouchControlsTest : GameTest
 		Frames(1);
 		Finger(x, y, 0f, TouchPhase.Ended);
 		Frames(1);
-		Finger(0f, 0f, 0f, null);
+		Input.SetTouches(new Touch[0]);
 	}
 
 	// On a phone: a tap on an enemy strikes; a finger right of the middle walks right; a swipe up
@@ -40,19 +40,19 @@ public class TouchControlsTest : GameTest
 		Assert.True(RunUntil(() => body.position.x > 3.5f, 180));
 		Finger(1100f, 300f, 0f, TouchPhase.Ended);
 		Frames(1);
-		Finger(0f, 0f, 0f, null);
+		Input.SetTouches(new Touch[0]);
 		Frames(30);
 		Assert.True(RunUntil(() => player.IsGrounded(), 60));
 
 		float ground = body.position.y;
 		Finger(640f, 300f, 2f, TouchPhase.Moved);
 		Frames(10);
-		Finger(0f, 0f, 0f, null);
+		Input.SetTouches(new Touch[0]);
 		Frames(10);
 		Assert.Equal(ground, body.position.y, 2);
 		Finger(640f, 300f, 10f, TouchPhase.Moved);
 		Frames(8);
-		Finger(0f, 0f, 0f, null);
+		Input.SetTouches(new Touch[0]);
 		Assert.True(RunUntil(() => body.position.y > ground + 0.5f, 20));
 		Assert.True(RunUntil(() => player.IsGrounded(), 120));
 		Frames(10);
