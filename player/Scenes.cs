@@ -21,7 +21,7 @@ public static partial class Scenes
 			return;
 		}
 		Root = FindRoot();
-		Application.dataPath = Path.Combine(Root, "Data");
+		SetPlatform(default(RuntimePlatform));
 		if (Environment.GetEnvironmentVariable("APPDATA") == null)
 		{
 			Environment.SetEnvironmentVariable("APPDATA", Path.Combine(Root, "run"));
