@@ -15,6 +15,9 @@ public static class Program
 		{
 			Scenes.SetPlatform((RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), platform));
 		}
+		// A development build's debug tools (GAME_DEBUG=1) and memory dump on each level load (GAME_PROFILE=1).
+		StaticLoader.debugMode = Environment.GetEnvironmentVariable("GAME_DEBUG") == "1";
+		StaticLoader.profile = Environment.GetEnvironmentVariable("GAME_PROFILE") == "1";
 		Engine.LoadFirstScene(Scenes.Splash);
 		Engine.RunFrame();
 		Print("start");
@@ -80,6 +83,17 @@ public static class Program
 					Input.SetAcceleration(new Vector3(Number(a[0]), Number(a[1]), Number(a[2])));
 					Engine.RunFrame();
 					return null;
+				case "pad":
+					// A pad of that name connected (none without a name).
+					Input.SetJoystickNames(arg.Length > 0 ? new string[] { arg } : new string[0]);
+					Engine.RunFrame();
+					return null;
+				case "stick":
+					// Joystick J's axis A held at a value (0 lets it go).
+					string[] j = arg.Split(' ');
+					Input.SetJoystickAxis(int.Parse(j[0]), int.Parse(j[1]), Number(j[2]));
+					Engine.RunFrame();
+					return null;
 				case "suspend":
 				case "resume":
 					Engine.ApplicationPause(words[0] == "suspend");
@@ -95,7 +109,7 @@ public static class Program
 		{
 			return "can't run '" + line + "': " + e.Message;
 		}
-		return "unknown command '" + line + "' (press, hold, release, wait, frames, touch, tilt, suspend, resume, click, quit)";
+		return "unknown command '" + line + "' (press, hold, release, wait, frames, touch, tilt, pad, stick, suspend, resume, click, quit)";
 	}
 
 	// A KeyCode name (Return, UpArrow...) or a key name as Unity's Input reads it ("space", "up"...).

@@ -88,6 +88,7 @@ public static partial class Scenes
 		guiCamera.depth = 1;
 
 		BuildGameSound(root);
+		BuildSettings(root).directionalLight = BuildSun(root);
 		SceneInfo info = BuildSceneInfo(root, mainCamera.transform);
 		HUDShowCollectibleCount hud = BuildHud(guiCamera.transform, info);
 		BuildAchievementPopup(guiCamera.transform);
@@ -278,6 +279,9 @@ public static partial class Scenes
 		hud.healthTrailTexture = Build.Tex("HealthTrail");
 		hud.lifeTrailTexture = Build.Tex("LifeTrail");
 		hud.weaponTrailTexture = Build.Tex("WeaponTrail");
+		AnchorHud(go.transform, TextAnchor.UpperLeft, riceIcon.transform, hud.riceCountText.transform, livesIcon.transform, hud.livesCountText.transform, hud.lifeIconTemplate.transform);
+		AnchorHud(go.transform, TextAnchor.UpperRight, ammoIcon.transform, hud.secondaryAmmoText.transform);
+		AnchorHud(go.transform, TextAnchor.UpperCenter, timer.transform);
 		return hud;
 	}
 
@@ -396,6 +400,8 @@ public static partial class Scenes
 		// The graphic root: the animated body, the axes in its hands, where the camera looks.
 		GameObject playerRoot = Build.Obj("PlayerRoot", controllerObject.transform);
 		controller.playerRoot = playerRoot.transform;
+		// The player's sounds come from the graphic root, which goes with him on foot and on the rope.
+		sounds.audioSource = playerRoot.transform;
 		controller._animation = Build.Anim(playerRoot,
 			Build.Clip("idle0", 2f), Build.Clip("idle1", 2.5f), Build.Clip("idle2", 3f), Build.Clip("idle4_new", 2f),
 			Build.Clip("up", 0.3f), Build.Clip("hide", 0.5f), Build.Clip("walklow", 1f), Build.Clip("walk", 0.8f),

@@ -83,6 +83,7 @@ public static partial class Scenes
 		Build.Quad(menu.demoQuad);
 
 		menu.menuMusic = BuildMenuSound();
+		BuildSettings(null);
 
 		MenuScreenSlotSelect slots = NewScreen<MenuScreenSlotSelect>("SlotSelect", menu);
 		MenuScreenGame game = NewScreen<MenuScreenGame>("GameMenu", menu);

@@ -121,7 +121,6 @@ public static partial class Scenes
 		}
 		loader.fpsStats = go.AddComponent<FPSStats>();
 		go.AddComponent<CustomInputManager>();
-		go.AddComponent<SettingsManager>();
 		go.AddComponent<SocialManager>();
 		go.AddComponent<GUIDebug>();
 		go.AddComponent<AudioSourceSuspendHack>();

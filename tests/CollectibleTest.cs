@@ -160,7 +160,7 @@ public class CollectibleTest : GameTest
 	static Pulse[] HealthIcons(HUDShowCollectibleCount hud)
 	{
 		System.Collections.Generic.List<Pulse> icons = new System.Collections.Generic.List<Pulse>();
-		foreach (Transform t in hud.transform)
+		foreach (Transform t in hud.lifeIconTemplate.transform.parent)
 		{
 			if (t.name == hud.lifeIconTemplate.name + "(Clone)")
 			{

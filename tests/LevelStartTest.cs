@@ -39,6 +39,8 @@ public class LevelStartTest : GameTest
 		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL1);
 		Assert.True(WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded() && Find<LevelBegin>() == null, 60f));
 		Assert.True(SceneInfo.GetInstance().timerRenderers[0].enabled);
+		// The HUD fades in once the title is gone.
+		Seconds(0.6f);
 		Assert.Contains(Find<HUDShowTimer>().text.text, ScreenText());
 	}
 

@@ -87,8 +87,9 @@ namespace UnityEngine
 		// Set by the host (a phone platform for touch controls).
 		public static RuntimePlatform platform { get; set; }
 
-		// Set by the host; the first start picks its language from it.
-		public static SystemLanguage systemLanguage { get; set; }
+		// The machine's language (LC_ALL, else LANG, as "fr_FR.UTF-8"); the first start picks its
+		// language from it.
+		public static SystemLanguage systemLanguage { get; set; } = MachineLanguage();
 
 		public static bool isEditor
 		{
@@ -122,8 +123,24 @@ namespace UnityEngine
 			get { return Environment.GetEnvironmentVariable("APPDATA") ?? Directory.GetCurrentDirectory(); }
 		}
 
+		// ISO 639-1 codes in the order of SystemLanguage.
+		const string LanguageCodes = "af ar eu be bg ca zh cs da nl en et fo fi fr de el he hu is id it ja ko lv lt no pl pt ro ru sh sk sl es sv th tr uk vi";
+
+		static SystemLanguage MachineLanguage()
+		{
+			string locale = Environment.GetEnvironmentVariable("LC_ALL");
+			if (string.IsNullOrEmpty(locale))
+			{
+				locale = Environment.GetEnvironmentVariable("LANG") ?? "";
+			}
+			string code = locale.Split('_', '.', '@')[0].ToLowerInvariant();
+			int index = code.Length == 2 ? LanguageCodes.IndexOf(code) : -1;
+			return index < 0 ? SystemLanguage.Unknown : (SystemLanguage)(index / 3);
+		}
+
 		internal static void ResetHost()
 		{
+			systemLanguage = MachineLanguage();
 			loadedLevelName = null;
 			quitRequested = false;
 			isLoadingLevel = false;

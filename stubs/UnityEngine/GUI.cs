@@ -50,8 +50,8 @@ namespace UnityEngine
 			queuedTyping = text;
 		}
 
-		// The text of every active, enabled GUIText and TextMesh, in scene order, then the text of
-		// the controls drawn in the last OnGUI pass.
+		// The text of every active, enabled GUIText and TextMesh not faded out, in scene order, then
+		// the text of the controls drawn in the last OnGUI pass.
 		public static List<string> ScreenText()
 		{
 			List<string> lines = new List<string>();
@@ -67,12 +67,12 @@ namespace UnityEngine
 				string text = null;
 				if (gt != null)
 				{
-					text = gt.text;
+					text = gt.material.color.a > 0f ? gt.text : null;
 				}
 				else if (tm != null)
 				{
 					Renderer r = tm.renderer;
-					text = r == null || r.enabled ? tm.text : null;
+					text = r == null || (r.enabled && (r.sharedMaterial == null || r.sharedMaterial.color.a > 0f)) ? tm.text : null;
 				}
 				if (!string.IsNullOrEmpty(text))
 				{
