@@ -41,6 +41,11 @@ public class AudioOptionsTest : GameTest
 		Assert.Equal(0.5f, SettingsManager.GetInstance().GetMusicVolume(), 4);
 		Assert.Equal(0.5f * 0.45f, MusicSourceVolume(), 4);
 		Assert.Equal(0.9f, AudioListener.volume, 4);
+
+		// A level's song fades in to the saved volume too.
+		StartLevel(LevelNames.WLD1_LVL1);
+		Seconds(2f);
+		Assert.Equal(0.5f * 0.45f, MusicSourceVolume(), 4);
 	}
 
 	[Fact]

@@ -121,7 +121,7 @@ public class ControlsTest : GameTest
 	[Fact]
 	public void MovingAStickBindsThePadAxis()
 	{
-		Input.SetJoystickNames(new string[] { "Pad" });
+		Assert.Null(Program.Run("pad Pad"));
 		StartToControls();
 		for (int i = 0; i < 6; i++)
 		{
@@ -129,9 +129,9 @@ public class ControlsTest : GameTest
 		}
 		Assert.Equal("Left", Focused());
 		MenuPress(KeyCode.Return);
-		Input.SetJoystickAxis(1, 3, -1f);
+		Assert.Null(Program.Run("stick 1 3 -1"));
 		Seconds(0.4f);
-		Input.SetJoystickAxis(1, 3, 0f);
+		Assert.Null(Program.Run("stick 1 3 0"));
 		Assert.Equal("Joystick 1 Axis 3 -", Binding());
 		Assert.Equal("Joy1Axis3", Inputs().GetAxis(false, true).axisName);
 		MenuPress(KeyCode.DownArrow);

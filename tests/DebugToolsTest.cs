@@ -30,6 +30,29 @@ public class DebugToolsTest : GameTest
 	}
 
 	[Fact]
+	public void InDebugModeAPlayedLevelShowsTheFpsUntilHiddenAndLChangesTheLight()
+	{
+		StaticLoader.debugMode = true;
+		PlayTestLevel();
+		Seconds(1f);
+		Assert.Contains(BuildInfo.version, ScreenText());
+		Assert.Contains(ScreenText(), t => t.Contains(" FPS ["));
+		Press(KeyCode.F);
+		GUI.ClickButton("Level debug");
+		Frames(1);
+		GUI.ClickButton("Hide FPS");
+		Frames(1);
+		Assert.DoesNotContain(BuildInfo.version, ScreenText());
+		Assert.DoesNotContain(ScreenText(), t => t.Contains(" FPS ["));
+
+		Light light = Find<LightChanger>().targetLight;
+		Color first = light.color;
+		Press(KeyCode.L);
+		Seconds(1.5f);
+		Assert.NotEqual(first, light.color);
+	}
+
+	[Fact]
 	public void WithoutDebugModeFOpensNothing()
 	{
 		StartToSlotSelect();

@@ -22,12 +22,13 @@ public class DisplayOptionsTest : GameTest
 		Assert.Contains("GOOD", ScreenText());
 		MenuPress(KeyCode.LeftArrow);
 		MenuPress(KeyCode.DownArrow);
-		MenuPress(KeyCode.RightArrow);
+		MenuPress(KeyCode.LeftArrow);
+		MenuPress(KeyCode.LeftArrow);
 		MenuPress(KeyCode.DownArrow);
 		MenuPress(KeyCode.Return);
 		MenuPress(KeyCode.DownArrow);
 		Assert.Contains("1600x900", ScreenText());
-		Assert.Contains("BEAUTIFUL", ScreenText());
+		Assert.Contains("FAST", ScreenText());
 		Assert.Equal(1920, Screen.width);
 
 		MenuPress(KeyCode.Return);
@@ -38,16 +39,22 @@ public class DisplayOptionsTest : GameTest
 		Assert.Equal(1600, Screen.width);
 		Assert.Equal(900, Screen.height);
 		Assert.False(Screen.fullScreen);
-		Assert.Equal(4, QualitySettings.GetQualityLevel());
+		Assert.Equal(1, QualitySettings.GetQualityLevel());
 		Assert.Equal(1600, PlayerPrefs.GetInt("ScreenWidth"));
 		Assert.Equal(0, PlayerPrefs.GetInt("ScreenFullScreen"));
-		Assert.Equal(4, PlayerPrefs.GetInt("qualityLevel"));
+		Assert.Equal(1, PlayerPrefs.GetInt("qualityLevel"));
 
 		Scenes.Setup();
 		StartToSlotSelect();
 		Assert.Equal(1600, Screen.width);
 		Assert.False(Screen.fullScreen);
-		Assert.Equal(4, QualitySettings.GetQualityLevel());
+		Assert.Equal(1, QualitySettings.GetQualityLevel());
+
+		// A level's camera follows the saved quality: FAST has glow and no noise.
+		StartLevel(LevelNames.WLD1_LVL1);
+		Seconds(1f);
+		Assert.True(Camera.main.GetComponent<GlowEffect>().enabled);
+		Assert.False(Camera.main.GetComponent<NoiseEffect>().enabled);
 	}
 
 	[Fact]

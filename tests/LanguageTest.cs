@@ -3,12 +3,12 @@ using Xunit;
 
 public class LanguageTest : GameTest
 {
-	readonly SystemLanguage systemLanguage = Application.systemLanguage;
+	readonly string machineLanguage = System.Environment.GetEnvironmentVariable("LC_ALL");
 
 	// The language is the game's own static state: the next tests start in English again.
 	public override void Dispose()
 	{
-		Application.systemLanguage = systemLanguage;
+		System.Environment.SetEnvironmentVariable("LC_ALL", machineLanguage);
 		Localization.SetLanguage(Localization.Languages.en);
 		base.Dispose();
 	}
@@ -49,8 +49,10 @@ public class LanguageTest : GameTest
 	[Fact]
 	public void AnUnknownSavedLanguageFallsBackToTheSystemLanguage()
 	{
+		// The game starts on a French machine.
+		System.Environment.SetEnvironmentVariable("LC_ALL", "fr_FR.UTF-8");
+		Scenes.Setup();
 		PlayerPrefs.SetString("Language", "tlh");
-		Application.systemLanguage = SystemLanguage.French;
 		Localization.SetDefaultLanguage();
 		Assert.Equal(Localization.Languages.fr, Localization.GetLanguage());
 		Assert.Equal("Nouvelle partie", Localization.GetString(601));

@@ -22,6 +22,8 @@ public class LevelEndTest : GameTest
 		Seconds(0.8f);
 		Press(KeyCode.Space);
 		Assert.True(RunUntil(() => end.anyKeyFader.loop, 900));
+		Assert.Contains("ALL SEY FOUND!", ScreenText());
+		Assert.DoesNotContain("ALL ENEMIES BEATEN!", ScreenText());
 
 		Assert.Equal(new string[] { "3", "3", "0", "1" }, new string[] { end.seyCountText.text, end.totalSeyCountText.text, end.killCountText.text, end.totalKillCountText.text });
 		Assert.Equal(StringUtils.FormatTime(time), end.timeText.text);

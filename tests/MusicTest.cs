@@ -29,4 +29,20 @@ public class MusicTest : GameTest
 		Assert.Same(next.music, player.musicSource.clip);
 		Assert.True(player.musicSource.isPlaying);
 	}
+
+	[Fact]
+	public void ThePlayersJumpSoundsWhereHeIs()
+	{
+		PlayerManager player = PlayAt(-5f);
+		Press(KeyCode.Space);
+		AudioSource jump = null;
+		foreach (AudioSource s in Object.FindObjectsOfType(typeof(AudioSource)))
+		{
+			if (s.clip != null && s.clip.name == "PlayerJump")
+			{
+				jump = s;
+			}
+		}
+		Assert.Equal(-5f, jump.transform.position.x, 1);
+	}
 }

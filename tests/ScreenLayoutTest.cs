@@ -21,4 +21,19 @@ public class ScreenLayoutTest : GameTest
 		Assert.InRange(high.x, small.width + 0.5f, small.width + 1.5f);
 		Assert.InRange(high.y, small.height + 0.5f, small.height + 1.5f);
 	}
+
+	[Fact]
+	public void TheHudKeepsToTheScreenCornersOnA4By3Screen()
+	{
+		PlayTestLevel();
+		HUDShowCollectibleCount hud = HUDShowCollectibleCount.GetInstance();
+		SettingsManager.GetInstance().SetResolution(640, 480, false);
+		Frames(3);
+		Vector3 sey = Camera.main.WorldToScreenPoint(hud.riceTarget.position);
+		Vector3 ammo = Camera.main.WorldToScreenPoint(hud.ammoTarget.position);
+		Assert.InRange(sey.x, 0f, 100f);
+		Assert.InRange(sey.y, 380f, 480f);
+		Assert.InRange(ammo.x, 540f, 640f);
+		Assert.InRange(ammo.y, 380f, 480f);
+	}
 }
