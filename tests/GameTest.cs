@@ -17,6 +17,8 @@ public abstract class GameTest : IDisposable
 		appData = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(appData);
 		Environment.SetEnvironmentVariable("APPDATA", appData);
+		// The tests read English whatever the machine's language.
+		Environment.SetEnvironmentVariable("LC_ALL", "en_US.UTF-8");
 		Scenes.Setup();
 		UnityEngine.Random.seed = 1;
 	}

@@ -3,12 +3,9 @@ using Xunit;
 
 public class LanguageTest : GameTest
 {
-	readonly string machineLanguage = System.Environment.GetEnvironmentVariable("LC_ALL");
-
 	// The language is the game's own static state: the next tests start in English again.
 	public override void Dispose()
 	{
-		System.Environment.SetEnvironmentVariable("LC_ALL", machineLanguage);
 		Localization.SetLanguage(Localization.Languages.en);
 		base.Dispose();
 	}
