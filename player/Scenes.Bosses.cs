@@ -38,6 +38,14 @@ public static partial class Scenes
 		root.spawnPoint = Build.Obj("ArenaSpawn", t, BossArenaEntry).transform;
 		Block("ArenaFloor", t, 57f, -1f, 26f, 1f);
 		Block("ArenaFloor2", t, 83f + pit, -1f, 87f - pit, 1f);
+		if (pit > 0f)
+		{
+			// Under the pit, out of view: falling in kills.
+			Generic dead = Build.Make<Generic>("PitDeadZone", t);
+			dead.transform.localPosition = new Vector3(83f + pit / 2f, -8f, 0f);
+			dead.dieOnTouch = true;
+			Build.Box(dead.gameObject, new Vector3(pit, 2f, 4f), true);
+		}
 		Block("ArenaRightWall", t, 150f, 0f, 1f, 14f);
 		EditableLevel.CameraBoundaries zone = CameraZone(57f, -2f, 94f, 16f);
 		EditableLevel.CameraBoundaries[] zones = new EditableLevel.CameraBoundaries[root.cameraBoundaries.Length + 1];
@@ -374,6 +382,12 @@ public static partial class Scenes
 		Build.Quad(saw);
 		AnimationClip turn = Build.Clip("SawTurn", 5f);
 		turn.wrapMode = WrapMode.Loop;
+		// Its blade rings out as it comes round, heard near it.
+		AnimationEvent ring = new AnimationEvent();
+		ring.functionName = "Shling";
+		ring.time = 4.5f;
+		turn.AddEvent(ring);
+		saw.AddComponent<Lvl7Shling>().shlingSound = Build.Sound("Shling");
 		Animation sawAnimation = Build.Anim(saw, turn);
 		sawAnimation.clip = turn;
 		sawAnimation.playAutomatically = true;
@@ -426,7 +440,8 @@ public static partial class Scenes
 		boss.goingDownCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
 		boss.deathParticles = BossEffect("DeathParticles", go.transform, Vector3.zero);
 
-		GameObject robot = Build.Obj("Robot", parent, new Vector3(115f, 14f, 0f));
+		// The robot is the boss object's child: the boss destroys its own object at its end.
+		GameObject robot = Build.Obj("Robot", go.transform, new Vector3(0f, 14f, 0f));
 		boss.bossTransform = robot.transform;
 		GameObject hull = Build.Obj("RobotBody", robot.transform);
 		hull.transform.localScale = new Vector3(4f, 1.2f, 3f);

@@ -94,6 +94,13 @@ public static partial class Scenes
 		swing.range = 12f;
 		swing.speed = 3f;
 
+		// A launcher high over the walk dropping a shuriken every second and a half.
+		ShurikenLauncher launcher = TrapPlatform<ShurikenLauncher>("ShurikenLauncher", t, new Vector3(79f, UpperWalk + 8f, 0f), Vector3.one, false);
+		launcher.transform.localRotation = Quaternion.Euler(0f, 0f, 90f);
+		launcher.material = ElementMaterial.Steel;
+		launcher.frequency = 1.5f;
+		launcher.shuriken = EnemyProjectile<Projectile>("LauncherShuriken", t, Weapons.SHURIKEN).gameObject;
+
 		Balls(t, new Vector3(82f, UpperWalk + 7f, 0f), walkD);
 
 		// A platform the player jumps up through from below and then stands on.
@@ -241,12 +248,13 @@ public static partial class Scenes
 		tube.material = ElementMaterial.Steel;
 	}
 
-	// A blade turning round a pivot above the walk, across it: touching it kills.
+	// A blade turning round a pivot above the walk, in the level's plane: touching it kills.
 	static void Axe(Transform t, Vector3 position)
 	{
-		Transform pivot = Build.Obj("AxePivot", t, position + new Vector3(0f, 4.5f, 0f)).transform;
+		// Low enough to stay in view at the top of its turn.
+		Transform pivot = Build.Obj("AxePivot", t, position + new Vector3(0f, 3f, 0f)).transform;
 		GiantAxe axe = Build.Make<GiantAxe>("GiantAxe", t);
-		axe.transform.localPosition = position + new Vector3(0f, 1.5f, 0f);
+		axe.transform.localPosition = position + new Vector3(0f, 1f, 0f);
 		Build.Quad(axe.gameObject);
 		Build.Box(axe.gameObject, Vector3.one, false);
 		Rigidbody body = axe.gameObject.AddComponent<Rigidbody>();
@@ -255,7 +263,7 @@ public static partial class Scenes
 		axe.material = ElementMaterial.Steel;
 		RotateAround rotate = axe.gameObject.AddComponent<RotateAround>();
 		rotate.point = pivot;
-		rotate.axis = Vector3.right;
+		rotate.axis = Vector3.forward;
 		rotate.speed = 120f;
 	}
 
@@ -290,8 +298,8 @@ public static partial class Scenes
 		ball.explodeOnHit = true;
 		ball.explodeOnTouchGameObjects = new GameObject[] { floor };
 		ball.fallSound = Build.Sound("BallFall");
-		ball.fallParticles = Emitter("BallDust", spawner.transform).gameObject;
-		ball.fallParticles.SetActiveRecursively(false);
+		// A prefab, as in the engine: the balls outlive their level, and no level unload takes it.
+		ball.fallParticles = (GameObject)Resources.Load("BallDust");
 		ball.rollParticles = Emitter("BallRollDust", go.transform);
 		go.SetActiveRecursively(false);
 		spawner.ballTemplate = go;

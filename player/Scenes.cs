@@ -39,6 +39,7 @@ public static partial class Scenes
 		Engine.RegisterResource("___StaticLoader", BuildStaticLoader);
 		Engine.RegisterResource("LoadingScreen", BuildLoadingScreen);
 		Engine.RegisterResource("Achievements/AchievementDescriptionContainer", BuildAchievementDescriptions);
+		Engine.RegisterResource("BallDust", delegate { return Emitter("BallDust", null).gameObject; });
 		Engine.resourceFallback = Placeholder;
 		Engine.Reset();
 	}

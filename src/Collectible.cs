@@ -136,7 +136,7 @@ public class Collectible : Element
 		case CollectibleType.None:
 			break;
 		case CollectibleType.Coin:
-			SceneInfo.GetInstance().coins-=count;
+			SceneInfo.GetInstance().coinCount-=count;
 			break;
 		case CollectibleType.Sey:
 			SceneInfo.GetInstance().seyCount-=count;
@@ -161,7 +161,7 @@ public class Collectible : Element
 		case CollectibleType.None:
 			break;
 		case CollectibleType.Coin:
-			SceneInfo.GetInstance().coins+=count;
+			SceneInfo.GetInstance().coinCount+=count;
 			break;
 		case CollectibleType.Health:
 			PlayerManager.GetInstance().health+=count;

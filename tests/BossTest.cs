@@ -225,6 +225,10 @@ public class BossTest : GameTest
 		Assert.Contains("Mechanical boss ended.", log);
 		Assert.True(battle.finalBoss.gameObject.active);
 		Assert.False(battle.wasHitByOtherThanBomb);
+
+		// The wreck went with the boss: the final boss walks up to the player by the left door.
+		Assert.Null(GameObject.Find("RobotBody"));
+		Assert.True(SecondsUntil(() => battle.finalBoss.transform.position.x < 104f, 20f));
 	}
 
 	// Blows on the robot's base do nothing, only its body takes them; it crosses the arena; beaten
@@ -376,6 +380,28 @@ public class BossTest : GameTest
 		Assert.True(run.rotationParent.up.y > 0.9f);
 		Seconds(0.5f);
 		Assert.True(Vector3.Distance(end, run.transform.position) < 0.5f);
+
+		// Far from the saw its blade is not heard; near it, it rings as it comes round.
+		Assert.False(Heard("Shling"));
+		PutPlayer(120f);
+		Assert.True(SecondsUntil(() => Heard("Shling"), 5.5f));
+
+		// A fall into the pit kills.
+		PutPlayer(85f);
+		Assert.True(SecondsUntil(() => player.IsPlayerDead(), 3f));
+	}
+
+	// Whether a one-shot sound of that name is playing.
+	static bool Heard(string clip)
+	{
+		foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)))
+		{
+			if (source.isPlaying && source.clip != null && source.clip.name == clip)
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	static bool SawSparks(ScieEtincelles saw)

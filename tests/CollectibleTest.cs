@@ -44,7 +44,7 @@ public class CollectibleTest : GameTest
 		Transform body = player.controller.transform;
 		body.position = new Vector3(14f, 0.1f, 0f);
 		Frames(2);
-		Assert.Equal(1, SceneInfo.GetInstance().coins);
+		Assert.Equal(1, SceneInfo.GetInstance().coinCount);
 
 		body.position = new Vector3(18f, 2.5f, 0f);
 		Frames(2);

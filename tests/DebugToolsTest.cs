@@ -29,6 +29,20 @@ public class DebugToolsTest : GameTest
 		Assert.True(SaveData.Load(0).GetLevelData(LevelNames.WLD1_LVL9).isFinished);
 	}
 
+	// The coin a player took shows on the tester window's level page.
+	[Fact]
+	public void TesterWindowCountsTheCoinTaken()
+	{
+		PlayerManager player = PlayAt(13f);
+		player.controller.transform.position = new Vector3(14f, 0.1f, 0f);
+		Frames(2);
+		StaticLoader.debugMode = true;
+		Press(KeyCode.F);
+		GUI.ClickButton("Level debug");
+		Frames(2);
+		Assert.Contains("Coin x1", ScreenText());
+	}
+
 	[Fact]
 	public void WithoutDebugModeFOpensNothing()
 	{

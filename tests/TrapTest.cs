@@ -38,15 +38,30 @@ public class TrapTest : GameTest
 		Assert.Equal(health - 1, player.health);
 	}
 
-	// The giant axe turns round its pivot, across the walk: when it comes round it kills the player.
+	// The giant axe turns round its pivot in the level's plane, across the walk, in view all the
+	// way round: when it comes round it kills the player.
 	[Fact]
 	public void GiantAxeComingRoundKillsThePlayer()
 	{
-		PlayerManager player = PlayAt(64f, Scenes.UpperWalk);
+		PlayerManager player = PlayAt(60.5f, Scenes.UpperWalk);
 		Transform axe = Find<GiantAxe>().transform;
 		Transform pivot = GameObject.Find("AxePivot").transform;
+		Assert.True(RunUntil(() => axe.position.x < pivot.position.x - 1.9f, 190));
+		Assert.True(RunUntil(() => axe.position.x > pivot.position.x + 1.9f, 190));
+		Assert.Equal(0f, axe.position.z, 2);
+		player.controller.transform.position = new Vector3(64f, Scenes.UpperWalk, 0f);
 		Assert.True(RunUntil(() => player.IsPlayerDead(), 190));
-		Assert.Equal(3f, Vector3.Distance(axe.position, pivot.position), 2);
+		Assert.Equal(2f, Vector3.Distance(axe.position, pivot.position), 2);
+	}
+
+	// The launcher over the walk drops a shuriken on the player under it.
+	[Fact]
+	public void ShurikenLauncherDropsShurikensOnTheWalk()
+	{
+		PlayerManager player = PlayAt(79f, Scenes.UpperWalk);
+		int health = player.health;
+		Assert.True(RunUntil(() => player.health < health, 200));
+		Assert.Equal(health - 1, player.health);
 	}
 
 	// The spiked bar turns a quarter turn at a time and rests in between; touching it hurts.
@@ -130,6 +145,15 @@ public class TrapTest : GameTest
 		Assert.Equal(2, Object.FindObjectsOfType(typeof(FallingBall)).Length);
 		Seconds(1.1f);
 		Assert.True(first == null);
+
+		// The balls outlive their level (they are at the scene's root): those in the air when the
+		// next level loads land in it and raise their dust there.
+		Assert.True(RunUntil(() => Find<FallingBall>() != null, 300));
+		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL2);
+		Assert.True(WaitUntil(() => LevelLoader.GetInstance().GetCurrentLevel() != null && LevelLoader.GetInstance().GetCurrentLevel().level == LevelNames.WLD1_LVL2, 30f));
+		Seconds(2f);
+		Assert.DoesNotContain(log, l => l.Contains("instantiate is null"));
+		Assert.NotNull(GameObject.Find("BallDust(Clone)"));
 	}
 
 	// Stepping onto the platform over the pit starts it down: the wall behind the player shuts and
