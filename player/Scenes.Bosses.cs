@@ -13,7 +13,7 @@ public static partial class Scenes
 
 	// Boss sound names (the scripts play them by name; the head also plays its second one by index).
 	static readonly string[] MechanicalBossSounds = { "fightzone" };
-	static readonly string[] FinalBossSounds = { "begin", "atk", "hit", "die", "fightzone" };
+	static readonly string[] FinalBossSounds = { "begin", "atk", "hit", "die", "fightzone", "laugh" };
 	static readonly string[] FinalBossHeadSounds = { "idle", "hit", "pop" };
 
 	static partial void AddBosses(LevelNames level, EditableLevel root)
@@ -40,11 +40,11 @@ public static partial class Scenes
 		Block("ArenaFloor2", t, 83f + pit, -1f, 87f - pit, 1f);
 		if (pit > 0f)
 		{
-			// Under the pit, out of view: falling in kills.
+			// Under the arena, out of view: a fall into the pit kills, wherever it drifts.
 			Generic dead = Build.Make<Generic>("PitDeadZone", t);
-			dead.transform.localPosition = new Vector3(83f + pit / 2f, -8f, 0f);
+			dead.transform.localPosition = new Vector3(103.5f, -8f, 0f);
 			dead.dieOnTouch = true;
-			Build.Box(dead.gameObject, new Vector3(pit, 2f, 4f), true);
+			Build.Box(dead.gameObject, new Vector3(93f, 2f, 4f), true);
 		}
 		Block("ArenaRightWall", t, 150f, 0f, 1f, 14f);
 		EditableLevel.CameraBoundaries zone = CameraZone(57f, -2f, 94f, 16f);

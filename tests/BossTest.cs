@@ -317,6 +317,7 @@ public class BossTest : GameTest
 		Bomb(boss.transform.position + new Vector3(-1.2f, 1.2f, 0f));
 		Seconds(16f);
 		Assert.True(player.health < 8);
+		Assert.DoesNotContain(log, l => l.Contains("could not find sound bank"));
 		Assert.Equal(0.5f, Bar(boss.lifeBar), 2);
 		Assert.True(boss.shield.active);
 		Assert.False(boss.collider.enabled);
