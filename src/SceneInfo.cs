@@ -11,6 +11,9 @@ public class SceneInfo : MonoBehaviour {
 	// How many lives the player has left
 	public int lives = 1;
 	
+	// How many coins the player has collected
+	public int coins = 0;
+	
 	public Transform collectibleTarget;			// HUD Where it should go when collected
 
     // Particules
@@ -82,6 +85,7 @@ public class SceneInfo : MonoBehaviour {
     public void ResetInfo() 
     {
         // Lives are left untouched so a reset inside a run keeps them.
+        coins = 0;
         seyCount = 0;
         killCount = 0;
         seyCount = 0;
