@@ -41,6 +41,7 @@ public class DialogManager : MonoBehaviour {
 	}
 
 	public void ForceNPCTrigger(NPC npc) {
+		listener = null;
 		currentDialog = npc.dialog;
 		Vector3 position = npc.transform.position;
 		position.y += 1;

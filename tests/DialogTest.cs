@@ -130,10 +130,19 @@ public class DialogTest : GameTest
 	}
 
 	// The villager further on speaks by himself as the player comes up to him, only the first time.
+	// After the elder's talk (a cutscene's dialog), the villager's end gives the controls back and
+	// starts no earlier talk again.
 	[Fact]
 	public void AnAutoTriggeredNpcSpeaksOnlyOnce()
 	{
-		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
+		PlayerManager player = BesideTheElder();
+		Press(KeyCode.Space);
+		while (DialogManager.GetInstance().IsDialogInProgress())
+		{
+			Assert.True(LineShown(150));
+			Press(KeyCode.Space);
+		}
+		Seconds(0.5f);
 		NPC villager = GameObject.Find("NPC").GetComponent<NPC>();
 		Assert.True(villager.autoTrigger);
 		player.controller.transform.position = villager.transform.position + new Vector3(-1.5f, 0.1f, 0f);
@@ -147,7 +156,9 @@ public class DialogTest : GameTest
 			Assert.True(LineShown(150));
 			Press(KeyCode.Space);
 		}
+		Seconds(0.5f);
 		Assert.True(player.AreControlsEnabled());
+		Assert.False(DialogManager.GetInstance().IsDialogInProgress());
 
 		player.controller.transform.position = villager.transform.position + new Vector3(-3f, 0.1f, 0f);
 		Frames(3);
