@@ -237,7 +237,7 @@ public static partial class Scenes
 
 	// The underwater level (LevelEnd gives its achievement for finishing it alive): a shallow pond
 	// before the level end (its object stands at the water line), and the submarine parked in it,
-	// whose controller takes the player's place for a submarine section.
+	// whose controller takes the player's place for a submarine section when he jumps into its hatch.
 	static partial void AddWater(LevelNames level, EditableLevel root)
 	{
 		if (level != LevelNames.WLD1_LVL3)
@@ -255,6 +255,11 @@ public static partial class Scenes
 		sub.brokenParticles = Build.Obj("Leak", root.transform, new Vector3(45f, 1f, 0f));
 		StoryEmitter("Smoke", sub.brokenParticles.transform).emit = true;
 		sub.brokenParticles.SetActiveRecursively(false);
+		// Its hatch, over the hull: jumping into it hands the player's place to the submarine.
+		GameObject hatch = Build.Obj("Hatch", root.transform, new Vector3(45f, 2f, 0f));
+		hatch.layer = Layer("PlayerTrigger");
+		Build.Box(hatch, new Vector3(0.8f, 0.6f, 4f), true);
+		hatch.AddComponent<ControllerSwitch>().controller = sub;
 	}
 
 	static PlatformerControllerSubmarine BuildSubmarine(Transform parent, Vector3 position)

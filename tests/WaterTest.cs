@@ -42,12 +42,16 @@ public class WaterTest : GameTest
 		Assert.True(player.controller.transform.position.x > pond.position.x);
 	}
 
-	// The submarine section: the submarine's controller takes the player's place (PlayerManager.
-	// SetController, which nothing in the game calls yet).
+	// The submarine section: standing in the pond the player is still himself; jumping into the
+	// hatch, the submarine's controller takes his place.
 	PlatformerControllerSubmarine Submarine(PlayerManager player)
 	{
 		PlatformerControllerSubmarine sub = LevelLoader.GetInstance().GetCurrentLevel().transform.Find("Submarine").GetComponent<PlatformerControllerSubmarine>();
-		player.SetController(sub);
+		player.controller.transform.position = sub.transform.position + new Vector3(0f, 0.1f, 0f);
+		Frames(10);
+		Assert.NotEqual(sub, player.controller);
+		Press(KeyCode.Space, 10);
+		Assert.True(RunUntil(() => player.controller == sub, 60));
 		Frames(2);
 		return sub;
 	}
@@ -62,6 +66,7 @@ public class WaterTest : GameTest
 		PlatformerControllerSubmarine sub = Submarine(player);
 		Assert.Equal(sub, player.controller);
 		Assert.True(sub.gameObject.active);
+		Assert.Equal(45f, sub.transform.position.x, 0);
 		Assert.Equal(sub.playerRoot.Find("CameraTarget"), CameraTraveling.GetInstance().target);
 		Assert.False(sub.thrustParticles[0].emit);
 
