@@ -58,6 +58,17 @@ public static partial class Scenes
 		}
 	}
 
+	// The phone's controls have no crouch: there the test level's low ceiling stands high enough to
+	// walk under (its underside at 1.8, over the player's height).
+	static partial void AddTouch(LevelNames level, EditableLevel root)
+	{
+		Transform ceiling = root.transform.Find("Ceiling");
+		if (Application.platform == RuntimePlatform.IPhonePlayer && ceiling != null)
+		{
+			ceiling.position += new Vector3(0f, 0.6f, 0f);
+		}
+	}
+
 	static void Copy(string from, string to)
 	{
 		Directory.CreateDirectory(to);

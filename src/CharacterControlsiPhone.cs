@@ -37,6 +37,7 @@ public class CharacterControlsiPhone : CharacterControls
 		horizontalAxis = 0.0f;
 		primaryAttack = false;
 		secondaryAttack = false;
+		anyKey = false;
 		
 		if ( jumping )
 		{
@@ -70,6 +71,9 @@ public class CharacterControlsiPhone : CharacterControls
 			
 			if ( t.phase == TouchPhase.Began )
 			{
+				// A tap is the phone's any key.
+				anyKey = true;
+				
 				// Check if we target an enemy to fire shuriken
 				Ray ray = Camera.main.ScreenPointToRay( t.position );
 				RaycastHit hit;

@@ -68,6 +68,39 @@ public class TouchControlsTest : GameTest
 		Assert.True(RunUntil(() => !player.physic, 10));
 	}
 
+	// On a phone, whose controls have no crouch, a finger right of the middle walks the player under
+	// the low ceiling; further on, taps go through the villager's lines, and at the level end a tap
+	// rolls the tally up and the next level comes.
+	[Fact]
+	public void APhonePlayerWalksUnderTheCeilingAndTapsThroughTalksAndTheTally()
+	{
+		Scenes.SetPlatform(RuntimePlatform.IPhonePlayer);
+		PlayerManager player = PlayUntilControls(LevelNames.WLD1_LVL1);
+		Transform body = player.controller.transform;
+		Finger(1100f, 300f, 0f, TouchPhase.Stationary);
+		Assert.True(RunUntil(() => body.position.x > 13f, 300));
+
+		body.position = new Vector3(39f, 0.1f, 0f);
+		Assert.True(RunUntil(() => DialogManager.GetInstance().IsDialogInProgress(), 120));
+		Input.SetTouches(new Touch[0]);
+		for (int line = 0; line < 2; line++)
+		{
+			Assert.True(RunUntil(() => DialogManager.GetInstance().bubble.nextIndicator.active, 150));
+			Tap(640f, 300f);
+		}
+		Assert.False(DialogManager.GetInstance().IsDialogInProgress());
+		Seconds(0.5f);
+		Finger(1100f, 300f, 0f, TouchPhase.Stationary);
+		Assert.True(RunUntil(() => !player.AreControlsEnabled(), 300));
+		Input.SetTouches(new Touch[0]);
+		LevelEnd end = Find<LevelEnd>();
+		Assert.True(RunUntil(() => end.anyKeyFader.IsFadedIn(), 900));
+		Seconds(1f);
+		Assert.Equal(LevelNames.WLD1_LVL1, StaticLoader.GetInstance().currentLevel);
+		Tap(640f, 300f);
+		Assert.True(RunUntil(() => StaticLoader.GetInstance().currentLevel == LevelNames.WLD1_LVL2, 600));
+	}
+
 	// Sent to the background, the game stops its playing sounds; back, they play on from where
 	// they were, silent for a fifth of a second.
 	[Fact]
