@@ -315,7 +315,8 @@ public static partial class Scenes
 		Column(resume, options, screen.mainMenuButton, screen.quitButton);
 		screen.firstElement = resume;
 		screen.mainMenuPopup = Popup("MainMenuPopup", screen.transform, IdMainMenuQuestion, "BACK TO THE MAIN MENU?", true);
-		screen.quitPopup = Popup("QuitPopup", screen.transform, IdQuitQuestion, "QUIT THE GAME?", true);
+		// With social features (always here) the quit entry reads MAIN MENU and its answer goes there.
+		screen.quitPopup = Popup("QuitPopup", screen.transform, IdMainMenuQuestion, "BACK TO THE MAIN MENU?", true);
 		AddPauseScreens(screen);
 		screen.gameObject.SetActiveRecursively(false);
 	}

@@ -87,12 +87,14 @@ public class PauseTest : GameTest
 		Assert.Equal(100.0 / 4000.0, Progress(SaveData.Load(0), Achievements.LOT_OF_SEY), 6);
 	}
 
-	// Answering no to the main menu question leaves the game paused where it was.
+	// The main menu entry asks about the main menu; answering no leaves the game paused where it was.
 	[Fact]
 	public void AnsweringNoStaysInThePausedLevel()
 	{
 		PlayUntilControls(LevelNames.WLD1_LVL1);
 		OpenTheMainMenuQuestion();
+		Assert.Contains(Localization.GetString(3202).ToUpper(), ScreenText());
+		Assert.DoesNotContain(Localization.GetString(3101).ToUpper(), ScreenText());
 		Assert.Equal("No", Focused());
 		MenuPress(KeyCode.Return);
 		Seconds(1f);
