@@ -9,13 +9,25 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	// What every playable level holds (the shared test level): its SeY (two of Scenes.Level.cs, one
-	// of Scenes.Life.cs), its enemy and its coin; and the time to beat. The ___StaticLoader's level
-	// descriptions hold them.
-	public const int TestLevelSey = 3;
+	// What every playable level holds (the shared test level): its SeY (two of Scenes.Level.cs, two
+	// of Scenes.Life.cs, one of them a pile of several), its enemy and its coin; and the time to
+	// beat. The boat boss's level holds its SeY in its arena, the last level none (its end battle
+	// picks its ending by the SeY of the levels before): over the levels, just the SeY the winning
+	// ending needs. The ___StaticLoader's level descriptions hold them.
+	public const int TestLevelSey = 60;
+	public const int BoatLevelSey = 50;
 	public const int TestLevelEnemies = 1;
 	public const int TestLevelCoins = 1;
 	public const float TestLevelTargetTime = 60f;
+
+	public static int LevelSey(LevelNames level)
+	{
+		if (level == LevelNames.WLD1_LVL9)
+		{
+			return 0;
+		}
+		return level == LevelNames.WLD1_LVL8 ? BoatLevelSey : TestLevelSey;
+	}
 
 	// Caption ids in Data/<lang>.xml: the stamp texts, the time rows, the key prompt.
 	const int IdAllSey = 3701;

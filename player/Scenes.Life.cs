@@ -3,7 +3,7 @@
 // that hurt, a health pickup that comes back after it is taken, lava that kills. After the
 // checkpoint, up in the air: a SeY that the checkpoint takes back when the player dies before the
 // next one. Near the end, up in the air: the level's own item, shown above the player when taken,
-// and its counter.
+// and its counter; and a pile of SeY.
 using UnityEngine;
 
 public static partial class Scenes
@@ -27,6 +27,15 @@ public static partial class Scenes
 		checkpoint.elements[sey.checkpointId] = sey;
 
 		LevelItem(t, new Vector3(46f, 2.4f, 0f));
+
+		// A pile of SeY up in the air before the villager, taken with a jump; in the boat boss's
+		// level, left of its arena's entry.
+		if (level != LevelNames.WLD1_LVL9)
+		{
+			bool boat = level == LevelNames.WLD1_LVL8;
+			Collectible pile = Pickup("SeYPile", t, new Vector3(boat ? 60f : 39f, 2.4f, 0f), Collectible.CollectibleType.Sey);
+			pile.count = boat ? BoatLevelSey : TestLevelSey - 3;
+		}
 	}
 
 	// A low strip of spikes on the floor: touching it costs one health point and throws back.

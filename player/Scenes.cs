@@ -121,11 +121,12 @@ public static partial class Scenes
 		StaticLoader loader = go.AddComponent<StaticLoader>();
 		loader.levels = go.AddComponent<Levels>();
 		loader.levels.Reset();
-		// Every playable level is the shared test level: its SeY, enemy and coin, and a target time.
+		// Every playable level is the shared test level: its SeY (the boss levels' their own), enemy
+		// and coin, and a target time.
 		for (int i = 0; i < StaticLoader.playableLevelCount; i++)
 		{
 			Levels.LevelDescription d = loader.levels.descriptions[i];
-			d.seyCount = TestLevelSey;
+			d.seyCount = LevelSey((LevelNames)i);
 			d.enemyCount = TestLevelEnemies;
 			d.coinCount = TestLevelCoins;
 			d.UBTime = TestLevelTargetTime;

@@ -3,28 +3,52 @@ using Xunit;
 
 public class EndingTest : GameTest
 {
-	readonly int seyNeeded = StaticLoader.seyCountNeededToWin;
-
-	public override void Dispose()
+	// The levels hold just the SeY the winning ending needs: a player who jumps for every SeY of a
+	// test level (a pile among them) gets its whole count, and the boat boss's level holds its own
+	// in its arena.
+	[Fact]
+	public void TheLevelsHoldTheSeyTheWinNeeds()
 	{
-		StaticLoader.seyCountNeededToWin = seyNeeded;
-		base.Dispose();
+		PlayerManager player = PlayUntilControls(LevelNames.WLD1_LVL1);
+		int total = 0;
+		foreach (Levels.LevelDescription d in StaticLoader.GetInstance().levels.descriptions)
+		{
+			total += d.seyCount;
+		}
+		Assert.Equal(StaticLoader.seyCountNeededToWin, total);
+		foreach (Collectible c in Object.FindObjectsOfType(typeof(Collectible)))
+		{
+			if (c.collectibleType == Collectible.CollectibleType.Sey)
+			{
+				JumpFor(player, c);
+			}
+		}
+		Assert.Equal(Scenes.LevelSey(LevelNames.WLD1_LVL1), SceneInfo.GetInstance().seyCount);
+
+		player = PlayUntilControls(LevelNames.WLD1_LVL8);
+		JumpFor(player, GameObject.Find("SeYPile").GetComponent<Collectible>());
+		Assert.Equal(Scenes.LevelSey(LevelNames.WLD1_LVL8), SceneInfo.GetInstance().seyCount);
 	}
 
-	// The player reaches the end of the last playable level with a slot holding every SeY (the
-	// win is set at what the test levels hold): the winning ending follows, its sentence comes
-	// in, then the credits scroll up and the main menu comes back.
+	void JumpFor(PlayerManager player, Collectible sey)
+	{
+		int before = SceneInfo.GetInstance().seyCount;
+		player.controller.transform.position = new Vector3(sey.transform.position.x, 0.1f, 0f);
+		Frames(5);
+		Press(KeyCode.Space, 10);
+		Assert.True(RunUntil(() => SceneInfo.GetInstance().seyCount > before, 60));
+		Assert.True(RunUntil(() => player.IsGrounded(), 120));
+	}
+
+	// A new game whose slot holds what a player who took every SeY of every level has: at the end
+	// of the last playable level the winning ending follows, its sentence comes in, then the
+	// credits scroll up and the main menu comes back.
 	[Fact]
 	public void TheLastLevelLeadsToTheEndingThenTheCreditsScrollToTheMainMenu()
 	{
-		StaticLoader loader = SlotInGame();
-		StaticLoader.seyCountNeededToWin = Scenes.TestLevelSey * StaticLoader.playableLevelCount;
-		for (int i = 0; i < StaticLoader.playableLevelCount; i++)
-		{
-			loader.GetSaveData().GetLevelData((LevelNames)i).seyCount = Scenes.TestLevelSey;
-		}
+		StaticLoader loader = NewGameWithEverySey();
 		loader.LoadLevel(LevelNames.WLD1_LVL9);
-		Assert.True(RunUntil(() => LevelLoader.GetInstance().IsLevelLoaded(), 300));
+		Assert.True(WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded() && Find<EditableLevel>().level == LevelNames.WLD1_LVL9, 30f));
 		LevelEnd end = Find<LevelEnd>();
 		PlayerManager.GetInstance().controller.transform.position = end.transform.position + new Vector3(0f, -1.4f, 0f);
 
@@ -40,14 +64,14 @@ public class EndingTest : GameTest
 		Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenu", 900));
 	}
 
-	// The total counts each level's SeY only up to what the level holds: a slot claiming more
-	// in one level still falls short, and the losing ending follows the last level.
+	// One SeY missed is one too few, even with a slot claiming more than a level holds (the total
+	// counts each level's SeY only up to what it holds): the losing ending follows the last level.
 	[Fact]
-	public void TooFewSeYOverTheLevelsLeadToTheLosingEnding()
+	public void OneSeyMissedLeadsToTheLosingEnding()
 	{
-		StaticLoader loader = SlotInGame();
-		StaticLoader.seyCountNeededToWin = Scenes.TestLevelSey * StaticLoader.playableLevelCount;
+		StaticLoader loader = NewGameWithEverySey();
 		loader.GetSaveData().GetLevelData(LevelNames.WLD1_LVL1).seyCount = 1000;
+		loader.GetSaveData().GetLevelData(LevelNames.WLD1_LVL2).seyCount--;
 		loader.currentLevel = LevelNames.WLD1_LVL9;
 		loader.LoadNextLevel();
 
@@ -57,11 +81,16 @@ public class EndingTest : GameTest
 		Assert.True(RunUntil(() => credits.looseFaders[0].IsFadedIn() && credits.winFaders[0].IsFadedOut(), 120));
 	}
 
-	StaticLoader SlotInGame()
+	StaticLoader NewGameWithEverySey()
 	{
-		Load("Game");
-		Frames(1);
-		StaticLoader.GetInstance().LoadSlot(0);
-		return StaticLoader.GetInstance();
+		StartToSlotSelect();
+		Press(KeyCode.Return);
+		Assert.True(WaitUntil(() => Application.loadedLevelName == "Game" && LevelLoader.GetInstance().IsLevelLoaded(), 30f));
+		StaticLoader loader = StaticLoader.GetInstance();
+		for (int i = 0; i < StaticLoader.playableLevelCount; i++)
+		{
+			loader.GetSaveData().GetLevelData((LevelNames)i).seyCount = Scenes.LevelSey((LevelNames)i);
+		}
+		return loader;
 	}
 }

@@ -5,8 +5,8 @@ using Xunit;
 public class LevelEndTest : GameTest
 {
 	// The player walks into the level end with more SeY than the level holds, no kill, and over
-	// the target time: the tally counts 3 of 3 SeY (stamped), 0 of 1 enemy and the time against
-	// the target (crossed); the best scores, the finished flag and the level's achievement are in
+	// the target time: the tally counts all the level's SeY (stamped), 0 of 1 enemy and the time
+	// against the target (crossed); the best scores, the finished flag and the level's achievement are in
 	// the save.
 	// A key pressed while the rows count, or a direction held at the prompt, doesn't leave; a
 	// button pressed at the prompt rolls the scroll up and the next level starts.
@@ -15,7 +15,7 @@ public class LevelEndTest : GameTest
 	{
 		PlayerManager player = PlayUntilControls(LevelNames.WLD1_LVL1);
 		SceneInfo info = SceneInfo.GetInstance();
-		info.seyCount = 5;
+		info.seyCount = Scenes.TestLevelSey + 2;
 		info.levelTime = 100f;
 		LevelEnd end = WalkIntoTheEnd(player);
 		float time = info.levelTime;
@@ -23,7 +23,8 @@ public class LevelEndTest : GameTest
 		Press(KeyCode.Space);
 		Assert.True(RunUntil(() => end.anyKeyFader.loop, 900));
 
-		Assert.Equal(new string[] { "3", "3", "0", "1" }, new string[] { end.seyCountText.text, end.totalSeyCountText.text, end.killCountText.text, end.totalKillCountText.text });
+		string all = Scenes.TestLevelSey.ToString();
+		Assert.Equal(new string[] { all, all, "0", "1" }, new string[] { end.seyCountText.text, end.totalSeyCountText.text, end.killCountText.text, end.totalKillCountText.text });
 		Assert.Equal(StringUtils.FormatTime(time), end.timeText.text);
 		Assert.Equal("01:00:00", end.ubTimeText.text);
 		Assert.True(end.seyStamp.checkFader.IsFadedIn());
@@ -36,7 +37,7 @@ public class LevelEndTest : GameTest
 		Assert.True(WaitUntil(() => !StaticLoader.GetInstance().GetSaveData().IsBusy(), 30f));
 		SaveData.SaveLevelData saved = SaveData.Load(0).GetLevelData(LevelNames.WLD1_LVL1);
 		Assert.True(saved.isFinished);
-		Assert.Equal(3, saved.seyCount);
+		Assert.Equal(Scenes.TestLevelSey, saved.seyCount);
 		Assert.Equal(0, saved.killCount);
 		Assert.Equal(time, saved.time);
 
@@ -63,8 +64,8 @@ public class LevelEndTest : GameTest
 		Assert.True(saved.isFinished);
 		Assert.False(saved.isComplete);
 
-		loader.SetHighScore(3, 0, 70f);
-		Assert.Equal(3, saved.seyCount);
+		loader.SetHighScore(Scenes.TestLevelSey, 0, 70f);
+		Assert.Equal(Scenes.TestLevelSey, saved.seyCount);
 		Assert.Equal(1, saved.killCount);
 		Assert.Equal(50f, saved.time);
 		Assert.True(saved.isComplete);
