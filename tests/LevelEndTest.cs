@@ -6,8 +6,8 @@ public class LevelEndTest : GameTest
 {
 	// The player walks into the level end with more SeY than the level holds, no kill, and over
 	// the target time: the tally counts all the level's SeY (stamped), 0 of 1 enemy and the time
-	// against the target (crossed); the best scores, the finished flag and the level's achievement are in
-	// the save.
+	// against the target (crossed); the best scores, the finished flag and the level's achievement
+	// are in the save.
 	// A key pressed while the rows count, or a direction held at the prompt, doesn't leave; a
 	// button pressed at the prompt rolls the scroll up and the next level starts.
 	[Fact]
