@@ -59,6 +59,17 @@ public static partial class Scenes
 		}
 	}
 
+	// The phone's controls have no crouch: there the test level's low ceiling stands high enough to
+	// walk under (its underside at 1.8, over the player's height).
+	static partial void AddTouch(LevelNames level, EditableLevel root)
+	{
+		Transform ceiling = root.transform.Find("Ceiling");
+		if (Application.platform == RuntimePlatform.IPhonePlayer && ceiling != null)
+		{
+			ceiling.position += new Vector3(0f, 0.6f, 0f);
+		}
+	}
+
 	static void Copy(string from, string to)
 	{
 		Directory.CreateDirectory(to);
@@ -111,11 +122,12 @@ public static partial class Scenes
 		StaticLoader loader = go.AddComponent<StaticLoader>();
 		loader.levels = go.AddComponent<Levels>();
 		loader.levels.Reset();
-		// Every playable level is the shared test level: its SeY, enemy and coin, and a target time.
+		// Every playable level is the shared test level: its SeY (the boss levels' their own), enemy
+		// and coin, and a target time.
 		for (int i = 0; i < StaticLoader.playableLevelCount; i++)
 		{
 			Levels.LevelDescription d = loader.levels.descriptions[i];
-			d.seyCount = TestLevelSey;
+			d.seyCount = LevelSey((LevelNames)i);
 			d.enemyCount = TestLevelEnemies;
 			d.coinCount = TestLevelCoins;
 			d.UBTime = TestLevelTargetTime;
