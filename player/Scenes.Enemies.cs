@@ -1,6 +1,7 @@
-// The start: the enemy kinds, built as a level holds them. The test level holds one (Picanno); the
-// others are placed on a loaded level by whoever needs them (tests), each wired as its script
-// expects: body, animation clips for its statuses, sound bank, danger zones, drops, projectiles.
+// The start: the enemy kinds, built as a level holds them. Every playable level holds the test
+// level's Picanno; four of them hold, on a stretch of floor past the test level's NPC, each kind
+// of their own. Each is wired as its script expects: body, animation clips for its statuses, sound
+// bank, danger zones, drops, projectiles.
 using System;
 using UnityEngine;
 
@@ -15,9 +16,128 @@ public static partial class Scenes
 	// Enemies that hurt by touch (OnControllerHit) rather than by a body danger zone.
 	static readonly Type[] TouchEnemies = { typeof(Bat), typeof(Octopus), typeof(HorizontalOctopus), typeof(Seaweed), typeof(NoiraudeMine) };
 
-	// Where the arena's floor starts and ends (its top is at y = 0).
-	public const float ArenaLeft = 100f;
-	public const float ArenaRight = 140f;
+	// The enemy kinds each playable level holds past its NPC, left to right (the others hold none).
+	// A kind twice in a row: the second one is set otherwise (a spider that runs at the player).
+	static Type[] EnemyKinds(LevelNames level)
+	{
+		switch (level)
+		{
+		case LevelNames.WLD1_LVL4:
+			return new Type[] { typeof(Ashigaru), typeof(Samourai), typeof(KokeshiShuriken), typeof(Spider), typeof(Spider), typeof(PoisonSpider) };
+		case LevelNames.WLD1_LVL5:
+			return new Type[] { typeof(BlobBomb), typeof(BlobBouclier), typeof(NoiraudeCarapace), typeof(BlobCostaud), typeof(Chenille), typeof(Reactor) };
+		case LevelNames.WLD1_LVL6:
+			return new Type[] { typeof(Noiraude), typeof(NoiraudeSpitter), typeof(NoiraudeLauncher), typeof(NoiraudeMine), typeof(NoireaudeSamourai), typeof(PicPic) };
+		case LevelNames.WLD1_LVL7:
+			return new Type[] { typeof(Bat), typeof(Mosquito), typeof(PicAttrap), typeof(Octopus), typeof(HorizontalOctopus), typeof(Seaweed) };
+		}
+		return new Type[0];
+	}
+
+	// Where the stretch of enemies starts, and the floor each one has (one does not see the player
+	// who stands by the next).
+	public const float EnemyStretch = 58f;
+	public const float EnemySpacing = 20f;
+
+	// The SeY a level's enemies drop: the test level's Picanno's and one for each of its own kinds
+	// that dies (seaweed cannot, the launcher is no enemy).
+	public static int EnemyDrops(LevelNames level)
+	{
+		int drops = TestLevelEnemies;
+		foreach (Type kind in EnemyKinds(level))
+		{
+			if (kind.IsSubclassOf(typeof(Enemy)) && kind != typeof(Seaweed))
+			{
+				drops++;
+			}
+		}
+		return drops;
+	}
+
+	// The kills a level holds: the enemies that drop a SeY, the prologue's guard that the cage falls
+	// on, the combat level's waves (two and one in the arena, one at the elevator's stage).
+	public static int EnemyCount(LevelNames level)
+	{
+		int count = EnemyDrops(level);
+		if (level == LevelNames.WLD0_STY1)
+		{
+			count++;
+		}
+		else if (level == CombatLevel)
+		{
+			count += 4;
+		}
+		return count;
+	}
+
+	// The level's kinds past its NPC, one every EnemySpacing units from EnemyStretch: its floor,
+	// right wall, level end and last camera zone go that much further right. Walkers stand on the
+	// floor, flyers hover over it.
+	static void AddEnemies(LevelNames level, EditableLevel root)
+	{
+		Type[] kinds = EnemyKinds(level);
+		if (kinds.Length == 0)
+		{
+			return;
+		}
+		Transform t = root.transform;
+		float length = EnemySpacing * kinds.Length;
+		Block("EnemyFloor", t, EnemyStretch, -1f, length, 1f);
+		foreach (string name in new string[] { "RightWall", "LevelEnd", "EndPosition", "GoingAwayPosition" })
+		{
+			t.Find(name).localPosition += new Vector3(length, 0f, 0f);
+		}
+		root.cameraBoundaries[root.cameraBoundaries.Length - 1].bounds.width += length;
+		for (int i = 0; i < kinds.Length; i++)
+		{
+			Vector3 at = new Vector3(EnemyStretch + EnemySpacing * i, 0.5f, 0f);
+			if (kinds[i] == typeof(NoiraudeLauncher))
+			{
+				PlaceNoiraudeLauncher(t, at);
+				continue;
+			}
+			bool second = i > 0 && kinds[i - 1] == kinds[i];
+			PlaceEnemy(t, kinds[i], at + Vector3.up * EnemyHover(kinds[i]), delegate(Enemy e)
+			{
+				if (e is Spider && second)
+				{
+					((Spider)e).kamikaze = true;
+					((Spider)e).followOnSpot = true;
+				}
+				else if (e is PicAttrap)
+				{
+					// It flies high over the player, its zone down to the floor.
+					e.allowedRect = new Rect(at.x - 7f, -1f, 14f, 12f);
+				}
+				else if (e is Mosquito)
+				{
+					((Mosquito)e).secondShotDelay = 0.2f;
+				}
+			});
+		}
+	}
+
+	// How far over a walker's place a flyer hovers.
+	static float EnemyHover(Type kind)
+	{
+		if (kind == typeof(PicAttrap))
+		{
+			return 7.5f;
+		}
+		if (kind == typeof(Mosquito) || kind == typeof(NoiraudeSpitter))
+		{
+			return 2.5f;
+		}
+		if (kind == typeof(Bat) || kind == typeof(HorizontalOctopus) || kind == typeof(Noiraude))
+		{
+			return 1.5f;
+		}
+		if (kind == typeof(NoiraudeCarapace) || kind == typeof(NoiraudeMine))
+		{
+			return 0.5f;
+		}
+		return 0f;
+	}
 
 	// The current level's root, where placed things go.
 	static Transform CurrentLevel()
@@ -26,44 +146,18 @@ public static partial class Scenes
 		return level != null ? level.transform : null;
 	}
 
-	// A bare stretch of floor between two walls, far from the rest of the test level, where enemies
-	// meet the player alone.
-	public static void PlaceArena()
-	{
-		Transform level = CurrentLevel();
-		Block("ArenaFloor", level, ArenaLeft, -1f, ArenaRight - ArenaLeft, 1f);
-		Block("ArenaLeftWall", level, ArenaLeft - 1f, 0f, 1f, 12f);
-		Block("ArenaRightWall", level, ArenaRight, 0f, 1f, 12f);
-	}
-
 	// An enemy of the given kind with its body's centre (a unit cube) at a world position, under the
-	// current level. It patrols a zone 12 units wide and 10 high around its place (from 4 below),
-	// sees 6 units (9 once it follows) and drops a SeY when it dies.
+	// current level (a level builds its own under its root). It patrols a zone 12 units wide and 10
+	// high around its place (from 4 below), sees 6 units (9 once it follows) and drops a SeY when it
+	// dies.
 	public static T PlaceEnemy<T>(Vector3 position) where T : Enemy
 	{
-		return PlaceEnemy<T>(position, null);
+		return (T)PlaceEnemy(CurrentLevel(), typeof(T), position, null);
 	}
 
-	// The same, with inspector values set before it wakes (those its Awake reads).
-	public static T PlaceEnemy<T>(Vector3 position, Action<T> inspector) where T : Enemy
+	// With inspector values set before it wakes (those its Awake reads).
+	static Enemy PlaceEnemy(Transform parent, Type kind, Vector3 position, Action<Enemy> inspector)
 	{
-		return (T)PlaceEnemy(typeof(T), position, delegate(Enemy e)
-		{
-			if (inspector != null)
-			{
-				inspector((T)e);
-			}
-		});
-	}
-
-	public static Enemy PlaceEnemy(Type kind, Vector3 position)
-	{
-		return PlaceEnemy(kind, position, null);
-	}
-
-	static Enemy PlaceEnemy(Type kind, Vector3 position, Action<Enemy> inspector)
-	{
-		Transform parent = CurrentLevel();
 
 		// Built asleep, as a scene's objects are wired before they wake.
 		GameObject go = Build.Obj(kind.Name, parent);
@@ -113,9 +207,7 @@ public static partial class Scenes
 		{
 			AddDangerZone(enemy, "DangerZone", go.transform, Vector3.zero, new Vector3(1.6f, 0.8f, 1f));
 		}
-		Collectible drop = Pickup(kind.Name + "Drop", parent, position, Collectible.CollectibleType.Sey);
-		enemy.drops = new Enemy.DropInfo[] { new Enemy.DropInfo() };
-		enemy.drops[0].drop = drop.gameObject;
+		GiveDrop(enemy, parent);
 
 		SetUpKind(enemy, go.transform, model.transform, parent);
 		if (inspector != null)
@@ -124,6 +216,14 @@ public static partial class Scenes
 		}
 		go.active = true;
 		return enemy;
+	}
+
+	// A SeY the enemy leaves where it dies, asleep in the level until then.
+	static void GiveDrop(Enemy enemy, Transform level)
+	{
+		Collectible drop = Pickup(enemy.name + "Drop", level, enemy.transform.position, Collectible.CollectibleType.Sey);
+		enemy.drops = new Enemy.DropInfo[] { new Enemy.DropInfo() };
+		enemy.drops[0].drop = drop.gameObject;
 	}
 
 	// One status for each value of the kind's STATUS, each with its own clip (1 s, shorter for the
@@ -431,9 +531,8 @@ public static partial class Scenes
 
 	// A launcher block that shoots a noiraude along its spawn's up axis each second, while the player
 	// is within 30 units of it.
-	public static NoiraudeLauncher PlaceNoiraudeLauncher(Vector3 position)
+	static NoiraudeLauncher PlaceNoiraudeLauncher(Transform level, Vector3 position)
 	{
-		Transform level = CurrentLevel();
 		GameObject go = Build.Obj("NoiraudeLauncher", level);
 		go.active = false;
 		go.transform.position = position;
@@ -448,21 +547,5 @@ public static partial class Scenes
 		launcher.launchClip = Build.Sound("NoiraudeLaunch");
 		go.active = true;
 		return launcher;
-	}
-
-	// A Respawner holding an enemy of the given kind as its template: a new one comes back
-	// respawnTime seconds after each death.
-	public static Respawner PlaceRespawner<T>(Vector3 position, float respawnTime) where T : Enemy
-	{
-		Respawner respawner = Build.Make<Respawner>(typeof(T).Name + "Respawner", CurrentLevel());
-		respawner.transform.position = position;
-		respawner.respawnTime = respawnTime;
-		T template = PlaceEnemy<T>(position);
-		template.transform.parent = respawner.transform;
-		// Each one that comes back would share the template's drop.
-		UnityEngine.Object.DestroyImmediate(template.drops[0].drop);
-		template.drops = new Enemy.DropInfo[0];
-		respawner.template = template;
-		return respawner;
 	}
 }

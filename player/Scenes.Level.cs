@@ -559,6 +559,7 @@ public static partial class Scenes
 		else
 		{
 			BuildTestLevel(root);
+			AddEnemies(level, root);
 		}
 		AddLayout(level, root);
 		AddCombat(level, root);
@@ -642,7 +643,7 @@ public static partial class Scenes
 		Pickup("Health", t, new Vector3(27f, 0.8f, 0f), Collectible.CollectibleType.Health);
 		Pickup("Shurikens", t, new Vector3(29f, 0.8f, 0f), Collectible.CollectibleType.SecondaryWeapon).ammunitionType = Weapons.SHURIKEN;
 
-		BuildPicanno(t, new Vector3(34f, 0f, 0f), new Rect(30f, -1f, 8f, 6f));
+		GiveDrop(BuildPicanno(t, new Vector3(34f, 0f, 0f), new Rect(30f, -1f, 8f, 6f)), t);
 		BuildNpc(t, new Vector3(42f, 0f, 0f));
 
 		LevelEnd levelEnd = Build.Make<LevelEnd>("LevelEnd", t);
@@ -707,7 +708,7 @@ public static partial class Scenes
 		enemy.rotationParent = Build.Obj("Graphics", go.transform).transform;
 		Build.Quad(Build.Obj("Body", enemy.rotationParent, new Vector3(0f, 0.5f, 0f)));
 		GameObject danger = Build.Obj("DangerZone", go.transform, new Vector3(0f, 0.5f, 0f));
-		Build.Box(danger, new Vector3(1.2f, 0.8f, 1f), true);
+		Build.Box(danger, new Vector3(1.6f, 0.8f, 1f), true);
 		enemy.dangerZones = new GameObject[] { danger };
 		enemy.deathParticles = Emitter("DeathParticles", go.transform);
 		enemy.deathSound = Build.Sound("PicannoDeath");

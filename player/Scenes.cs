@@ -110,12 +110,13 @@ public static partial class Scenes
 		StaticLoader loader = go.AddComponent<StaticLoader>();
 		loader.levels = go.AddComponent<Levels>();
 		loader.levels.Reset();
-		// Every playable level is the shared test level: its SeY, enemy and coin, and a target time.
+		// Every playable level is the shared test level: its SeY and those its enemies drop, its
+		// enemies and coin, and a target time.
 		for (int i = 0; i < StaticLoader.playableLevelCount; i++)
 		{
 			Levels.LevelDescription d = loader.levels.descriptions[i];
-			d.seyCount = TestLevelSey;
-			d.enemyCount = TestLevelEnemies;
+			d.seyCount = TestLevelSey + EnemyDrops((LevelNames)i);
+			d.enemyCount = EnemyCount((LevelNames)i);
 			d.coinCount = TestLevelCoins;
 			d.UBTime = TestLevelTargetTime;
 		}

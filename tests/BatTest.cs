@@ -8,12 +8,12 @@ public class BatTest : GameTest
 	[Fact]
 	public void BatHoversOffThenDivesAtThePlayer()
 	{
-		PlayAt(118f);
-		Scenes.PlaceArena();
-		Bat bat = Scenes.PlaceEnemy<Bat>(new Vector3(115f, 2f, 0f));
+		Bat bat = PlayBeside<Bat>(LevelNames.WLD1_LVL7, 3f);
+		float x = bat.transform.position.x;
+		float y = bat.transform.position.y;
 		Seconds(1f);
-		Assert.InRange(bat.transform.position.x, 112.2f, 113.5f);
-		Assert.Equal(2f, bat.transform.position.y, 1);
+		Assert.InRange(bat.transform.position.x, x - 2.8f, x - 1.5f);
+		Assert.Equal(y, bat.transform.position.y, 1);
 
 		float closest = bat.transform.position.x;
 		float lowest = bat.transform.position.y;
@@ -23,8 +23,8 @@ public class BatTest : GameTest
 			closest = Mathf.Max(closest, bat.transform.position.x);
 			lowest = Mathf.Min(lowest, bat.transform.position.y);
 		}
-		Assert.True(closest > 114.5f);
-		Assert.True(lowest < 1.9f);
+		Assert.True(closest > x - 0.5f);
+		Assert.True(lowest < y - 0.1f);
 		Assert.True(bat.transform.position.x < closest - 1f);
 	}
 }

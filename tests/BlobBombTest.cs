@@ -4,19 +4,18 @@ using Xunit;
 
 public class BlobBombTest : GameTest
 {
-	// A bomb blob throws one bomb forward and up at each attack, its fire frequency apart; where the
+	// A bomb blob throws one bomb forward and up at each attack, an attack clip and its fire frequency apart; where the
 	// bomb comes down it bursts and hurts the player within its area, its mesh gone, the burst over
 	// a second later.
 	[Fact]
 	public void BlobThrowsOneBombAnAttackThatBurstsOnThePlayer()
 	{
-		PlayerManager player = PlayAt(120f);
-		Scenes.PlaceArena();
-		Scenes.PlaceEnemy<BlobBomb>(new Vector3(114f, 0.5f, 0f), b => b.fireFrequency = 0.5f);
+		BlobBomb blob = PlayBeside<BlobBomb>(LevelNames.WLD1_LVL5, 6f);
+		PlayerManager player = PlayerManager.GetInstance();
 		HashSet<Projectile> seen = new HashSet<Projectile>();
 		List<float> times = new List<float>();
 		ProjectileBomb first = null;
-		for (int i = 0; i < 160 && times.Count < 2; i++)
+		for (int i = 0; i < 400 && times.Count < 2; i++)
 		{
 			Frames(1);
 			foreach (Projectile p in Object.FindObjectsOfType(typeof(Projectile)))
@@ -30,7 +29,7 @@ public class BlobBombTest : GameTest
 			}
 		}
 		Assert.Equal(2, times.Count);
-		Assert.InRange(times[1] - times[0], 1.45f, 1.6f);
+		Assert.InRange(times[1] - times[0], blob.fireFrequency + 0.95f, blob.fireFrequency + 1.1f);
 		Assert.Equal(3, player.health);
 		Assert.False(first.bombMesh.active);
 		Seconds(1f);

@@ -9,9 +9,8 @@ public class BlobCostaudTest : GameTest
 	[Fact]
 	public void HammerIsDeadlyOnlyMidSwingAndFallsAwayOnDeath()
 	{
-		PlayerManager player = PlayAt(117f);
-		Scenes.PlaceArena();
-		BlobCostaud blob = Scenes.PlaceEnemy<BlobCostaud>(new Vector3(113f, 0.5f, 0f));
+		BlobCostaud blob = PlayBeside<BlobCostaud>(LevelNames.WLD1_LVL5, 4f);
+		PlayerManager player = PlayerManager.GetInstance();
 		blob.dangerZones[0].active = false;
 		GameObject deadly = blob.hammerDeathZone;
 		GameObject hammer = blob.hammerCollision;

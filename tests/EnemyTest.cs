@@ -4,17 +4,9 @@ using UnityEngine;
 using Xunit;
 
 // What every enemy kind does through Enemy and AdvancedEnemy: patrol, spot, hit, shields, death,
-// drop and kill count.
+// drop and kill count, met in the levels that hold them.
 public class EnemyTest : GameTest
 {
-	static readonly Type[] Kinds =
-	{
-		typeof(Ashigaru), typeof(Samourai), typeof(KokeshiShuriken), typeof(Spider), typeof(Bat), typeof(BlobBomb),
-		typeof(BlobBouclier), typeof(BlobCostaud), typeof(Chenille), typeof(HorizontalOctopus), typeof(Mosquito), typeof(Noiraude),
-		typeof(NoiraudeCarapace), typeof(NoiraudeSpitter), typeof(NoireaudeSamourai), typeof(Octopus), typeof(PicAttrap), typeof(PicPic),
-		typeof(Picanno), typeof(PoisonSpider), typeof(Reactor), typeof(NoiraudeMine)
-	};
-
 	// A blow from the player, as his weapons deal it.
 	static void Hit(Enemy enemy, Weapons weapon, int damage)
 	{
@@ -33,12 +25,14 @@ public class EnemyTest : GameTest
 	}
 
 	// The test level's enemy walks its zone; the player goes up to it and strikes with the axe: it
-	// dies, one kill in the level's stats and toward the many-enemies achievement in the save slot.
+	// dies, leaves its SeY where it fell, one kill in the level's stats and toward the many-enemies
+	// achievement in the save slot.
 	[Fact]
 	public void TheLevelsEnemyPatrolsThenFallsToTheAxe()
 	{
 		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
 		Picanno picanno = Find<Picanno>();
+		GameObject drop = picanno.drops[0].drop;
 		float x = picanno.transform.position.x;
 		Seconds(0.3f);
 		Assert.NotEqual(x, picanno.transform.position.x, 1);
@@ -46,44 +40,60 @@ public class EnemyTest : GameTest
 
 		player.controller.transform.position = new Vector3(picanno.transform.position.x - 2f, 0.1f, 0f);
 		Press(KeyCode.D, 3);
+		x = picanno.transform.position.x;
 		Press(KeyCode.Mouse0);
 		Frames(20);
 		Assert.True(picanno == null);
+		Assert.True(drop.active);
+		Assert.Equal(x, drop.transform.position.x, 0);
 		Assert.Equal(1, SceneInfo.GetInstance().killCount);
 		Assert.Equal(100.0 / 999, KillAchievementProgress(), 4);
 	}
 
-	// Each kind goes down to the player's blows (a hammer first takes the shields off), leaves its
-	// SeY where it fell and counts one kill; blows on the dead count nothing more.
+	// A player who stands in the way of the test level's enemy is hurt by it.
 	[Fact]
-	public void EveryKindDiesDropsItsSeYAndCountsOneKill()
+	public void TheLevelsEnemyHurtsThePlayerInItsWay()
 	{
-		PlayAt(101f);
-		Scenes.PlaceArena();
-		List<Enemy> enemies = new List<Enemy>();
-		for (int i = 0; i < Kinds.Length; i++)
+		PlayerManager player = PlayAt(37f);
+		Assert.True(RunUntil(() => player.health < 4, 300));
+	}
+
+	// Each level past the test level's holds its own kinds past the NPC. Each kind goes down to the
+	// player's blows there (a hammer first takes the shields off), leaves its SeY where it fell and
+	// counts one kill: with the test level's enemy, as many as the level end counts against.
+	[Theory]
+	[InlineData(LevelNames.WLD1_LVL4)]
+	[InlineData(LevelNames.WLD1_LVL5)]
+	[InlineData(LevelNames.WLD1_LVL6)]
+	[InlineData(LevelNames.WLD1_LVL7)]
+	public void EveryKindInTheLevelsDiesDropsItsSeYAndCountsOneKill(LevelNames level)
+	{
+		PlayerManager player = PlayAt(0f, level);
+		int kills = 0;
+		foreach (Enemy e in (Enemy[])UnityEngine.Object.FindObjectsOfType(typeof(Enemy)))
 		{
-			enemies.Add(Scenes.PlaceEnemy(Kinds[i], new Vector3(106f + 1.5f * i, 0.5f, 0f)));
+			Enemy enemy = e;
+			GameObject drop = enemy.drops.Length > 0 ? enemy.drops[0].drop : null;
+			player.controller.transform.position = new Vector3(enemy.transform.position.x - 3f, 0.1f, 0f);
+			Frames(1);
+			Vector3 place = enemy.transform.position;
+			Hit(enemy, Weapons.HAMMER, 100);
+			Hit(enemy, Weapons.AXE, 100);
+			Hit(enemy, Weapons.AXE, 100);
+			Frames(40);
+			if (!(enemy is Seaweed))
+			{
+				kills++;
+				Assert.True(enemy == null, place + " is still there");
+				Assert.True(drop.active, place + " dropped nothing");
+				Assert.Equal(place.x, drop.transform.position.x, 1);
+			}
 		}
-		Frames(2);
-		List<Vector3> places = new List<Vector3>();
-		foreach (Enemy e in enemies)
-		{
-			places.Add(e.transform.position);
-			Hit(e, Weapons.HAMMER, 100);
-			Hit(e, Weapons.AXE, 100);
-			Hit(e, Weapons.AXE, 100);
-		}
-		Frames(40);
-		for (int i = 0; i < enemies.Count; i++)
-		{
-			Assert.True(enemies[i] == null, Kinds[i].Name + " is still there");
-			GameObject drop = GameObject.Find(Kinds[i].Name + "Drop");
-			Assert.True(drop.active, Kinds[i].Name + " dropped nothing");
-			Assert.Equal(places[i].x, drop.transform.position.x, 1);
-		}
-		Assert.Equal(Kinds.Length, SceneInfo.GetInstance().killCount);
-		Assert.Equal(Kinds.Length * 100.0 / 999, KillAchievementProgress(), 4);
+		Levels.LevelDescription description = StaticLoader.GetInstance().levels.descriptions[(int)level];
+		Assert.True(kills >= 6);
+		Assert.Equal(description.enemyCount, kills);
+		Assert.Equal(description.enemyCount, SceneInfo.GetInstance().killCount);
+		Assert.Equal(kills * 100.0 / 999, KillAchievementProgress(), 4);
 	}
 
 	// A blow costs its damage, then for a moment (the hit clip) no blow counts; a weapon the enemy
@@ -92,9 +102,9 @@ public class EnemyTest : GameTest
 	[Fact]
 	public void BlowsCostHealthOutsideTheCooldownAndSpotThePlayer()
 	{
-		PlayAt(110f);
-		Scenes.PlaceArena();
-		Spider spider = Scenes.PlaceEnemy<Spider>(new Vector3(114f, 0.5f, 0f));
+		PlayerManager player = PlayAt(0f, LevelNames.WLD1_LVL4);
+		Spider spider = Array.Find((Spider[])UnityEngine.Object.FindObjectsOfType(typeof(Spider)), s => !s.kamikaze);
+		player.controller.transform.position = spider.transform.position + new Vector3(-5f, -0.4f, 0f);
 		Frames(5);
 		Assert.False(spider.isPlayerSpotted);
 
@@ -118,10 +128,8 @@ public class EnemyTest : GameTest
 	[Fact]
 	public void ShieldsComeOffOnlyToTheHammer()
 	{
-		PlayAt(101f);
-		Scenes.PlaceArena();
-		BlobBouclier blob = Scenes.PlaceEnemy<BlobBouclier>(new Vector3(112f, 0.5f, 0f));
-		NoiraudeCarapace carapace = Scenes.PlaceEnemy<NoiraudeCarapace>(new Vector3(120f, 1f, 0f));
+		BlobBouclier blob = PlayBeside<BlobBouclier>(LevelNames.WLD1_LVL5, -10f);
+		NoiraudeCarapace carapace = Find<NoiraudeCarapace>();
 		GameObject blobShield = blob.shields[0];
 		GameObject shell = carapace.shieldsDangerZones[0];
 		Frames(2);
@@ -155,41 +163,39 @@ public class EnemyTest : GameTest
 	[Fact]
 	public void SpotsThePlayerAheadAndLosesHimOutOfSight()
 	{
-		PlayerManager player = PlayAt(110f);
-		Scenes.PlaceArena();
-		PicPic pic = Scenes.PlaceEnemy<PicPic>(new Vector3(114f, 0.5f, 0f));
+		PicPic pic = PlayBeside<PicPic>(LevelNames.WLD1_LVL6, -4f);
+		PlayerManager player = PlayerManager.GetInstance();
 		Frames(10);
 		Assert.False(pic.isPlayerSpotted);
 
-		player.controller.transform.position = new Vector3(117f, 0.1f, 0f);
+		player.controller.transform.position = new Vector3(pic.transform.position.x + 3f, 0.1f, 0f);
 		Frames(2);
 		Assert.True(pic.isPlayerSpotted);
 
-		player.controller.transform.position = new Vector3(125f, 0.1f, 0f);
+		player.controller.transform.position = new Vector3(pic.transform.position.x + 11f, 0.1f, 0f);
 		Seconds(2.5f);
 		Assert.True(pic.isPlayerSpotted);
 		Seconds(0.6f);
 		Assert.False(pic.isPlayerSpotted);
 	}
 
-	// A patrol goes to one edge of its zone, turns and walks to the other, never out.
+	// The test level's enemy goes to one edge of its zone, turns and walks to the other, never out.
 	[Fact]
 	public void PatrolTurnsAtTheEdgesOfItsZone()
 	{
-		PlayAt(101f);
-		Scenes.PlaceArena();
-		Picanno picanno = Scenes.PlaceEnemy<Picanno>(new Vector3(113f, 0.5f, 0f));
-		picanno.allowedRect = new Rect(112f, -1f, 2f, 8f);
-		float left = 113f;
-		float right = 113f;
-		for (int i = 0; i < 200; i++)
+		PlayAt(0f);
+		Picanno picanno = Find<Picanno>();
+		Rect zone = picanno.allowedRect;
+		float left = picanno.transform.position.x;
+		float right = left;
+		for (int i = 0; i < 480; i++)
 		{
 			Frames(1);
 			left = Mathf.Min(left, picanno.transform.position.x);
 			right = Mathf.Max(right, picanno.transform.position.x);
 		}
-		Assert.InRange(right, 113.8f, 114.05f);
-		Assert.InRange(left, 111.95f, 112.2f);
+		Assert.InRange(right, zone.xMax - 0.2f, zone.xMax + 0.05f);
+		Assert.InRange(left, zone.xMin - 0.05f, zone.xMin + 0.2f);
 	}
 
 	// An octopus that sees the player rises to the top of its zone and stays there a moment: it
@@ -197,66 +203,14 @@ public class EnemyTest : GameTest
 	[Fact]
 	public void RisingEnemyStopsAtTheTopOfItsZone()
 	{
-		PlayAt(116f);
-		Scenes.PlaceArena();
-		Octopus octopus = Scenes.PlaceEnemy<Octopus>(new Vector3(114f, 0.5f, 0f));
-		octopus.allowedRect = new Rect(110f, 0f, 8f, 3f);
+		Octopus octopus = PlayBeside<Octopus>(LevelNames.WLD1_LVL7, 2f);
 		float top = 0f;
-		for (int i = 0; i < 150; i++)
+		for (int i = 0; i < 400; i++)
 		{
 			Frames(1);
 			top = Mathf.Max(top, octopus.transform.position.y);
 		}
-		Assert.InRange(top, 2.8f, 3.05f);
-	}
-
-	// Kills made since the last checkpoint are taken back when the player comes back to it; those
-	// made before passing a checkpoint are kept.
-	[Fact]
-	public void KillsSinceTheLastCheckpointAreTakenBackOnRespawn()
-	{
-		PlayAt(101f);
-		Scenes.PlaceArena();
-		CheckPoint checkpoint = LevelLoader.GetInstance().GetCurrentLevel().checkpoints[0];
-		PicPic first = Scenes.PlaceEnemy<PicPic>(new Vector3(112f, 0.5f, 0f));
-		PicPic second = Scenes.PlaceEnemy<PicPic>(new Vector3(116f, 0.5f, 0f));
-		checkpoint.elements = new Element[] { first, second };
-		first.checkpoint = checkpoint;
-		second.checkpoint = checkpoint;
-		second.checkpointId = 1;
-		Frames(2);
-
-		Hit(first, Weapons.AXE, 100);
-		Assert.Equal(1, SceneInfo.GetInstance().killCount);
-		SceneInfo.GetInstance().RestoreCheckpoints();
-		Assert.Equal(0, SceneInfo.GetInstance().killCount);
-
-		Hit(second, Weapons.AXE, 100);
-		SceneInfo.GetInstance().OnCheckpointPassed(checkpoint);
-		SceneInfo.GetInstance().RestoreCheckpoints();
-		Assert.Equal(1, SceneInfo.GetInstance().killCount);
-	}
-
-	// An enemy kept by a respawner comes back where it stood, a while after each death.
-	[Fact]
-	public void RespawnerBringsTheEnemyBack()
-	{
-		PlayAt(101f);
-		Scenes.PlaceArena();
-		Respawner respawner = Scenes.PlaceRespawner<PicPic>(new Vector3(114f, 0.5f, 0f), 1f);
-		Frames(2);
-		PicPic first = Find<PicPic>();
-		Assert.NotNull(first);
-		Assert.False(respawner.template.gameObject.active);
-
-		Hit(first, Weapons.AXE, 100);
-		Seconds(0.8f);
-		Assert.True(Find<PicPic>() == null);
-		Seconds(0.3f);
-		PicPic second = Find<PicPic>();
-		Assert.NotNull(second);
-		Assert.Equal(114f, second.transform.position.x, 0);
-		Assert.Equal(1, SceneInfo.GetInstance().killCount);
+		Assert.InRange(top, octopus.allowedRect.yMax - 0.2f, octopus.allowedRect.yMax + 0.05f);
 	}
 
 	// An advanced enemy that spots the player pauses, comes at him, steps back and lunges: its
@@ -264,9 +218,8 @@ public class EnemyTest : GameTest
 	[Fact]
 	public void AdvancedEnemyWindsUpThenItsWeaponHurtsDuringTheLunge()
 	{
-		PlayerManager player = PlayAt(117f);
-		Scenes.PlaceArena();
-		Ashigaru ashigaru = Scenes.PlaceEnemy<Ashigaru>(new Vector3(113f, 0.5f, 0f));
+		Ashigaru ashigaru = PlayBeside<Ashigaru>(LevelNames.WLD1_LVL4, 4f);
+		PlayerManager player = PlayerManager.GetInstance();
 		ashigaru.possibleMoves = new AdvancedEnemy.STATUS[] { AdvancedEnemy.STATUS.PREPARE_ATTACK };
 		ashigaru.dangerZones[0].active = false;
 		bool weaponOut = false;

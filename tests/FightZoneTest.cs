@@ -37,8 +37,8 @@ public class FightZoneTest : GameTest
 		Assert.True(RunUntil(() => camera.position.x > -2f, 120));
 	}
 
-	// Jumping up out of the arena's entrance and landing back in it while the fight is on changes
-	// nothing: the wave does not start over.
+	// Jumping up out of the arena's entrance as the fight starts (its enemy comes in under the
+	// player) and landing back in it changes nothing: the wave does not start over.
 	[Fact]
 	public void ArenaEntranceCrossedAgainDoesNotStartTheFightOver()
 	{
@@ -47,12 +47,12 @@ public class FightZoneTest : GameTest
 		Input.SetKeyHeld(KeyCode.A, true);
 		Assert.True(RunUntil(() => arena.collisionZone.active, 60));
 		Input.SetKeyHeld(KeyCode.A, false);
-		Assert.True(RunUntil(() => Enemies(arena).Length == 1, 60));
 
 		float highest = 0f;
 		Press(KeyCode.Space);
 		Assert.True(RunUntil(() => (highest = Mathf.Max(highest, player.controller.transform.position.y)) > 8f && player.IsGrounded(), 90));
 		Assert.True(highest > 10f);
+		Assert.Single(Enemies(arena));
 		Seconds(1f);
 		Assert.Single(Enemies(arena));
 		Assert.Equal(1, arena.waves[0].enemies[0].spawnedCount);

@@ -138,20 +138,6 @@ public abstract class GameTest : IDisposable
 		return player;
 	}
 
-	// A level loaded from the Game scene with slot 0, its intro cut short (controls handed over at
-	// once, as the intro's end does), the enemy arena added and the player standing in it at x.
-	protected PlayerManager PlayInArena(float x)
-	{
-		LoadFromGame(LevelNames.WLD1_LVL1);
-		WaitUntil(() => LevelLoader.GetInstance().GetCurrentLevel() != null && PlayerManager.GetInstance().IsGrounded(), 30f);
-		Scenes.PlaceArena();
-		PlayerManager player = PlayerManager.GetInstance();
-		player.EnableControls();
-		player.controller.transform.position = new Vector3(x, 0.1f, 0f);
-		Frames(1);
-		return player;
-	}
-
 	// A level played as from the Game scene with slot 0 (the save is written by a thread of its
 	// own before the level loads), until its intro hands the controls over.
 	protected PlayerManager PlayUntilControls(LevelNames level)
@@ -180,11 +166,11 @@ public abstract class GameTest : IDisposable
 		return PlayerManager.GetInstance();
 	}
 
-	// The same, its intro cut short (controls handed over at once, as the intro's end does) and the
-	// player standing at x.
-	protected PlayerManager PlayAt(float x)
+	// A level (the test level by default) loaded the same way, its intro cut short (controls handed
+	// over at once, as the intro's end does) and the player standing at x.
+	protected PlayerManager PlayAt(float x, LevelNames level = LevelNames.WLD1_LVL1)
 	{
-		LoadFromGame(LevelNames.WLD1_LVL1);
+		LoadFromGame(level);
 		WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded() && PlayerManager.GetInstance().IsGrounded(), 60f);
 		PlayerManager player = PlayerManager.GetInstance();
 		player.EnableControls();
@@ -204,6 +190,17 @@ public abstract class GameTest : IDisposable
 		CameraTraveling.GetInstance().Teleport();
 		Frames(1);
 		return player;
+	}
+
+	// An enemy level played so, with the player standing dx from where it holds its enemy of kind T
+	// (which has not moved yet: an enemy that far from the player stands still).
+	protected T PlayBeside<T>(LevelNames level, float dx) where T : Enemy
+	{
+		PlayerManager player = PlayAt(0f, level);
+		T enemy = Find<T>();
+		player.controller.transform.position = enemy.transform.position + new Vector3(dx, 0.1f - enemy.transform.position.y, 0f);
+		Frames(1);
+		return enemy;
 	}
 
 	// The object struck by one of the player's weapons, as his weapons strike (HitTargetManager).

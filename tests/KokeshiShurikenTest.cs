@@ -8,12 +8,9 @@ public class KokeshiShurikenTest : GameTest
 	[Fact]
 	public void ThrowerThrowsAStarAtThePlayerThenBacksOff()
 	{
-		PlayerManager player = PlayAt(118f);
-		Scenes.PlaceArena();
-		KokeshiShuriken thrower = Scenes.PlaceEnemy<KokeshiShuriken>(new Vector3(114f, 0.5f, 0f), k =>
-		{
-			k.possibleMoves = new AdvancedEnemy.STATUS[] { AdvancedEnemy.STATUS.PREPARE_ATTACK };
-		});
+		KokeshiShuriken thrower = PlayBeside<KokeshiShuriken>(LevelNames.WLD1_LVL4, 4f);
+		PlayerManager player = PlayerManager.GetInstance();
+		thrower.possibleMoves = new AdvancedEnemy.STATUS[] { AdvancedEnemy.STATUS.PREPARE_ATTACK };
 		thrower.dangerZones[0].active = false;
 		GameObject star = null;
 		for (int i = 0; i < 240 && star == null; i++)

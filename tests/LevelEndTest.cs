@@ -5,9 +5,9 @@ using Xunit;
 public class LevelEndTest : GameTest
 {
 	// The player walks into the level end with more SeY than the level holds, no kill, and over
-	// the target time: the tally counts 3 of 3 SeY (stamped), 0 of 1 enemy and the time against
-	// the target (crossed); the best scores, the finished flag and the level's achievement are in
-	// the save.
+	// the target time: the tally counts all its SeY, its enemy's drop with them (stamped), 0 of 1
+	// enemy and the time against the target (crossed); the best scores, the finished flag and the
+	// level's achievement are in the save.
 	// A key pressed while the rows count, or a direction held at the prompt, doesn't leave; a
 	// button pressed at the prompt rolls the scroll up and the next level starts.
 	[Fact]
@@ -15,7 +15,8 @@ public class LevelEndTest : GameTest
 	{
 		PlayerManager player = PlayUntilControls(LevelNames.WLD1_LVL1);
 		SceneInfo info = SceneInfo.GetInstance();
-		info.seyCount = 5;
+		string sey = (Scenes.TestLevelSey + 1).ToString();
+		info.seyCount = 6;
 		info.levelTime = 100f;
 		LevelEnd end = WalkIntoTheEnd(player);
 		float time = info.levelTime;
@@ -23,7 +24,7 @@ public class LevelEndTest : GameTest
 		Press(KeyCode.Space);
 		Assert.True(RunUntil(() => end.anyKeyFader.loop, 900));
 
-		Assert.Equal(new string[] { "3", "3", "0", "1" }, new string[] { end.seyCountText.text, end.totalSeyCountText.text, end.killCountText.text, end.totalKillCountText.text });
+		Assert.Equal(new string[] { sey, sey, "0", "1" }, new string[] { end.seyCountText.text, end.totalSeyCountText.text, end.killCountText.text, end.totalKillCountText.text });
 		Assert.Equal(StringUtils.FormatTime(time), end.timeText.text);
 		Assert.Equal("01:00:00", end.ubTimeText.text);
 		Assert.True(end.seyStamp.checkFader.IsFadedIn());
@@ -36,7 +37,7 @@ public class LevelEndTest : GameTest
 		Assert.True(WaitUntil(() => !StaticLoader.GetInstance().GetSaveData().IsBusy(), 30f));
 		SaveData.SaveLevelData saved = SaveData.Load(0).GetLevelData(LevelNames.WLD1_LVL1);
 		Assert.True(saved.isFinished);
-		Assert.Equal(3, saved.seyCount);
+		Assert.Equal(sey, saved.seyCount.ToString());
 		Assert.Equal(0, saved.killCount);
 		Assert.Equal(time, saved.time);
 
@@ -57,14 +58,15 @@ public class LevelEndTest : GameTest
 	public void TheSaveKeepsTheBestOfEveryFinish()
 	{
 		StaticLoader loader = SlotInGame();
+		int sey = loader.levels.descriptions[(int)LevelNames.WLD1_LVL1].seyCount;
 		loader.currentLevel = LevelNames.WLD1_LVL1;
-		loader.SetHighScore(2, 1, 50f);
+		loader.SetHighScore(sey - 1, 1, 50f);
 		SaveData.SaveLevelData saved = loader.GetSaveLevelData();
 		Assert.True(saved.isFinished);
 		Assert.False(saved.isComplete);
 
-		loader.SetHighScore(3, 0, 70f);
-		Assert.Equal(3, saved.seyCount);
+		loader.SetHighScore(sey, 0, 70f);
+		Assert.Equal(sey, saved.seyCount);
 		Assert.Equal(1, saved.killCount);
 		Assert.Equal(50f, saved.time);
 		Assert.True(saved.isComplete);
@@ -80,8 +82,9 @@ public class LevelEndTest : GameTest
 	public void EveryLevelAchievementsWaitForTheLastLevel()
 	{
 		StaticLoader loader = SlotInGame();
+		Levels.LevelDescription[] levels = loader.levels.descriptions;
 		loader.currentLevel = LevelNames.WLD1_LVL1;
-		loader.SetHighScore(Scenes.TestLevelSey, Scenes.TestLevelEnemies, 10f);
+		loader.SetHighScore(levels[1].seyCount, levels[1].enemyCount, 10f);
 		Assert.False(Achieved(Achievements.ALL_SEY));
 		Assert.False(Achieved(Achievements.ALL_WARRIOR));
 		Assert.False(Achieved(Achievements.ALL_MASTER_OF_TIME));
@@ -89,7 +92,7 @@ public class LevelEndTest : GameTest
 		for (int i = 0; i < StaticLoader.playableLevelCount; i++)
 		{
 			loader.currentLevel = (LevelNames)i;
-			loader.SetHighScore(Scenes.TestLevelSey, Scenes.TestLevelEnemies, 10f);
+			loader.SetHighScore(levels[i].seyCount, levels[i].enemyCount, 10f);
 		}
 		Assert.True(Achieved(Achievements.ALL_SEY));
 		Assert.True(Achieved(Achievements.ALL_WARRIOR));

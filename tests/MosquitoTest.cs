@@ -4,14 +4,13 @@ using Xunit;
 
 public class MosquitoTest : GameTest
 {
-	// A mosquito idles, then spits one shot along each of its spit directions (down to either
-	// side); with a second-shot delay it spits again that much later.
+	// A mosquito idles from when the player comes near, then spits one shot along each of its spit
+	// directions (down to either side); with a second-shot delay (the level's has one) it spits
+	// again that much later.
 	[Fact]
 	public void MosquitoIdlesThenSpitsAlongEachDirectionTwice()
 	{
-		PlayAt(101f);
-		Scenes.PlaceArena();
-		Scenes.PlaceEnemy<Mosquito>(new Vector3(114f, 3f, 0f), m => m.secondShotDelay = 0.2f);
+		PlayBeside<Mosquito>(LevelNames.WLD1_LVL7, -13f);
 		float placed = Time.time;
 		HashSet<Projectile> seen = new HashSet<Projectile>();
 		List<float> times = new List<float>();

@@ -9,9 +9,9 @@ public class NoiraudeLauncherTest : GameTest
 	[Fact]
 	public void LauncherShootsOnlyWhileThePlayerIsNear()
 	{
-		PlayerManager player = PlayAt(101f);
-		Scenes.PlaceArena();
-		Scenes.PlaceNoiraudeLauncher(new Vector3(135f, 0.5f, 0f));
+		PlayerManager player = PlayAt(0f, LevelNames.WLD1_LVL6);
+		float x = Find<NoiraudeLauncher>().transform.position.x;
+		player.controller.transform.position = new Vector3(x - 31f, 0.1f, 0f);
 		HashSet<Projectile> shots = new HashSet<Projectile>();
 		List<Vector3> directions = new List<Vector3>();
 		for (int i = 0; i < 130; i++)
@@ -19,7 +19,7 @@ public class NoiraudeLauncherTest : GameTest
 			if (i == 70)
 			{
 				Assert.Empty(shots);
-				player.controller.transform.position = new Vector3(110f, 0.1f, 0f);
+				player.controller.transform.position = new Vector3(x - 28f, 0.1f, 0f);
 			}
 			Frames(1);
 			foreach (Projectile p in Object.FindObjectsOfType(typeof(Projectile)))

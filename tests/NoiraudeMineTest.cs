@@ -3,33 +3,29 @@ using Xunit;
 
 public class NoiraudeMineTest : GameTest
 {
-	// A mine that sees the player lights its fuse (its warning turns red) and blows up a moment
-	// later: two damage to the player within six units, and it counts as a kill. A blow on a mine
-	// the player is behind does not light it.
+	// A blow on a mine the player is behind does not light it. A mine that sees the player lights
+	// its fuse (its warning turns red) and blows up a moment later: two damage to the player within
+	// six units, and it counts as a kill.
 	[Fact]
 	public void MineInSightBlowsUpAfterItsFuse()
 	{
-		PlayerManager player = PlayAt(110f);
-		Scenes.PlaceArena();
-		NoiraudeMine lit = Scenes.PlaceEnemy<NoiraudeMine>(new Vector3(106f, 1f, 0f));
-		NoiraudeMine struck = Scenes.PlaceEnemy<NoiraudeMine>(new Vector3(113f, 1f, 0f));
+		NoiraudeMine mine = PlayBeside<NoiraudeMine>(LevelNames.WLD1_LVL6, -3f);
+		PlayerManager player = PlayerManager.GetInstance();
 		Frames(2);
-		Assert.Equal(Color.red, lit._animation.renderer.materials[2].color);
-		StrikeMine(struck);
-		Assert.Equal(3, struck.health);
+		PlayerManager.GetInstance().targetManager.HitElement(mine.gameObject, Vector3.right, mine.transform.position, 1, Weapons.AXE, WeaponHitOrigin.PLAYER);
+		Assert.Equal(3, mine.health);
+		Frames(2);
+		Assert.False(mine.isPlayerSpotted);
+		Assert.NotEqual(Color.red, mine._animation.renderer.materials[2].color);
 
+		player.controller.transform.position = new Vector3(mine.transform.position.x + 4f, 0.1f, 0f);
+		Frames(2);
+		Assert.Equal(Color.red, mine._animation.renderer.materials[2].color);
 		Seconds(0.4f);
 		Assert.Equal(4, player.health);
 		Seconds(0.1f);
 		Assert.Equal(2, player.health);
-		Assert.True(lit == null);
+		Assert.True(mine == null);
 		Assert.Equal(1, SceneInfo.GetInstance().killCount);
-		Assert.False(struck.isPlayerSpotted);
-		Assert.NotEqual(Color.red, struck._animation.renderer.materials[2].color);
-	}
-
-	static void StrikeMine(Enemy enemy)
-	{
-		PlayerManager.GetInstance().targetManager.HitElement(enemy.gameObject, Vector3.right, enemy.transform.position, 1, Weapons.AXE, WeaponHitOrigin.PLAYER);
 	}
 }

@@ -9,17 +9,10 @@ public class NoiraudeSpitterTest : GameTest
 	[Fact]
 	public void SpitterTurnsThenSpitsAlongItsTurnedDirections()
 	{
-		PlayAt(101f);
-		Scenes.PlaceArena();
-		NoiraudeSpitter spitter = Scenes.PlaceEnemy<NoiraudeSpitter>(new Vector3(114f, 3f, 0f), n =>
-		{
-			n.idleTime = 0.5f;
-			n.turningTime = 0.2f;
-			n.spitTime = 0.2f;
-		});
+		NoiraudeSpitter spitter = PlayBeside<NoiraudeSpitter>(LevelNames.WLD1_LVL6, 13f);
 		HashSet<Projectile> seen = new HashSet<Projectile>();
 		List<Vector3> directions = new List<Vector3>();
-		for (int i = 0; i < 110 && directions.Count < 4; i++)
+		for (int i = 0; i < 400 && directions.Count < 4; i++)
 		{
 			Frames(1);
 			foreach (Projectile p in Object.FindObjectsOfType(typeof(Projectile)))

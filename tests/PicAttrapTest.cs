@@ -8,12 +8,12 @@ public class PicAttrapTest : GameTest
 	[Fact]
 	public void TrapFollowsOverThePlayerThenDivesAndClamps()
 	{
-		PlayAt(118f);
-		Scenes.PlaceArena();
-		PicAttrap trap = Scenes.PlaceEnemy<PicAttrap>(new Vector3(112f, 8f, 0f), p => p.allowedRect = new Rect(106f, -1f, 14f, 12f));
+		PicAttrap trap = PlayBeside<PicAttrap>(LevelNames.WLD1_LVL7, 6f);
+		float x = trap.transform.position.x;
+		float y = trap.transform.position.y;
 		Seconds(1.2f);
-		Assert.True(trap.transform.position.x > 113f);
-		Assert.Equal(8f, trap.transform.position.y, 2);
+		Assert.True(trap.transform.position.x > x + 1f);
+		Assert.Equal(y, trap.transform.position.y, 2);
 		Assert.False(trap.clampDZ.active);
 
 		float openedAt = 0f;
@@ -28,7 +28,7 @@ public class PicAttrapTest : GameTest
 			Frames(1);
 		}
 		Assert.False(trap.clampDZ.active);
-		Assert.True(trap.transform.position.y < 7.5f);
+		Assert.True(trap.transform.position.y < y - 0.5f);
 		Assert.InRange(Time.time - openedAt, 0.6f, 0.75f);
 	}
 }

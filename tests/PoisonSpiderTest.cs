@@ -9,9 +9,8 @@ public class PoisonSpiderTest : GameTest
 	[Fact]
 	public void SpiderSpitsPoisonOnceAWalkLoop()
 	{
-		PlayerManager player = PlayAt(118f);
-		Scenes.PlaceArena();
-		PoisonSpider spider = Scenes.PlaceEnemy<PoisonSpider>(new Vector3(112f, 0.5f, 0f));
+		PoisonSpider spider = PlayBeside<PoisonSpider>(LevelNames.WLD1_LVL4, 6f);
+		PlayerManager player = PlayerManager.GetInstance();
 		HashSet<Projectile> seen = new HashSet<Projectile>();
 		List<float> times = new List<float>();
 		bool poisoned = false;

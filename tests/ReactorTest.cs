@@ -8,16 +8,14 @@ public class ReactorTest : GameTest
 	[Fact]
 	public void FlamesBurnBehindTheReactor()
 	{
-		PlayAt(101f);
-		Scenes.PlaceArena();
-		Reactor reactor = Scenes.PlaceEnemy<Reactor>(new Vector3(113f, 0.5f, 0f), r => r.allowedRect = new Rect(112f, -4f, 2f, 10f));
+		Reactor reactor = PlayBeside<Reactor>(LevelNames.WLD1_LVL5, -12f);
 		Seconds(0.5f);
 		Assert.True(reactor.leftDZ.active);
 		Assert.True(reactor.leftParticles[0].emit);
 		Assert.False(reactor.rightDZ.active);
 
 		bool bothOut = false;
-		for (int i = 0; i < 80; i++)
+		for (int i = 0; i < 400 && !(bothOut && reactor.rightDZ.active); i++)
 		{
 			Frames(1);
 			bothOut |= !reactor.leftDZ.active && !reactor.rightDZ.active;

@@ -6,22 +6,18 @@ public class SamouraiTest : GameTest
 {
 	// A samurai strikes in combos: each attack plays the next of its attack clips with its blade's
 	// trail showing; after the last one the trail goes out and the combo starts over. (Its zone
-	// covers the arena, so the blows that throw the player back do not make it lose him.)
+	// reaches further right here, so the blows that throw the player back do not make it lose him.)
 	[Fact]
 	public void SamuraiChainsItsAttackClipsWithItsTrail()
 	{
-		PlayerManager player = PlayAt(117f);
-		Scenes.PlaceArena();
-		Samourai samurai = Scenes.PlaceEnemy<Samourai>(new Vector3(114f, 0.5f, 0f), s =>
-		{
-			s.possibleMoves = new AdvancedEnemy.STATUS[] { AdvancedEnemy.STATUS.PREPARE_ATTACK };
-			s.allowedRect = new Rect(Scenes.ArenaLeft, -4f, Scenes.ArenaRight - Scenes.ArenaLeft, 10f);
-		});
+		Samourai samurai = PlayBeside<Samourai>(LevelNames.WLD1_LVL4, 3f);
+		samurai.possibleMoves = new AdvancedEnemy.STATUS[] { AdvancedEnemy.STATUS.PREPARE_ATTACK };
+		samurai.allowedRect.width += 8f;
 		samurai.dangerZones[0].active = false;
 		Enemy.StatusConfig attack = samurai.statuses[(int)AdvancedEnemy.STATUS.ATTACK];
 		List<string> clips = new List<string>();
 		bool trailDuringCombo = true;
-		for (int i = 0; i < 420 && clips.Count < 3; i++)
+		for (int i = 0; i < 600 && clips.Count < 3; i++)
 		{
 			Frames(1);
 			if (System.Array.IndexOf(samurai.attacks, attack.animationClip) >= 0 && (clips.Count == 0 || clips[clips.Count - 1] != attack.animationClip.name))

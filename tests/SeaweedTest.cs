@@ -8,9 +8,9 @@ public class SeaweedTest : GameTest
 	[Fact]
 	public void SeaweedHurtsOnceThenLetsThePlayerThroughWhileHeRecovers()
 	{
-		PlayerManager player = PlayAt(111f);
-		Scenes.PlaceArena();
-		Seaweed weed = Scenes.PlaceEnemy<Seaweed>(new Vector3(113f, 0.5f, 0f));
+		Seaweed weed = PlayBeside<Seaweed>(LevelNames.WLD1_LVL7, -2f);
+		PlayerManager player = PlayerManager.GetInstance();
+		float x = weed.transform.position.x;
 		Input.SetKeyHeld(KeyCode.D, true);
 		for (int i = 0; i < 90 && player.health == 4; i++)
 		{
@@ -18,13 +18,13 @@ public class SeaweedTest : GameTest
 		}
 		Assert.Equal(3, player.health);
 		Assert.False(weed.collider.enabled);
-		for (int i = 0; i < 90 && player.controller.transform.position.x < 113f; i++)
+		for (int i = 0; i < 90 && player.controller.transform.position.x < x; i++)
 		{
 			Frames(1);
 		}
 		Input.SetKeyHeld(KeyCode.D, false);
 		Assert.True(player.IsCoolingDown());
-		Assert.True(player.controller.transform.position.x >= 113f);
+		Assert.True(player.controller.transform.position.x >= x);
 		Assert.Equal(3, player.health);
 		for (int i = 0; i < 90 && player.IsCoolingDown(); i++)
 		{

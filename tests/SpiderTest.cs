@@ -8,20 +8,18 @@ public class SpiderTest : GameTest
 	[Fact]
 	public void KamikazeRunsAtThePlayerAndDiesOnTouchingHim()
 	{
-		PlayerManager player = PlayAt(119f);
-		Scenes.PlaceArena();
-		Spider kamikaze = Scenes.PlaceEnemy<Spider>(new Vector3(115f, 0.5f, 0f), s =>
-		{
-			s.kamikaze = true;
-			s.followOnSpot = true;
-		});
+		PlayerManager player = PlayAt(0f, LevelNames.WLD1_LVL4);
+		Spider[] spiders = (Spider[])Object.FindObjectsOfType(typeof(Spider));
+		Spider kamikaze = System.Array.Find(spiders, s => s.kamikaze);
+		Spider walker = System.Array.Find(spiders, s => !s.kamikaze);
+		float x = kamikaze.transform.position.x;
+		player.controller.transform.position = new Vector3(x + 4f, 0.1f, 0f);
 		kamikaze.dangerZones[0].active = false;
-		Spider walker = Scenes.PlaceEnemy<Spider>(new Vector3(104f, 0.5f, 0f));
 		Frames(10);
 		float waiting = walker.transform.position.x;
 		Frames(40);
 		Assert.Equal(waiting, walker.transform.position.x, 1);
-		Assert.True(kamikaze.transform.position.x > 115.5f);
+		Assert.True(kamikaze.transform.position.x > x + 0.5f);
 		Frames(60);
 		Assert.True(walker.transform.position.x > waiting + 0.5f);
 
