@@ -29,7 +29,7 @@ public static partial class Scenes
 		case LevelNames.WLD1_LVL6:
 			return new Type[] { typeof(Noiraude), typeof(NoiraudeSpitter), typeof(NoiraudeLauncher), typeof(NoiraudeMine), typeof(NoireaudeSamourai), typeof(PicPic) };
 		case LevelNames.WLD1_LVL7:
-			return new Type[] { typeof(Bat), typeof(Mosquito), typeof(PicAttrap), typeof(Octopus), typeof(HorizontalOctopus), typeof(Seaweed) };
+			return new Type[] { typeof(Mosquito), typeof(Bat), typeof(PicAttrap), typeof(Octopus), typeof(HorizontalOctopus), typeof(Seaweed) };
 		}
 		return new Type[0];
 	}
@@ -117,22 +117,19 @@ public static partial class Scenes
 		}
 	}
 
-	// How far over a walker's place a flyer hovers.
+	// How far over a walker's place a flyer hovers: those that come down on the player or shoot
+	// high enough for him to walk under, the noiraudes in his way.
 	static float EnemyHover(Type kind)
 	{
 		if (kind == typeof(PicAttrap))
 		{
 			return 7.5f;
 		}
-		if (kind == typeof(Mosquito) || kind == typeof(NoiraudeSpitter))
+		if (kind == typeof(Bat) || kind == typeof(Mosquito) || kind == typeof(NoiraudeSpitter))
 		{
 			return 2.5f;
 		}
-		if (kind == typeof(Bat) || kind == typeof(HorizontalOctopus) || kind == typeof(Noiraude))
-		{
-			return 1.5f;
-		}
-		if (kind == typeof(NoiraudeCarapace) || kind == typeof(NoiraudeMine))
+		if (kind == typeof(Noiraude) || kind == typeof(NoiraudeCarapace) || kind == typeof(NoiraudeMine))
 		{
 			return 0.5f;
 		}

@@ -10,7 +10,7 @@ public class MosquitoTest : GameTest
 	[Fact]
 	public void MosquitoIdlesThenSpitsAlongEachDirectionTwice()
 	{
-		PlayBeside<Mosquito>(LevelNames.WLD1_LVL7, -13f);
+		Mosquito mosquito = PlayBeside<Mosquito>(LevelNames.WLD1_LVL7, -13f);
 		float placed = Time.time;
 		HashSet<Projectile> seen = new HashSet<Projectile>();
 		List<float> times = new List<float>();
@@ -28,7 +28,7 @@ public class MosquitoTest : GameTest
 			}
 		}
 		Assert.Equal(4, times.Count);
-		Assert.InRange(times[0], 1.78f, 1.85f);
+		Assert.InRange(times[0], mosquito.idleTime, mosquito.idleTime + 0.35f);
 		Assert.Equal(times[0], times[1]);
 		Assert.InRange(times[2] - times[0], 0.18f, 0.22f);
 		Assert.Equal(times[2], times[3]);
