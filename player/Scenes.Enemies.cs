@@ -125,11 +125,11 @@ public static partial class Scenes
 		{
 			return 7.5f;
 		}
-		if (kind == typeof(Bat) || kind == typeof(Mosquito) || kind == typeof(NoiraudeSpitter))
+		if (kind == typeof(Bat) || kind == typeof(Mosquito))
 		{
 			return 2.5f;
 		}
-		if (kind == typeof(Noiraude) || kind == typeof(NoiraudeCarapace) || kind == typeof(NoiraudeMine))
+		if (kind == typeof(Noiraude) || kind == typeof(NoiraudeCarapace) || kind == typeof(NoiraudeMine) || kind == typeof(NoiraudeSpitter))
 		{
 			return 0.5f;
 		}
