@@ -10,10 +10,10 @@ using UnityEngine;
 public static partial class Scenes
 {
 	// What every playable level holds (the shared test level): its SeY (two of Scenes.Level.cs, two
-	// of Scenes.Life.cs, one of them a pile of several), its enemy and its coin; and the time to
-	// beat. The boat boss's level holds its SeY in its arena, the last level none (its end battle
-	// picks its ending by the SeY of the levels before): over the levels, just the SeY the winning
-	// ending needs. The ___StaticLoader's level descriptions hold them.
+	// of Scenes.Life.cs, one of them a pile of several, and its enemies' drops), its enemy and its
+	// coin; and the time to beat. The boat boss's level holds its SeY in its arena, the last level
+	// none (its end battle picks its ending by the SeY of the levels before): over the levels, just
+	// the SeY the winning ending needs. The ___StaticLoader's level descriptions hold them.
 	public const int TestLevelSey = 60;
 	public const int BoatLevelSey = 50;
 	public const int TestLevelEnemies = 1;

@@ -34,7 +34,7 @@ public static partial class Scenes
 		{
 			bool boat = level == LevelNames.WLD1_LVL8;
 			Collectible pile = Pickup("SeYPile", t, new Vector3(boat ? 60f : 39f, 2.4f, 0f), Collectible.CollectibleType.Sey);
-			pile.count = boat ? BoatLevelSey : TestLevelSey - 3;
+			pile.count = boat ? BoatLevelSey : TestLevelSey - 3 - EnemyDrops(level);
 		}
 	}
 

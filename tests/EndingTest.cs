@@ -4,7 +4,7 @@ using Xunit;
 public class EndingTest : GameTest
 {
 	// The levels hold just the SeY the winning ending needs: a player who jumps for every SeY of a
-	// test level (a pile among them) gets its whole count, and the boat boss's level holds its own
+	// test level (a pile and its enemy's drop among them) gets its whole count, and the boat boss's level holds its own
 	// in its arena.
 	[Fact]
 	public void TheLevelsHoldTheSeyTheWinNeeds()
@@ -16,6 +16,13 @@ public class EndingTest : GameTest
 			total += d.seyCount;
 		}
 		Assert.Equal(StaticLoader.seyCountNeededToWin, total);
+		// Its enemy's drop among them.
+		Picanno picanno = Find<Picanno>();
+		GameObject drop = picanno.drops[0].drop;
+		player.controller.transform.position = new Vector3(picanno.transform.position.x - 2f, 0.1f, 0f);
+		Press(KeyCode.D, 3);
+		Press(KeyCode.Mouse0);
+		Assert.True(RunUntil(() => drop.active, 60));
 		foreach (Collectible c in Object.FindObjectsOfType(typeof(Collectible)))
 		{
 			if (c.collectibleType == Collectible.CollectibleType.Sey)

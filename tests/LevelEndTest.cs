@@ -60,8 +60,9 @@ public class LevelEndTest : GameTest
 	public void TheSaveKeepsTheBestOfEveryFinish()
 	{
 		StaticLoader loader = SlotInGame();
+		int sey = loader.levels.descriptions[(int)LevelNames.WLD1_LVL1].seyCount;
 		loader.currentLevel = LevelNames.WLD1_LVL1;
-		loader.SetHighScore(2, 1, 50f);
+		loader.SetHighScore(sey - 1, 1, 50f);
 		SaveData.SaveLevelData saved = loader.GetSaveLevelData();
 		Assert.True(saved.isFinished);
 		Assert.False(saved.isComplete);
@@ -83,8 +84,9 @@ public class LevelEndTest : GameTest
 	public void EveryLevelAchievementsWaitForTheLastLevel()
 	{
 		StaticLoader loader = SlotInGame();
+		Levels.LevelDescription[] levels = loader.levels.descriptions;
 		loader.currentLevel = LevelNames.WLD1_LVL1;
-		loader.SetHighScore(Scenes.TestLevelSey, Scenes.TestLevelEnemies, 10f);
+		loader.SetHighScore(levels[1].seyCount, levels[1].enemyCount, 10f);
 		Assert.False(Achieved(Achievements.ALL_SEY));
 		Assert.False(Achieved(Achievements.ALL_WARRIOR));
 		Assert.False(Achieved(Achievements.ALL_MASTER_OF_TIME));
@@ -92,7 +94,7 @@ public class LevelEndTest : GameTest
 		for (int i = 0; i < StaticLoader.playableLevelCount; i++)
 		{
 			loader.currentLevel = (LevelNames)i;
-			loader.SetHighScore(Scenes.TestLevelSey, Scenes.TestLevelEnemies, 10f);
+			loader.SetHighScore(levels[i].seyCount, levels[i].enemyCount, 10f);
 		}
 		Assert.True(Achieved(Achievements.ALL_SEY));
 		Assert.True(Achieved(Achievements.ALL_WARRIOR));

@@ -4,14 +4,13 @@ using Xunit;
 
 public class MosquitoTest : GameTest
 {
-	// A mosquito idles, then spits one shot along each of its spit directions (down to either
-	// side); with a second-shot delay it spits again that much later.
+	// A mosquito idles from when the player comes near, then spits one shot along each of its spit
+	// directions (down to either side); with a second-shot delay (the level's has one) it spits
+	// again that much later.
 	[Fact]
 	public void MosquitoIdlesThenSpitsAlongEachDirectionTwice()
 	{
-		PlayAt(101f);
-		Scenes.PlaceArena();
-		Scenes.PlaceEnemy<Mosquito>(new Vector3(114f, 3f, 0f), m => m.secondShotDelay = 0.2f);
+		Mosquito mosquito = PlayBeside<Mosquito>(LevelNames.WLD1_LVL7, -13f);
 		float placed = Time.time;
 		HashSet<Projectile> seen = new HashSet<Projectile>();
 		List<float> times = new List<float>();
@@ -29,7 +28,7 @@ public class MosquitoTest : GameTest
 			}
 		}
 		Assert.Equal(4, times.Count);
-		Assert.InRange(times[0], 1.78f, 1.85f);
+		Assert.InRange(times[0], mosquito.idleTime, mosquito.idleTime + 0.35f);
 		Assert.Equal(times[0], times[1]);
 		Assert.InRange(times[2] - times[0], 0.18f, 0.22f);
 		Assert.Equal(times[2], times[3]);
