@@ -27,6 +27,8 @@ public static partial class Scenes
 		{
 			BuildFinalBossRun(root.transform, BossArena(root, "EndArena", 4f));
 			BuildEndBattle(root.transform);
+			// Inside the battle's left door: a death in the battle comes back into it.
+			BossCheckPoint(root, "EndBattleCheckPoint", 102f);
 		}
 	}
 

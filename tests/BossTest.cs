@@ -259,6 +259,22 @@ public class BossTest : GameTest
 		Assert.False(Achieved(Achievements.BOSS_AIR_BENDER));
 	}
 
+	// A death in the end battle brings the player back inside its shut left door, the fight going on.
+	[Fact]
+	public void ADeathInTheEndBattleComesBackInsideIt()
+	{
+		EnterBossLevel(LevelNames.WLD1_LVL9);
+		EpicEndBattle battle = Find<EpicEndBattle>();
+		PutPlayer(battle.transform.position.x);
+		Frames(2);
+		PutPlayer(101.5f);
+		Seconds(6f);
+		player.Kill();
+		Seconds(8f);
+		Assert.InRange(player.controller.transform.position.x, battle.leftDoor.transform.position.x, battle.rightDoor.transform.position.x);
+		Assert.True(battle.mechanicalBoss != null);
+	}
+
 	// Straight to the final boss (the battle's own switch): bombs bring it down, BOMB_BOSS; its
 	// head drops and takes ten blows, END_CRYBABY; the right door opens on the ending a player
 	// without SeY earned, whose cutscene ends the game's last level.
