@@ -136,23 +136,10 @@ public static partial class Scenes
 		return 0f;
 	}
 
-	// The current level's root, where placed things go.
-	static Transform CurrentLevel()
-	{
-		EditableLevel level = LevelLoader.GetInstance() != null ? LevelLoader.GetInstance().GetCurrentLevel() : null;
-		return level != null ? level.transform : null;
-	}
-
 	// An enemy of the given kind with its body's centre (a unit cube) at a world position, under the
-	// current level (a level builds its own under its root). It patrols a zone 12 units wide and 10
-	// high around its place (from 4 below), sees 6 units (9 once it follows) and drops a SeY when it
-	// dies.
-	public static T PlaceEnemy<T>(Vector3 position) where T : Enemy
-	{
-		return (T)PlaceEnemy(CurrentLevel(), typeof(T), position, null);
-	}
-
-	// With inspector values set before it wakes (those its Awake reads).
+	// level's root. It patrols a zone 12 units wide and 10 high around its place (from 4 below), sees
+	// 6 units (9 once it follows) and drops a SeY when it dies; inspector values are set before it
+	// wakes (those its Awake reads).
 	static Enemy PlaceEnemy(Transform parent, Type kind, Vector3 position, Action<Enemy> inspector)
 	{
 

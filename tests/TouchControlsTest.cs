@@ -19,10 +19,10 @@ public class TouchControlsTest : GameTest
 		Input.SetTouches(new Touch[0]);
 	}
 
-	// On a phone: a tap on an enemy strikes; a finger right of the middle walks right; a swipe up
-	// of less than 20 pixels in a tenth of a second does nothing, a longer one jumps; a tap at the
-	// top of the screen throws the grappling axe and holds it, tilt swings the hanging player, and
-	// a second tap at the top lets go.
+	// On a phone: a finger right of the middle walks right; a swipe up of less than 20 pixels in a
+	// tenth of a second does nothing, a longer one jumps; a tap at the top of the screen throws the
+	// grappling axe and holds it, tilt swings the hanging player, and a second tap at the top lets
+	// go; a tap on an enemy strikes.
 	[Fact]
 	public void TouchesStrikeSteerJumpAndGrapple()
 	{
@@ -30,12 +30,6 @@ public class TouchControlsTest : GameTest
 		PlayerManager player = PlayUntilControls(LevelNames.WLD1_LVL1);
 		Assert.IsType<CharacterControlsiPhone>(player.controls);
 		Transform body = player.controller.transform;
-		Picanno enemy = Scenes.PlaceEnemy<Picanno>(body.position + new Vector3(1.5f, 0.5f, 0f));
-		Vector3 onEnemy = Camera.main.WorldToScreenPoint(enemy.collider.bounds.center);
-		Tap(onEnemy.x, onEnemy.y);
-		Assert.True(RunUntil(() => player.fightManager.IsAttacking(), 3));
-		Seconds(1f);
-
 		Finger(1100f, 300f, 0f, TouchPhase.Stationary);
 		Assert.True(RunUntil(() => body.position.x > 3.5f, 180));
 		Finger(1100f, 300f, 0f, TouchPhase.Ended);
@@ -66,6 +60,15 @@ public class TouchControlsTest : GameTest
 		Input.SetAcceleration(Vector3.zero);
 		Tap(640f, Screen.height - 50f);
 		Assert.True(RunUntil(() => !player.physic, 10));
+		Assert.True(RunUntil(() => player.IsGrounded(), 120));
+
+		// The level's enemy, tapped on.
+		Picanno enemy = Find<Picanno>();
+		body.position = enemy.transform.position + new Vector3(-1.5f, 0.1f, 0f);
+		Frames(2);
+		Vector3 onEnemy = Camera.main.WorldToScreenPoint(enemy.collider.bounds.center);
+		Tap(onEnemy.x, onEnemy.y);
+		Assert.True(RunUntil(() => player.fightManager.IsAttacking(), 3));
 	}
 
 	// On a phone, whose controls have no crouch, a finger right of the middle walks the player under
