@@ -200,24 +200,8 @@ public static partial class Scenes
 	// The options screens and the achievements screen of the main menu, reached from the pause menu.
 	static partial void AddPauseScreens(MenuScreenPause pause)
 	{
-		Menu menu = pause.currentMenu;
-		MenuScreenOptions options = NewScreen<MenuScreenOptions>("Options", menu);
-		MenuScreen audio = NewScreen<MenuScreen>("Audio", menu);
-		MenuScreenDisplay display = NewScreen<MenuScreenDisplay>("Display", menu);
-		MenuScreenInput controls = NewScreen<MenuScreenInput>("Controls", menu);
-		MenuScreenLanguage language = NewScreen<MenuScreenLanguage>("Language", menu);
-		MenuScreen achievements = NewScreen<MenuScreen>("Achievements", menu);
-		BuildOptions(options, display, audio, controls, language);
-		BuildAudio(audio);
-		BuildDisplay(display);
-		BuildControls(controls);
-		BuildLanguage(language);
-		BuildAchievements(achievements);
-		pause.optionsMenu = options;
+		MenuScreen achievements;
+		pause.optionsMenu = BuildOptionScreens(pause.currentMenu, out achievements);
 		pause.achievementsMenu = achievements;
-		foreach (MenuScreen s in new MenuScreen[] { options, audio, display, controls, language, achievements })
-		{
-			s.gameObject.SetActiveRecursively(false);
-		}
 	}
 }

@@ -88,29 +88,42 @@ public static partial class Scenes
 		MenuScreenSlotSelect slots = NewScreen<MenuScreenSlotSelect>("SlotSelect", menu);
 		MenuScreenGame game = NewScreen<MenuScreenGame>("GameMenu", menu);
 		MenuScreenChapterSelect chapters = NewScreen<MenuScreenChapterSelect>("ChapterSelect", menu);
-		MenuScreenOptions options = NewScreen<MenuScreenOptions>("Options", menu);
-		MenuScreen audio = NewScreen<MenuScreen>("Audio", menu);
-		MenuScreenDisplay display = NewScreen<MenuScreenDisplay>("Display", menu);
-		MenuScreenInput controls = NewScreen<MenuScreenInput>("Controls", menu);
-		MenuScreenLanguage language = NewScreen<MenuScreenLanguage>("Language", menu);
-		MenuScreen achievements = NewScreen<MenuScreen>("Achievements", menu);
+		MenuScreen achievements;
+		MenuScreenOptions options = BuildOptionScreens(menu, out achievements);
 		menu.selectSlotMenu = slots;
 		menu.gameMenu = game;
 
 		BuildSlotSelect(slots, options, game);
 		BuildGameMenu(game, chapters, options, achievements);
 		BuildChapterSelect(chapters);
+
+		foreach (MenuScreen s in new MenuScreen[] { slots, game, chapters })
+		{
+			s.gameObject.SetActiveRecursively(false);
+		}
+	}
+
+	// The options screens (audio, display, controls, language) and the achievements screen, built
+	// asleep, as the main menu and the pause menu both hold them; returns the options screen.
+	static MenuScreenOptions BuildOptionScreens(Menu menu, out MenuScreen achievements)
+	{
+		MenuScreenOptions options = NewScreen<MenuScreenOptions>("Options", menu);
+		MenuScreen audio = NewScreen<MenuScreen>("Audio", menu);
+		MenuScreenDisplay display = NewScreen<MenuScreenDisplay>("Display", menu);
+		MenuScreenInput controls = NewScreen<MenuScreenInput>("Controls", menu);
+		MenuScreenLanguage language = NewScreen<MenuScreenLanguage>("Language", menu);
+		achievements = NewScreen<MenuScreen>("Achievements", menu);
 		BuildOptions(options, display, audio, controls, language);
 		BuildAudio(audio);
 		BuildDisplay(display);
 		BuildControls(controls);
 		BuildLanguage(language);
 		BuildAchievements(achievements);
-
-		foreach (MenuScreen s in new MenuScreen[] { slots, game, chapters, options, audio, display, controls, language, achievements })
+		foreach (MenuScreen s in new MenuScreen[] { options, audio, display, controls, language, achievements })
 		{
 			s.gameObject.SetActiveRecursively(false);
 		}
+		return options;
 	}
 
 	// The scene's SoundManager: music player and fader, voice and effect channels; returns the menu song.
