@@ -55,10 +55,10 @@ public static partial class Scenes
 		Build.Source(end.gameObject);
 		end.countSound = Build.Sound("TallyCount");
 
-		// The scroll hangs over the end position; the camera looks at it.
+		// The scroll hangs over the end position; the camera goes to look at it from six units away.
 		Vector3 at = end.endPosition.localPosition;
 		Transform tally = Build.Obj("Tally", root.transform, at + new Vector3(0f, 3.5f, -1f)).transform;
-		end.cameraTarget = Build.Obj("TallyCameraTarget", root.transform, at + new Vector3(0f, 3f, 0f)).transform;
+		end.cameraTarget = Build.Obj("TallyCameraTarget", root.transform, at + new Vector3(0f, 3.5f, -7f)).transform;
 		end.scroll = Build.Obj("Scroll", tally);
 		end.scroll.transform.localScale = new Vector3(5f, 4f, 1f);
 		Build.Quad(end.scroll);

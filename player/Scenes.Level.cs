@@ -65,7 +65,8 @@ public static partial class Scenes
 	{
 		Transform root = Build.Obj("Game", null).transform;
 
-		// The main camera moves with CameraTraveling; the GUI camera sits on it and draws the HUD.
+		// The main camera moves with CameraTraveling; the GUI camera sits on it and draws the HUD,
+		// and the pause menu beside it, which Show HUD (StaticLoader.DisplayHUD) leaves asleep.
 		CameraTraveling traveling = Build.Make<CameraTraveling>("CameraTraveling", root);
 		Camera mainCamera = Build.Make<Camera>("Main Camera", traveling.transform);
 		mainCamera.tag = "MainCamera";
@@ -92,7 +93,8 @@ public static partial class Scenes
 		SceneInfo info = BuildSceneInfo(root, mainCamera.transform);
 		HUDShowCollectibleCount hud = BuildHud(guiCamera.transform, info);
 		BuildAchievementPopup(guiCamera.transform);
-		BuildPauseMenu(guiCamera.transform);
+		Transform menus = Build.Obj("Menus", mainCamera.transform).transform;
+		BuildPauseMenu(menus);
 		BuildDialogManager(root, hud);
 
 		PlayerManager player = BuildPlayer(root, traveling);
@@ -100,6 +102,7 @@ public static partial class Scenes
 		Build.Make<LevelLoader>("LevelLoader", root).playerManager = player;
 
 		SetLayer(guiCamera.transform, Layer("GUI"));
+		SetLayer(menus, Layer("GUI"));
 		AddGameContent(root);
 	}
 
@@ -291,18 +294,23 @@ public static partial class Scenes
 		HUDShowAchievement popup = go.AddComponent<HUDShowAchievement>();
 		popup.iconRenderer = HudIcon("Icon", go.transform, new Vector3(-0.3f, 0f, 0f)).renderer;
 		popup.titleText = HudText("Title", go.transform, new Vector3(-0.2f, 0.02f, 0f));
-		popup.appearAnimation = Build.Anim(go, Build.Clip("AchievementAppear", 3f));
+		// Rises into view from under the screen's bottom, stays two seconds and goes back down.
+		AnimationClip appear = new AnimationClip();
+		appear.name = "AchievementAppear";
+		appear.SetCurve("", typeof(Transform), "localPosition.y", new AnimationCurve(new Keyframe(0f, -0.75f), new Keyframe(0.5f, -0.45f),
+			new Keyframe(2.5f, -0.45f), new Keyframe(2.9f, -0.75f), new Keyframe(3f, -0.75f)));
+		popup.appearAnimation = Build.Anim(go, appear);
 		popup.appearAnimation.clip = popup.appearAnimation["AchievementAppear"].clip;
 	}
 
 	// The pause menu: resume, options, main menu (achievements when the game has social features)
 	// and quit, with their questions. AddPauseScreens adds the options and achievements screens.
-	static void BuildPauseMenu(Transform guiCamera)
+	static void BuildPauseMenu(Transform menus)
 	{
-		GameObject go = Build.Obj("PauseMenu", guiCamera);
+		GameObject go = Build.Obj("PauseMenu", menus);
 		PauseMenu menu = go.AddComponent<PauseMenu>();
-		menu.menuParent = Build.Obj("MenuParent", guiCamera, new Vector3(0f, 0f, 1f)).transform;
-		menu.demoQuad = Build.Obj("DemoQuad", guiCamera, new Vector3(0.3f, -0.2f, 1f));
+		menu.menuParent = Build.Obj("MenuParent", menus, new Vector3(0f, 0f, 1f)).transform;
+		menu.demoQuad = Build.Obj("DemoQuad", menus, new Vector3(0.3f, -0.2f, 1f));
 		Build.Quad(menu.demoQuad);
 
 		MenuScreenPause screen = Build.Make<MenuScreenPause>("PauseScreen", go.transform);
@@ -345,6 +353,8 @@ public static partial class Scenes
 		bubble.nextIndicator.SetActiveRecursively(false);
 		bubble.textMesh = Build.Text("Text", bubble.transform, "");
 		bubble.textMesh.characterSize = 0.5f;
+		// The text's box, from a little left of the speaker: some forty-five letters a row, five rows.
+		bubble.bounds = new Rect(-2f, -4f, 18f, 4f);
 		dialogs.bubble = bubble;
 	}
 

@@ -54,6 +54,8 @@ public static partial class Scenes
 		Camera mainCamera = Build.Make<Camera>("Main Camera", null);
 		mainCamera.tag = "MainCamera";
 		mainCamera.cullingMask = ~(1 << LayerMask.NameToLayer("GUI"));
+		// The menu stands beside the GUI camera, not under it, so Show HUD (StaticLoader.DisplayHUD)
+		// wakes none of its screens.
 		Camera guiCamera = Build.Make<Camera>("GUI Camera", null);
 		guiCamera.tag = "GUICamera";
 		guiCamera.cullingMask = 1 << LayerMask.NameToLayer("GUI");
@@ -72,14 +74,14 @@ public static partial class Scenes
 		menu.guiCamera = guiCamera;
 		// Back on the first screen leaves the menu where it is.
 		menu.quitOnLastScreen = false;
-		menu.menuParent = Build.Obj("MenuParent", guiCamera.transform, new Vector3(0f, 0f, 1f)).transform;
+		menu.menuParent = Build.Obj("MenuParent", null, new Vector3(0f, 0f, 1f)).transform;
 
 		menu.fsFader = Build.Make<FullScreenFader>("FullScreenFader", null);
 		menu.fsFader.shader = Shader.Find("Unlit/Transparent");
 		menu.fsFader.fadeTime = 0.5f;
 		menu.fsFader.useRealTime = true;
 
-		menu.demoQuad = Build.Obj("DemoQuad", guiCamera.transform, new Vector3(0.3f, -0.2f, 1f));
+		menu.demoQuad = Build.Obj("DemoQuad", null, new Vector3(0.3f, -0.2f, 1f));
 		Build.Quad(menu.demoQuad);
 
 		menu.menuMusic = BuildMenuSound();

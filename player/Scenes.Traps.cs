@@ -298,7 +298,7 @@ public static partial class Scenes
 		ball.explodeOnHit = true;
 		ball.explodeOnTouchGameObjects = new GameObject[] { floor };
 		ball.fallSound = Build.Sound("BallFall");
-		// A prefab, as in the engine: the balls outlive their level, and no level unload takes it.
+		// A prefab, as in the engine, that no level unload takes.
 		ball.fallParticles = (GameObject)Resources.Load("BallDust");
 		ball.rollParticles = Emitter("BallRollDust", go.transform);
 		go.SetActiveRecursively(false);

@@ -67,6 +67,8 @@ public class FallingBallSpawner : MonoBehaviour {
 	
 	void SpawnBall() {
 		GameObject ball = (GameObject)Instantiate(ballTemplate, ballOrigin.position, Quaternion.identity);
+		// Under the spawner, so the ball goes with its level.
+		ball.transform.parent = transform;
 		ball.GetComponent<FallingBall>().spawner = this.gameObject;
 		currentBallsCount++;
 	}

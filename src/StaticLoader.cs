@@ -391,14 +391,12 @@ public class StaticLoader : MonoBehaviour
 
 	public void DisplayDebug(bool display)
 	{
-		DisplayDebug debug = (DisplayDebug) GameObject.FindObjectOfType(typeof(DisplayDebug));
-		if (debug != null)
+		foreach (DisplayDebug debug in Resources.FindObjectsOfTypeAll(typeof(DisplayDebug)))
 		{
 			debug.gameObject.SetActiveRecursively(display);
 		}
 		
-		DisplayBuildInfos info = (DisplayBuildInfos) GameObject.FindObjectOfType(typeof(DisplayBuildInfos));
-		if (info != null)
+		foreach (DisplayBuildInfos info in Resources.FindObjectsOfTypeAll(typeof(DisplayBuildInfos)))
 		{
 			info.gameObject.SetActiveRecursively(display);
 		}
@@ -406,10 +404,12 @@ public class StaticLoader : MonoBehaviour
 	
 	public void DisplayHUD(bool display)
 	{
-		GameObject hud = GameObject.FindGameObjectWithTag("GUICamera");
-		if (hud != null)
+		foreach (GameObject hud in Resources.FindObjectsOfTypeAll(typeof(GameObject)))
 		{
-			hud.SetActiveRecursively(display);
+			if (hud.tag == "GUICamera")
+			{
+				hud.SetActiveRecursively(display);
+			}
 		}
 	}
 }

@@ -99,9 +99,14 @@ public class AchievementTest : GameTest
 		SocialManager.Instance.OnAchievementComplete(Achievements.FIRST_WARRIOR);
 		SocialManager.Instance.OnAchievementComplete(Achievements.FIRST_DRUNKEN_MASTER);
 		Assert.Equal(Text(Achievements.FIRST_WARRIOR, 0), popup.titleText.text);
-		Seconds(3.1f);
+		Assert.DoesNotContain(popup.titleText.text, ScreenText());
+		Seconds(1f);
+		Assert.Contains(popup.titleText.text, ScreenText());
+		Seconds(2.1f);
 		Assert.Equal(Text(Achievements.FIRST_DRUNKEN_MASTER, 0), popup.titleText.text);
 		Seconds(3.1f);
+		// Each pop-up leaves the screen once its clip is over.
+		Assert.DoesNotContain(popup.titleText.text, ScreenText());
 		AnimationState appear = popup.appearAnimation["AchievementAppear"];
 		Assert.False(appear.enabled);
 		SocialManager.Instance.OnAchievementComplete(Achievements.FIRST_WARRIOR);

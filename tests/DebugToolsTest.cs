@@ -44,7 +44,7 @@ public class DebugToolsTest : GameTest
 	}
 
 	[Fact]
-	public void InDebugModeAPlayedLevelShowsTheFpsUntilHiddenAndLChangesTheLight()
+	public void InDebugModeAPlayedLevelShowsTheFpsAndHudAsToldAndLChangesTheLight()
 	{
 		StaticLoader.debugMode = true;
 		PlayTestLevel();
@@ -58,6 +58,20 @@ public class DebugToolsTest : GameTest
 		Frames(1);
 		Assert.DoesNotContain(BuildInfo.version, ScreenText());
 		Assert.DoesNotContain(ScreenText(), t => t.Contains(" FPS ["));
+		GUI.ClickButton("Show FPS");
+		Frames(1);
+		Assert.Contains(BuildInfo.version, ScreenText());
+
+		// Show HUD brings back what Hide HUD took off, and only that: no pause screen wakes.
+		string seyCount = Find<HUDShowCollectibleCount>().riceCountText.text;
+		int shown = ScreenText().Count;
+		GUI.ClickButton("Hide HUD");
+		Frames(1);
+		Assert.Equal(shown - 3, ScreenText().Count);
+		GUI.ClickButton("Show HUD");
+		Frames(1);
+		Assert.Equal(shown, ScreenText().Count);
+		Assert.Contains(seyCount, ScreenText());
 
 		Light light = Find<LightChanger>().targetLight;
 		Color first = light.color;

@@ -63,11 +63,12 @@ public class EndingTest : GameTest
 		Credits credits = Find<Credits>();
 		Assert.Equal(LevelNames.WLD9_END_WIN, Find<EditableLevel>().level);
 		Assert.True(RunUntil(() => credits.winFaders[0].IsFadedIn() && credits.looseFaders[0].IsFadedOut(), 120));
-		Assert.Contains(Localization.GetString(3916).ToUpper(), ScreenText());
 		Assert.Equal(0f, credits.scrollParent.localPosition.y);
+		string last = Localization.GetString(3916).ToUpper();
+		Assert.DoesNotContain(last, ScreenText());
 
-		Seconds(5f);
-		Assert.True(credits.scrollParent.localPosition.y > 1f);
+		// The credits scroll up to their last line, then the main menu comes.
+		Assert.True(RunUntil(() => ScreenText().Contains(last), 900));
 		Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenu", 900));
 	}
 

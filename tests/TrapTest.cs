@@ -146,14 +146,12 @@ public class TrapTest : GameTest
 		Seconds(1.1f);
 		Assert.True(first == null);
 
-		// The balls outlive their level (they are at the scene's root): those in the air when the
-		// next level loads land in it and raise their dust there.
-		Assert.True(RunUntil(() => Find<FallingBall>() != null, 300));
+		// The balls go with their level: none breaks on in the next one as it loads.
+		FallingBall falling = null;
+		Assert.True(RunUntil(() => (falling = Find<FallingBall>()) != null, 300));
 		StaticLoader.GetInstance().LoadLevel(LevelNames.WLD1_LVL2);
 		Assert.True(WaitUntil(() => LevelLoader.GetInstance().GetCurrentLevel() != null && LevelLoader.GetInstance().GetCurrentLevel().level == LevelNames.WLD1_LVL2, 30f));
-		Seconds(2f);
-		Assert.DoesNotContain(log, l => l.Contains("instantiate is null"));
-		Assert.NotNull(GameObject.Find("BallDust(Clone)"));
+		Assert.True(falling == null);
 	}
 
 	// Stepping onto the platform over the pit starts it down: the wall behind the player shuts and

@@ -50,8 +50,8 @@ namespace UnityEngine
 			queuedTyping = text;
 		}
 
-		// The text of every active, enabled GUIText and TextMesh not faded out, in scene order, then
-		// the text of the controls drawn in the last OnGUI pass.
+		// The text of every active, enabled GUIText and TextMesh not faded out, a TextMesh only where a
+		// camera sees it, in scene order, then the text of the controls drawn in the last OnGUI pass.
 		public static List<string> ScreenText()
 		{
 			List<string> lines = new List<string>();
@@ -72,7 +72,7 @@ namespace UnityEngine
 				else if (tm != null)
 				{
 					Renderer r = tm.renderer;
-					text = r == null || (r.enabled && (r.sharedMaterial == null || r.sharedMaterial.color.a > 0f)) ? tm.text : null;
+					text = (r == null || (r.enabled && (r.sharedMaterial == null || r.sharedMaterial.color.a > 0f))) && InView(tm) ? tm.text : null;
 				}
 				if (!string.IsNullOrEmpty(text))
 				{
@@ -81,6 +81,21 @@ namespace UnityEngine
 			}
 			lines.AddRange(drawn);
 			return lines;
+		}
+
+		// Whether a running camera that draws the text's layer has its position in view.
+		static bool InView(Component c)
+		{
+			foreach (Camera cam in Camera.Running())
+			{
+				Vector3 v = cam.WorldToViewportPoint(c.transform.position);
+				if ((cam.cullingMask & (1 << c.gameObject.layer)) != 0 && v.z >= cam.nearClipPlane && v.z <= cam.farClipPlane
+					&& v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		// ---- the player loop ----
