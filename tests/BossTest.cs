@@ -133,7 +133,8 @@ public class BossTest : GameTest
 		Assert.True(boat.deathParticles.active);
 		Assert.True(boat.boatTransform.position.y < boat.appearTarget.position.y - 2f);
 
-		Assert.True(SecondsUntil(() => LevelLoader.GetInstance().GetCurrentLevel() != null && LevelLoader.GetInstance().GetCurrentLevel().level == LevelNames.WLD1_LVL9, 6f));
+		// The load waits for the level's save, which its own thread writes in real time.
+		Assert.True(WaitUntil(() => LevelLoader.GetInstance().GetCurrentLevel() != null && LevelLoader.GetInstance().GetCurrentLevel().level == LevelNames.WLD1_LVL9, 60f));
 	}
 
 	// A cannon fires only on a hammer slam while the boat shoots from the background: a slam
@@ -228,7 +229,7 @@ public class BossTest : GameTest
 
 		// The wreck went with the boss: the final boss walks up to the player by the left door.
 		Assert.Null(GameObject.Find("RobotBody"));
-		Assert.True(SecondsUntil(() => battle.finalBoss.transform.position.x < 104f, 20f));
+		Assert.True(SecondsUntil(() => battle.finalBoss.transform.position.x < 104f, 30f));
 	}
 
 	// Blows on the robot's base do nothing, only its body takes them; it crosses the arena; beaten

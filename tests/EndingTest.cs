@@ -59,7 +59,7 @@ public class EndingTest : GameTest
 		LevelEnd end = Find<LevelEnd>();
 		PlayerManager.GetInstance().controller.transform.position = end.transform.position + new Vector3(0f, -1.4f, 0f);
 
-		Assert.True(RunUntil(() => Find<Credits>() != null, 300));
+		Assert.True(WaitUntil(() => Find<Credits>() != null, 60f));
 		Credits credits = Find<Credits>();
 		Assert.Equal(LevelNames.WLD9_END_WIN, Find<EditableLevel>().level);
 		Assert.True(RunUntil(() => credits.winFaders[0].IsFadedIn() && credits.looseFaders[0].IsFadedOut(), 120));
@@ -69,7 +69,7 @@ public class EndingTest : GameTest
 
 		// The credits scroll up to their last line, then the main menu comes.
 		Assert.True(RunUntil(() => ScreenText().Contains(last), 900));
-		Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenu", 900));
+		Assert.True(WaitUntil(() => Application.loadedLevelName == "MainMenu", 60f));
 	}
 
 	// One SeY missed is one too few, even with a slot claiming more than a level holds (the total
@@ -83,7 +83,7 @@ public class EndingTest : GameTest
 		loader.currentLevel = LevelNames.WLD1_LVL9;
 		loader.LoadNextLevel();
 
-		Assert.True(RunUntil(() => Find<Credits>() != null, 300));
+		Assert.True(WaitUntil(() => Find<Credits>() != null, 60f));
 		Credits credits = Find<Credits>();
 		Assert.Equal(LevelNames.WLD9_END_LOOSE, Find<EditableLevel>().level);
 		Assert.True(RunUntil(() => credits.looseFaders[0].IsFadedIn() && credits.winFaders[0].IsFadedOut(), 120));

@@ -107,7 +107,7 @@ public class LevelEndTest : GameTest
 	{
 		StaticLoader loader = SlotInGame();
 		loader.LoadLevel(LevelNames.WLD1_LVL3);
-		Assert.True(RunUntil(() => LevelLoader.GetInstance().IsLevelLoaded(), 300));
+		Assert.True(WaitUntil(() => LevelLoader.GetInstance().IsLevelLoaded(), 60f));
 		Find<LevelEnd>().Go();
 		Frames(1);
 		Assert.True(Achieved(Achievements.MASTER_OF_UNDERWATER));

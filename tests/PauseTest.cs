@@ -81,7 +81,7 @@ public class PauseTest : GameTest
 		OpenTheMainMenuQuestion();
 		MenuPress(KeyCode.RightArrow);
 		MenuPress(KeyCode.Return);
-		Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenu", 600));
+		Assert.True(WaitUntil(() => Application.loadedLevelName == "MainMenu", 60f));
 		Assert.True(WaitUntil(() => !StaticLoader.GetInstance().GetSaveData().IsBusy(), 30f));
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(100.0 / 4000.0, Progress(SaveData.Load(0), Achievements.LOT_OF_SEY), 6);
