@@ -106,8 +106,11 @@ public static partial class Scenes
 				}
 				else if (e is PicAttrap)
 				{
-					// It flies high over the player, its zone down to the floor.
+					// It flies high over the player, its zone down to the floor; its SeY waits on the
+					// floor under its place, where a player reaches it.
 					e.allowedRect = new Rect(at.x - 7f, -1f, 14f, 12f);
+					e.drops[0].dropInPlace = false;
+					e.drops[0].drop.transform.position = at;
 				}
 				else if (e is Mosquito)
 				{

@@ -4,9 +4,10 @@ using Xunit;
 public class PicAttrapTest : GameTest
 {
 	// A trap flies over towards the player at its own height, then dives at him and opens its clamp
-	// part way into its attack, shut again when the attack ends.
+	// part way into its attack, shut again when the attack ends. Out of reach of his axe and jump,
+	// it is beaten by the grapple thrown up at it, and its SeY waits on the floor under its place.
 	[Fact]
-	public void TrapFollowsOverThePlayerThenDivesAndClamps()
+	public void TrapFollowsOverThePlayerThenDivesAndClampsAndIsBeatenByTheGrapple()
 	{
 		PicAttrap trap = PlayBeside<PicAttrap>(LevelNames.WLD1_LVL7, 6f);
 		float x = trap.transform.position.x;
@@ -30,5 +31,23 @@ public class PicAttrapTest : GameTest
 		Assert.False(trap.clampDZ.active);
 		Assert.True(trap.transform.position.y < y - 0.5f);
 		Assert.InRange(Time.time - openedAt, 0.6f, 0.75f);
+
+		PlayerManager player = PlayerManager.GetInstance();
+		GameObject drop = trap.drops[0].drop;
+		for (int i = 0; i < 10 && trap != null; i++)
+		{
+			Input.SetKeyHeld(KeyCode.Mouse1, true);
+			RunUntil(() => player.axeManager.axes[1].state == AxeState.Returning, 40);
+			Input.SetKeyHeld(KeyCode.Mouse1, false);
+			RunUntil(() => player.axeManager.axes[1].state == AxeState.Idle, 60);
+		}
+		Assert.True(trap == null);
+		Assert.True(drop.active);
+		Assert.InRange(drop.transform.position.y, 0f, 2.4f);
+		int sey = SceneInfo.GetInstance().seyCount;
+		KeyCode toward = drop.transform.position.x > player.controller.transform.position.x ? KeyCode.D : KeyCode.A;
+		Input.SetKeyHeld(toward, true);
+		Assert.True(RunUntil(() => SceneInfo.GetInstance().seyCount > sey, 300));
+		Input.SetKeyHeld(toward, false);
 	}
 }
