@@ -33,13 +33,14 @@ public class PicAttrapTest : GameTest
 		Assert.InRange(Time.time - openedAt, 0.6f, 0.75f);
 
 		PlayerManager player = PlayerManager.GetInstance();
+		Axe grapple = player.axeManager.axes[1];
 		GameObject drop = trap.drops[0].drop;
 		for (int i = 0; i < 10 && trap != null; i++)
 		{
 			Input.SetKeyHeld(KeyCode.Mouse1, true);
-			RunUntil(() => player.axeManager.axes[1].state == AxeState.Returning, 40);
+			RunUntil(() => grapple.state == AxeState.Returning, 40);
 			Input.SetKeyHeld(KeyCode.Mouse1, false);
-			RunUntil(() => player.axeManager.axes[1].state == AxeState.Idle, 60);
+			RunUntil(() => grapple.state == AxeState.Idle, 60);
 		}
 		Assert.True(trap == null);
 		Assert.True(drop.active);
