@@ -144,7 +144,7 @@ public static partial class Scenes
 		return cutscene;
 	}
 
-	// A projectile (its template is turned off: scripts clone it).
+	// A projectile that scripts clone.
 	static Projectile BossProjectile(string name, Transform parent, Vector3 localPosition, float speed, float travelLength)
 	{
 		GameObject go = Build.Obj(name, parent, localPosition);
@@ -548,9 +548,7 @@ public static partial class Scenes
 		boss.spitDirections = SpitDirections(go.transform, "Spit", 30f, 90f, 150f);
 		boss.leftSpitDirections = SpitDirections(go.transform, "SpitLeft", 165f, 180f, 195f);
 		boss.rightSpitDirections = SpitDirections(go.transform, "SpitRight", -15f, 0f, 15f);
-		Projectile spit = BossProjectile("Spit", parent, new Vector3(115f, 1f, 0f), 8f, 15f);
-		spit.gameObject.SetActiveRecursively(false);
-		boss.projectile = spit.gameObject;
+		boss.projectile = Engine.BuildAsset(() => BossProjectile("Spit", null, Vector3.zero, 8f, 15f)).gameObject;
 
 		boss.bossFightZone = BuildBossWaves(parent);
 		boss.head = BuildFinalBossHead(parent, battle);

@@ -196,7 +196,7 @@ public static partial class Scenes
 		}
 		GiveDrop(enemy, parent);
 
-		SetUpKind(enemy, go.transform, model.transform, parent);
+		SetUpKind(enemy, go.transform, model.transform);
 		if (inspector != null)
 		{
 			inspector(enemy);
@@ -277,21 +277,27 @@ public static partial class Scenes
 		return shield;
 	}
 
-	// A projectile the enemy clones, on the layer of thrown things (moving enemies and other shots
-	// let it through).
-	static T EnemyProjectile<T>(string name, Transform parent, Weapons weapon) where T : Projectile
+	// A projectile the enemy clones, a prefab on the layer of thrown things (moving enemies and other
+	// shots let it through); parts adds what one kind holds besides.
+	static T EnemyProjectile<T>(string name, Weapons weapon, Action<T> parts = null) where T : Projectile
 	{
-		GameObject go = Build.Obj(name, parent);
-		go.active = false;
-		go.layer = Layer("shuriken");
-		go.AddComponent<SphereCollider>().radius = 0.2f;
-		go.AddComponent<Rigidbody>().useGravity = false;
-		Build.Quad(go);
-		T p = go.AddComponent<T>();
-		p.weaponType = weapon;
-		p.origin = WeaponHitOrigin.ENEMY;
-		p.faders = new Fader[0];
-		return p;
+		return Engine.BuildAsset(() =>
+		{
+			GameObject go = Build.Obj(name, null);
+			go.layer = Layer("shuriken");
+			go.AddComponent<SphereCollider>().radius = 0.2f;
+			go.AddComponent<Rigidbody>().useGravity = false;
+			Build.Quad(go);
+			T p = go.AddComponent<T>();
+			p.weaponType = weapon;
+			p.origin = WeaponHitOrigin.ENEMY;
+			p.faders = new Fader[0];
+			if (parts != null)
+			{
+				parts(p);
+			}
+			return p;
+		});
 	}
 
 	// A direction an enemy throws or spits along (its right and forward axes are read).
@@ -302,8 +308,8 @@ public static partial class Scenes
 		return t;
 	}
 
-	// What each kind adds to the common body; what it clones lies asleep in the level, as prefabs.
-	static void SetUpKind(Enemy enemy, Transform root, Transform model, Transform level)
+	// What each kind adds to the common body; what it clones is a prefab.
+	static void SetUpKind(Enemy enemy, Transform root, Transform model)
 	{
 		if (enemy is Ashigaru)
 		{
@@ -331,7 +337,7 @@ public static partial class Scenes
 		{
 			KokeshiShuriken k = (KokeshiShuriken)enemy;
 			k.deathParticles = Emitter("DeathParticles", root);
-			k.shuriken = EnemyProjectile<Projectile>("Shuriken", level, Weapons.SHURIKEN).gameObject;
+			k.shuriken = EnemyProjectile<Projectile>("Shuriken", Weapons.SHURIKEN).gameObject;
 		}
 		else if (enemy is Bat)
 		{
@@ -345,15 +351,16 @@ public static partial class Scenes
 		{
 			BlobBomb b = (BlobBomb)enemy;
 			b.deathParticles = Emitter("DeathParticles", root);
-			ProjectileBomb bomb = EnemyProjectile<ProjectileBomb>("Bomb", level, Weapons.CONTACT_BOMB);
-			bomb.applyGravity = true;
-			bomb.applyGravityDelay = 0.2f;
-			bomb.bombMesh = Build.Obj("Mesh", bomb.transform);
-			bomb.explosion = Emitter("Explosion", bomb.transform);
-			bomb.explosion.gameObject.AddComponent<ParticleAnimator>();
-			bomb.explosionSound = Build.Sound("BlobBombExplosion");
-			Build.Source(bomb.gameObject);
-			b.bomb = bomb;
+			b.bomb = EnemyProjectile<ProjectileBomb>("Bomb", Weapons.CONTACT_BOMB, bomb =>
+			{
+				bomb.applyGravity = true;
+				bomb.applyGravityDelay = 0.2f;
+				bomb.bombMesh = Build.Obj("Mesh", bomb.transform);
+				bomb.explosion = Emitter("Explosion", bomb.transform);
+				bomb.explosion.gameObject.AddComponent<ParticleAnimator>();
+				bomb.explosionSound = Build.Sound("BlobBombExplosion");
+				Build.Source(bomb.gameObject);
+			});
 			b.throwDirection = Direction("ThrowDirection", model, new Vector3(0.5f, 0.5f, 0f), Quaternion.Euler(-45f, 90f, 0f));
 		}
 		else if (enemy is BlobBouclier)
@@ -379,8 +386,7 @@ public static partial class Scenes
 			b.fallingHammerCollision.layer = Layer("FallingEnnemy");
 			b.fallingHammerCollision.AddComponent<Rigidbody>();
 			Build.Box(b.fallingHammerCollision, new Vector3(0.6f, 0.6f, 1f), false);
-			b.hitParticles = Emitter("HammerHitParticles", level).gameObject;
-			b.hitParticles.active = false;
+			b.hitParticles = Engine.BuildAsset(() => Emitter("HammerHitParticles", null).gameObject);
 			b.hitSound = Build.Sound("BlobCostaudHammer");
 		}
 		else if (enemy is Chenille)
@@ -403,7 +409,7 @@ public static partial class Scenes
 			Mosquito m = (Mosquito)enemy;
 			m.deathParticles = Emitter("DeathParticles", root);
 			m.deathSound = Build.Sound("MosquitoDeath");
-			m.projectile = EnemyProjectile<Projectile>("MosquitoSpit", level, Weapons.HACK_NMY).gameObject;
+			m.projectile = EnemyProjectile<Projectile>("MosquitoSpit", Weapons.HACK_NMY).gameObject;
 			m.spitDirections = new Transform[]
 			{
 				Direction("SpitLeft", model, Vector3.zero, Quaternion.Euler(0f, 0f, -120f)),
@@ -431,7 +437,7 @@ public static partial class Scenes
 			NoiraudeSpitter n = (NoiraudeSpitter)enemy;
 			n.deathParticles = Emitter("DeathParticles", root);
 			n.rotateOnTurnAround = false;
-			n.spitTemplate = EnemyProjectile<Projectile>("SpitterSpit", level, Weapons.HACK_NMY).gameObject;
+			n.spitTemplate = EnemyProjectile<Projectile>("SpitterSpit", Weapons.HACK_NMY).gameObject;
 			n.spitDirections = new Transform[]
 			{
 				Direction("SpitUp", model, Vector3.zero, Quaternion.Euler(0f, 0f, 90f)),
@@ -487,7 +493,7 @@ public static partial class Scenes
 			PoisonSpider p = (PoisonSpider)enemy;
 			p.deathParticles = Emitter("DeathParticles", root);
 			p._animation["Take 001"].wrapMode = WrapMode.Loop;
-			p.projectile = EnemyProjectile<Projectile>("Poison", level, Weapons.POISON);
+			p.projectile = EnemyProjectile<Projectile>("Poison", Weapons.POISON);
 			p.throwDirection = Direction("ThrowDirection", model, new Vector3(0.5f, 0f, 0f), Quaternion.Euler(0f, 90f, 0f));
 		}
 		else if (enemy is Reactor)
@@ -528,7 +534,7 @@ public static partial class Scenes
 		NoiraudeLauncher launcher = go.AddComponent<NoiraudeLauncher>();
 		launcher.dangerZones = new GameObject[0];
 		launcher.material = ElementMaterial.Stone;
-		launcher.noiraude = EnemyProjectile<Projectile>("Noiraude", level, Weapons.HACK_NMY).gameObject;
+		launcher.noiraude = EnemyProjectile<Projectile>("Noiraude", Weapons.HACK_NMY).gameObject;
 		launcher.projectileSpawn = Build.Obj("ProjectileSpawn", go.transform, new Vector3(0f, 0.8f, 0f)).transform;
 		launcher.launchParticles = Emitter("LaunchParticles", launcher.projectileSpawn);
 		launcher.launchClip = Build.Sound("NoiraudeLaunch");

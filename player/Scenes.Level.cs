@@ -250,7 +250,8 @@ public static partial class Scenes
 		hud.lifeIconTemplate = HudIcon("HealthIcon", go.transform, new Vector3(-0.9f, 0.3f, 0f));
 		HudFader(hud.lifeIconTemplate);
 		HudPulse(hud.lifeIconTemplate).changeColor = true;
-		hud.lifeIconTemplate.SetActiveRecursively(false);
+		// Clear, as the HUD starts: only its copies fade in.
+		hud.lifeIconTemplate.renderer.sharedMaterial.color = new Color(1f, 1f, 1f, 0f);
 		hud.lifeIconLines = 1;
 		hud.lifeIconColumns = 2;
 		hud.lifeIconSize = new Vector2(0.1f, 0.1f);
@@ -277,7 +278,6 @@ public static partial class Scenes
 		hud.trailTemplate.trail.trailSize = 0.05f;
 		hud.trailTemplate.trail.duration = 0.3f;
 		hud.trailTemplate.otherRenderer = HudIcon("TrailIcon", trail.transform, Vector3.zero).renderer;
-		trail.SetActiveRecursively(false);
 		hud.seyTrailTexture = Build.Tex("SeYTrail");
 		hud.healthTrailTexture = Build.Tex("HealthTrail");
 		hud.lifeTrailTexture = Build.Tex("LifeTrail");
@@ -474,15 +474,17 @@ public static partial class Scenes
 		fight.targetManager = targets;
 		fight.secondaryWeapons = new FightManager.SecondaryWeaponStatus[]
 		{
-			WeaponStatus(go.transform, Weapons.SHURIKEN, targets, 0.8f),
-			WeaponStatus(go.transform, Weapons.CONTACT_BOMB, targets, 3.3f)
+			WeaponStatus(Weapons.SHURIKEN, targets, 0.8f),
+			WeaponStatus(Weapons.CONTACT_BOMB, targets, 3.3f)
 		};
 
-		GameObject kanjis = Build.Obj("FightKanjis", go.transform);
-		kanjis.AddComponent<FightKanjis>();
-		Emitter("Kanjis", kanjis.transform);
-		kanjis.SetActiveRecursively(false);
-		targets.kanjis = kanjis;
+		targets.kanjis = Engine.BuildAsset(() =>
+		{
+			GameObject kanjis = Build.Obj("FightKanjis", null);
+			kanjis.AddComponent<FightKanjis>();
+			Emitter("Kanjis", kanjis.transform);
+			return kanjis;
+		});
 
 		pm.hitColorAnimation = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f), new Keyframe(1f, 0f));
 		pm.cameraTraveling = traveling;
@@ -533,28 +535,31 @@ public static partial class Scenes
 		return axe;
 	}
 
-	// A secondary weapon: its template is thrown from the launch origin (FightManager.SecondaryFight).
-	static FightManager.SecondaryWeaponStatus WeaponStatus(Transform player, Weapons type, HitTargetManager targets, float area)
+	// A secondary weapon: its template, a prefab, is thrown from the launch origin
+	// (FightManager.SecondaryFight).
+	static FightManager.SecondaryWeaponStatus WeaponStatus(Weapons type, HitTargetManager targets, float area)
 	{
-		GameObject go = Build.Obj(type.ToString(), player);
-		go.layer = Layer("shuriken");
-		go.AddComponent<Rigidbody>();
-		go.AddComponent<SphereCollider>().radius = 0.15f;
-		Build.Source(go);
-		LaunchBomb weapon = go.AddComponent<LaunchBomb>();
-		weapon.speed = 12f;
-		weapon.launchHeight = 0.3f;
-		weapon.hitManager = targets;
-		weapon.area = area;
-		weapon.explosionSound = Build.Sound(type + "Explosion");
-		weapon.bombMesh = Build.Obj("Mesh", go.transform);
-		Build.Quad(weapon.bombMesh);
-		weapon.explosion = Emitter("Explosion", go.transform);
-		weapon.explosion.gameObject.AddComponent<ParticleAnimator>();
-		go.SetActiveRecursively(false);
 		FightManager.SecondaryWeaponStatus status = new FightManager.SecondaryWeaponStatus();
 		status.type = type;
-		status.template = weapon;
+		status.template = Engine.BuildAsset(() =>
+		{
+			GameObject go = Build.Obj(type.ToString(), null);
+			go.layer = Layer("shuriken");
+			go.AddComponent<Rigidbody>();
+			go.AddComponent<SphereCollider>().radius = 0.15f;
+			Build.Source(go);
+			LaunchBomb weapon = go.AddComponent<LaunchBomb>();
+			weapon.speed = 12f;
+			weapon.launchHeight = 0.3f;
+			weapon.hitManager = targets;
+			weapon.area = area;
+			weapon.explosionSound = Build.Sound(type + "Explosion");
+			weapon.bombMesh = Build.Obj("Mesh", go.transform);
+			Build.Quad(weapon.bombMesh);
+			weapon.explosion = Emitter("Explosion", go.transform);
+			weapon.explosion.gameObject.AddComponent<ParticleAnimator>();
+			return weapon;
+		});
 		return status;
 	}
 

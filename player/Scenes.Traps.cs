@@ -99,7 +99,7 @@ public static partial class Scenes
 		launcher.transform.localRotation = Quaternion.Euler(0f, 0f, 90f);
 		launcher.material = ElementMaterial.Steel;
 		launcher.frequency = 1.5f;
-		launcher.shuriken = EnemyProjectile<Projectile>("LauncherShuriken", t, Weapons.SHURIKEN).gameObject;
+		launcher.shuriken = EnemyProjectile<Projectile>("LauncherShuriken", Weapons.SHURIKEN).gameObject;
 
 		Balls(t, new Vector3(82f, UpperWalk + 7f, 0f), walkD);
 
@@ -277,32 +277,35 @@ public static partial class Scenes
 		spawner.spawnFrequency = 1f;
 		spawner.spawnPause = 3f;
 
-		GameObject go = Build.Obj("FallingBall", spawner.transform);
-		go.AddComponent<SphereCollider>().radius = 0.5f;
-		go.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ;
-		AudioSource roll = Build.Source(go);
-		roll.clip = Build.Sound("BallRoll");
-		roll.loop = true;
-		FallingBall ball = go.AddComponent<FallingBall>();
-		GameObject whole = Build.Obj("Whole", go.transform);
-		ball.targetRenderer = Build.Quad(whole);
-		ball.complete = new GameObject[] { whole };
-		ball.parts = new GameObject[] { Shards(go.transform) };
-		ball.endState = new GameObject[0];
-		ball.states = new DestructibleParts.State[] { new DestructibleParts.State(), new DestructibleParts.State() };
-		ball.states[0].particles = new ParticleEmitter[0];
-		ball.states[1].particles = new ParticleEmitter[0];
-		ball.debrisFadeTime = 1f;
-		ball.material = ElementMaterial.Stone;
-		ball.enabledWeapons = Weapon(Weapons.AXE, Weapons.HAMMER, Weapons.CONTACT_BOMB);
-		ball.explodeOnHit = true;
-		ball.explodeOnTouchGameObjects = new GameObject[] { floor };
-		ball.fallSound = Build.Sound("BallFall");
-		// A prefab, as in the engine, that no level unload takes.
-		ball.fallParticles = (GameObject)Resources.Load("BallDust");
-		ball.rollParticles = Emitter("BallRollDust", go.transform);
-		go.SetActiveRecursively(false);
-		spawner.ballTemplate = go;
+		// The ball, a prefab.
+		spawner.ballTemplate = Engine.BuildAsset(() =>
+		{
+			GameObject go = Build.Obj("FallingBall", null);
+			go.AddComponent<SphereCollider>().radius = 0.5f;
+			go.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ;
+			AudioSource roll = Build.Source(go);
+			roll.clip = Build.Sound("BallRoll");
+			roll.loop = true;
+			FallingBall ball = go.AddComponent<FallingBall>();
+			GameObject whole = Build.Obj("Whole", go.transform);
+			ball.targetRenderer = Build.Quad(whole);
+			ball.complete = new GameObject[] { whole };
+			ball.parts = new GameObject[] { Shards(go.transform) };
+			ball.endState = new GameObject[0];
+			ball.states = new DestructibleParts.State[] { new DestructibleParts.State(), new DestructibleParts.State() };
+			ball.states[0].particles = new ParticleEmitter[0];
+			ball.states[1].particles = new ParticleEmitter[0];
+			ball.debrisFadeTime = 1f;
+			ball.material = ElementMaterial.Stone;
+			ball.enabledWeapons = Weapon(Weapons.AXE, Weapons.HAMMER, Weapons.CONTACT_BOMB);
+			ball.explodeOnHit = true;
+			ball.explodeOnTouchGameObjects = new GameObject[] { floor };
+			ball.fallSound = Build.Sound("BallFall");
+			// A prefab, as in the engine, that no level unload takes.
+			ball.fallParticles = (GameObject)Resources.Load("BallDust");
+			ball.rollParticles = Emitter("BallRollDust", go.transform);
+			return go;
+		});
 	}
 
 	// Two pieces a breakable shows when it breaks.

@@ -146,12 +146,15 @@ public class BigFatBoat : Element {
 		
 		GameObject go = Instantiate(farProjectile.gameObject) as GameObject;
 		TransformUtils.SetParentAndResetLocalTransform(go.transform, this.transform);
+		// The templates were switched off in Start, and so are their copies until here.
+		go.SetActiveRecursively(true);
 		
 		go.GetComponent<BigFatBoatProjectile>().Launch(origin.position, origin.forward);
 		
 		go = Instantiate(farProjectileLaunchFX) as GameObject;
 		go.transform.parent = boatTransform;
 		go.transform.position = origin.position + new Vector3(0, 0, -1f);
+		go.SetActiveRecursively(true);
 	}
 	
 	/// <summary>
@@ -265,6 +268,7 @@ public class BigFatBoat : Element {
 							// Launch à la hauteur du boat !
 							GameObject go = Instantiate(upProjectile.gameObject) as GameObject;
 							go.transform.parent = this.transform;
+							go.SetActiveRecursively(true);
 							Vector3 upOrig = upLaunchOrigin.position;
 							upOrig.z = 0;
 							go.GetComponent<Projectile>().Launch(null, upOrig, upLaunchOrigin.forward);

@@ -115,6 +115,8 @@ public class BigFatBoatCannon : Platform {
 					Vector3 point = dropRay.GetPoint(distance);
 					point.y = fallingNoiraudeAppearHeight.position.y;
 					bomb.transform.position = point;
+					// The template is switched off in Prepare, and so is its copy until here.
+					bomb.SetActiveRecursively(true);
 					// The rigidbody is moved as well so its first SweepTest starts from the new
 					// spot.
 					bomb.rigidbody.MovePosition(bomb.transform.position);

@@ -125,6 +125,8 @@ public class FightZone : Element {
 					enemy.fightZone = fightZone;
 					// The index lets the kill report tell which group should spawn the next enemy.
 					enemy.fightZoneIndex = enemyId;
+					// The template was switched off in Setup, and so is its copy until here.
+					go.SetActiveRecursively(true);
 				}
 			}
 		}

@@ -37,8 +37,7 @@ public class NoiraudeSpitter : Enemy
 		idleTimer.SetInterval(idleTime);
 		spitTimer.SetInterval(spitTime);
 		turningTimer.SetInterval(turningTime);
-		// The template stays inactive in the scene; copies made from it in Spit start inactive too
-		// unless Launch activates them.
+		// The template stays inactive in the scene; Spit switches its copies on.
 		spitTemplate.SetActiveRecursively(false);
 		grossDistanceToActivation = 90;
 		// With a target set, the spitter first travels there and only starts its idle-turn-spit
@@ -64,6 +63,7 @@ public class NoiraudeSpitter : Enemy
 	private void Spit(){
 		foreach(Transform t in spitDirections){
 			GameObject go = (GameObject)Instantiate(spitTemplate,Vector3.zero,Quaternion.identity);
+			go.SetActiveRecursively(true);
 			// Each shot flies along the red axis of its direction transform; the spitter itself is
 			// passed so its own collider is ignored.
 			go.GetComponent<Projectile>().Launch(gameObject,transform.position,t.right);

@@ -39,6 +39,7 @@ public class PhysicParticles : MonoBehaviour {
 			GameObject part = (GameObject)Instantiate(parts[partsRandom.GetNextIndex(parts.Length)]);
 			part.transform.position = origin.position;
 			part.transform.rotation = origin.rotation;
+			part.SetActiveRecursively(true);
 			
 			FXUtils.BlowRecursively(part.transform, force * Random.Range(85f, 150f), origin.position, 50, 3, layerName);
 		}

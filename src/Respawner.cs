@@ -29,6 +29,7 @@ public class Respawner : Element {
     g.transform.localScale = template.transform.localScale;
     instance = g.GetComponent<Element>();
     instance.respawner = this;
+    g.SetActiveRecursively(true);
   }
 
   void Update () {

@@ -34,6 +34,7 @@ public class SeySpawner : MonoBehaviour {
 			go.transform.position = template.transform.position;
 			go.transform.localScale = Vector3.one;
 			go.transform.rotation = template.transform.rotation;
+			go.SetActiveRecursively(true);
 			timer.ReStart();
 			yield return StartCoroutine(timer.WaitForEnd());
 		}

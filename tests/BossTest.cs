@@ -175,6 +175,7 @@ public class BossTest : GameTest
 		PutPlayer(boat.transform.position.x);
 		Seconds(5f);
 		Assert.Contains(Shots("Shot"), p => p.rigidbody.velocity.y < 0f && Mathf.Abs(p.transform.position.z) < 0.01f);
+		Assert.NotNull(GameObject.Find("LaunchFX(Clone)"));
 
 		Seconds(3f);
 		Assert.True(boat.boatTransform.position.x < boat.appearTarget.position.x - 3f);

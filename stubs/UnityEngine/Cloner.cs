@@ -51,10 +51,6 @@ namespace UnityEngine
 				clone.transform.position = position ?? source.transform.position;
 				clone.transform.rotation = rotation ?? source.transform.rotation;
 				clone.transform.localScale = source.transform.localScale;
-				if (!source.activeSelf)
-				{
-					clone.SetActiveRecursively(true);
-				}
 			}
 			finally
 			{

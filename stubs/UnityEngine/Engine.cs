@@ -64,6 +64,22 @@ namespace UnityEngine
 			resources.Remove(path);
 		}
 
+		// Builds a prefab, as a project's assets hold them: what the build makes is in no scene and
+		// wakes only in its clones (Instantiate).
+		public static T BuildAsset<T>(Func<T> build)
+		{
+			bool wasBuilding = buildingAsset;
+			buildingAsset = true;
+			try
+			{
+				return build();
+			}
+			finally
+			{
+				buildingAsset = wasBuilding;
+			}
+		}
+
 		public static IList<string> SceneNames
 		{
 			get { return sceneNames; }
@@ -694,24 +710,14 @@ namespace UnityEngine
 			Object found;
 			if (!resources.TryGetValue(path, out found) || found.destroyed)
 			{
-				found = null;
 				Func<Object> build;
-				bool wasBuilding = buildingAsset;
-				buildingAsset = true;
-				try
+				if (resourceBuilders.TryGetValue(path, out build))
 				{
-					if (resourceBuilders.TryGetValue(path, out build))
-					{
-						found = build();
-					}
-					else if (resourceFallback != null)
-					{
-						found = resourceFallback(path, type);
-					}
+					found = BuildAsset(build);
 				}
-				finally
+				else
 				{
-					buildingAsset = wasBuilding;
+					found = resourceFallback != null ? BuildAsset(() => resourceFallback(path, type)) : null;
 				}
 				if (found != null)
 				{
