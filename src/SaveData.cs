@@ -33,6 +33,9 @@ public class SaveData
 		
 		public void DoWork()
 		{
+			bool pending;
+			try
+			{
 			do
 			{
 				string serializedString;
@@ -49,10 +52,16 @@ public class SaveData
 								
 				byte[] bytes = enc.GetBytes(serializedString);
 				
-				IAsyncResult result = st.BeginWrite(bytes, 0, bytes.Length, null, null);
-				result.AsyncWaitHandle.WaitOne();
-				st.Flush();
-				st.Close();
+				try
+				{
+					IAsyncResult result = st.BeginWrite(bytes, 0, bytes.Length, null, null);
+					st.EndWrite(result);
+					st.Flush();
+				}
+				finally
+				{
+					st.Close();
+				}
 				
 				Thread.BeginCriticalRegion();
 				
@@ -79,8 +88,20 @@ public class SaveData
 				
 
 				Thread.EndCriticalRegion();
-			
-			} while(currentSaveData.savePending);
+				
+				// A save asked for from here on starts a new thread.
+				lock(currentSaveData)
+				{
+					pending = currentSaveData.savePending;
+					if(!pending)
+						currentSaveData.writeThread = null;
+				}
+			} while(pending);
+			}
+			catch(Exception e)
+			{
+				Debug.LogError("Error saving : " + e.Message);
+			}
 		}		
 	}
 	
@@ -135,8 +156,11 @@ public class SaveData
 	public bool IsBusy()
 	{
 		// Check if the writing thread is still busy
-		if(writeThread != null && writeThread.IsAlive)
-			return true;
+		lock(this)
+		{
+			if(writeThread != null && writeThread.IsAlive)
+				return true;
+		}
 		
 		return false;
 	}
@@ -144,10 +168,13 @@ public class SaveData
 	public void Save()
 	{		
 		// Are we already disk busy ?
-		if(writeThread != null && writeThread.IsAlive)
+		lock(this)
 		{
-			savePending = true;
-			return;
+			if(writeThread != null && writeThread.IsAlive)
+			{
+				savePending = true;
+				return;
+			}
 		}
 		try
 		{

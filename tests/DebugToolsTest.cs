@@ -19,7 +19,7 @@ public class DebugToolsTest : GameTest
 		Assert.Contains("Detect enemies", ScreenText());
 		GUI.ClickButton("Save slot");
 		Frames(2);
-		// A save asked for while the last one is finishing its write is lost (SaveData.Save).
+		// The save is written by a thread of its own.
 		WaitUntil(() => !StaticLoader.GetInstance().GetSaveData().IsBusy(), 5f);
 		Assert.Contains("Unlock all levels", ScreenText());
 

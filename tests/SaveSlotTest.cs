@@ -79,6 +79,23 @@ public class SaveSlotTest : GameTest
 		Assert.Equal(new string[] { "NEW GAME", "NEW GAME", "NEW GAME", "OPTIONS", "QUIT" }, ScreenText().ToArray());
 	}
 
+	// A write that fails (the disk full: its new file is /dev/full) keeps the save it was to replace.
+	[Fact]
+	public void AFailedWriteKeepsTheSaveItWasToReplace()
+	{
+		Saved(0);
+		string good = File.ReadAllText(SavePath(0));
+		File.CreateSymbolicLink(SavePath(0) + ".tmp", "/dev/full");
+		SaveData data = SaveData.Load(0);
+		data.seyCount = 5;
+		data.Save();
+		Assert.True(WaitUntil(() => !data.IsBusy(), 10f));
+		Frames(1);
+		Assert.Null(new FileInfo(SavePath(0)).LinkTarget);
+		Assert.Equal(good, File.ReadAllText(SavePath(0)));
+		Assert.Contains(log, l => l.StartsWith("Error: Error saving : "));
+	}
+
 	[Fact]
 	public void ASaveCaughtBetweenItsOldAndNewFileIsTakenFromTheOldOne()
 	{

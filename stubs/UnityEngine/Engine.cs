@@ -97,16 +97,23 @@ namespace UnityEngine
 			Social.Active = null;
 		}
 
+		// The log takes lines from any thread, as the engine's does (the save thread logs its errors).
 		public static List<string> TakeLog()
 		{
-			List<string> lines = new List<string>(log);
-			log.Clear();
-			return lines;
+			lock (log)
+			{
+				List<string> lines = new List<string>(log);
+				log.Clear();
+				return lines;
+			}
 		}
 
 		internal static void AddLog(string line)
 		{
-			log.Add(line);
+			lock (log)
+			{
+				log.Add(line);
+			}
 			if (echoLog)
 			{
 				Console.WriteLine(line);
