@@ -30,11 +30,11 @@ public class CustomInputKeyDisplay : MonoBehaviour {
 
 		Texture2D tex = null;
 
-		if( key.keyCode != KeyCode.None )
+		if( key != null && key.keyCode != KeyCode.None )
 		{
 			tex = LoadTextureFromResourcesForKeyCode( key.keyCode );
 		}
-		else if( key.name != null && key.name != string.Empty )
+		else if( key != null && key.name != null && key.name != string.Empty )
 		{
 			int index = key.name.IndexOf("button");
 			string button_id = key.name.Substring(index);

@@ -421,10 +421,11 @@ public class CustomInputManager : MonoBehaviour {
 		if(k != null) {
 			b = k.IsKeyPressed();
 		} 
-		// Unlike the primary key, the secondary key is not checked for null here.
 		if(!b)  {
 			k = secondaryConfiguration.GetKey(btn);
-			b = k.IsKeyPressed();
+			if(k != null) {
+				b = k.IsKeyPressed();
+			}
 		}
 		return b;
 	}
@@ -440,7 +441,9 @@ public class CustomInputManager : MonoBehaviour {
 		}
 		if(!b) {
 			k = secondaryConfiguration.GetKey(btn);
-			b = k.IsKeyDown();
+			if(k != null) {
+				b = k.IsKeyDown();
+			}
 		}
 		return b;
 	}
@@ -456,7 +459,9 @@ public class CustomInputManager : MonoBehaviour {
 		}
 		if(!b) {
 			k = secondaryConfiguration.GetKey(btn);
-			b = k.IsKeyUp();
+			if(k != null) {
+				b = k.IsKeyUp();
+			}
 		}
 		return b;
 	}

@@ -41,6 +41,21 @@ public class ControlsTest : GameTest
 		return CustomInputManager.GetInstance();
 	}
 
+	// A pad configuration kept from a version with fewer actions: those it lacks are unbound, so a
+	// key still skips the intro.
+	[Fact]
+	public void APadConfigurationWithFewerActionsStillLetsAKeySkipTheIntro()
+	{
+		Load("Game");
+		Frames(1);
+		CustomInputManager.InputConfiguration pad = Inputs().secondaryConfiguration;
+		System.Array.Resize(ref pad.keys, 3);
+		PlayerPrefs.SetString("secondaryInputConfiguration", pad.Serialize());
+		Scenes.Setup();
+		StartToSlotSelect();
+		Assert.Contains("OPTIONS", ScreenText());
+	}
+
 	[Fact]
 	public void AKeyIsRemappedShownAndKept()
 	{
