@@ -49,7 +49,7 @@ public class RanrantaxAchievement : IAchievement
 		string jsonEncodedRequest = MiniJSON.JsonEncode(ht);
 		WWWForm form = new WWWForm();
 		form.AddField("request",jsonEncodedRequest);
-		WWW www = new WWW("http://game-server.example/social/acv.php", form);		
+		WWW www = new WWW("https://game-server.example/social/acv.php", form);		
         yield return www;
 		Debug.Log(www.text);
 		Hashtable result = (Hashtable)MiniJSON.JsonDecode(www.text);

@@ -58,7 +58,7 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 		/// Report progress of an achievement.
 		/// </summary>
 	    string achievementID, double progress, Action<bool> callback) {
-		((IAchievement)new RanrantaxAchievement{ id = achievementID }).ReportProgress(callback);
+		((IAchievement)new RanrantaxAchievement{ id = achievementID, percentCompleted = progress }).ReportProgress(callback);
 	}
 	void ISocialPlatform.LoadAchievementDescriptions(
 		/// <summary>
@@ -229,7 +229,7 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 		string jsonEncodedRequest = MiniJSON.JsonEncode(ht);
 		WWWForm form = new WWWForm();
 		form.AddField("request",jsonEncodedRequest);
-		WWW www = new WWW("http://game-server.example/social/acv.php", form);		
+		WWW www = new WWW("https://game-server.example/social/acv.php", form);		
         yield return www;
 		Hashtable result = (Hashtable)MiniJSON.JsonDecode(www.text);
 		if (result == null) {
@@ -271,9 +271,11 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 		string hashResult = hasher.GetHash(hashString);
 
 		form.AddField("key",hashResult);
-		WWW www = new WWW("http://game-server.example/social/", form);	
+		WWW www = new WWW("https://game-server.example/social/", form);	
 		yield return www;
-		callback(true);
+		Hashtable result = (Hashtable)MiniJSON.JsonDecode(www.text);
+		if (callback != null)
+			callback(result != null && (int)((double)result["result"]) == 1);
 	}
 	
 	public void LoadScoresRawData(string leaderboardID, RanrantaxLeaderboard leaderboard, int from, int count, Action<IScore[]> scoreCallback, Action<bool> successCallback)
@@ -298,7 +300,7 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 		form.AddField("userId",userId);
 		form.AddField("session",session);	
 		
-		WWW www = new WWW("http://game-server.example/social/", form);
+		WWW www = new WWW("https://game-server.example/social/", form);
 		yield return www;
 		Debug.Log(www.text);
 		if (www.error != null) {
@@ -348,14 +350,14 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 					leaderboard.localUserScore = null;
 			}
 		}
-		if (scoreCallback != null)
-			scoreCallback(scores);
 		if (leaderboard != null) {
 			leaderboard.scores = scores;			
 			leaderboard.loading = false;
 		}
+		if (scoreCallback != null)
+			scoreCallback(scores);
 		if (successCallback != null)
-			successCallback(true);
+			successCallback(result != null && result["scores"] != null);
 	}
 	
 	/// <summary>
@@ -369,7 +371,7 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 		form.AddField("userId", userId);
 		form.AddField("hash", userHash);
 		
-		WWW www = new WWW("http://game-server.example/social/login.php", form);		
+		WWW www = new WWW("https://game-server.example/social/login.php", form);		
         yield return www;
 		
 		Hashtable result = (Hashtable)MiniJSON.JsonDecode(www.text);
@@ -402,7 +404,7 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 		
 		WWWForm form = new WWWForm();
 		form.AddField("nickname", nickname);
-		WWW  www = new WWW("http://game-server.example/social/login.php", form);	
+		WWW  www = new WWW("https://game-server.example/social/login.php", form);	
 		yield return www;
 		Hashtable result = (Hashtable)MiniJSON.JsonDecode(www.text);
 		if (result == null) {

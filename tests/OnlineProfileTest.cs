@@ -99,6 +99,30 @@ public class OnlineProfileTest : GameTest
 		Assert.Equal(1234, board.localUserScore.value);
 	}
 
+	// The platform's own shortcuts: the progress reported is the one given, and a board's scores
+	// are in place when its callbacks run.
+	[Fact]
+	public void ProgressIsReportedAsGivenAndScoresAreInPlaceForTheCallbacks()
+	{
+		Assert.True(SignIn("Kenji"));
+		bool? reported = null;
+		Social.Active.ReportProgress(Achievements.LOT_OF_SEY.ToString(), 37.5, delegate(bool ok) { reported = ok; });
+		Assert.True(RunUntil(() => reported != null) && reported.Value);
+		IAchievement[] loaded = null;
+		Social.LoadAchievements(delegate(IAchievement[] a) { loaded = a; });
+		Assert.True(RunUntil(() => loaded != null));
+		Assert.Equal(37.5, Assert.Single(loaded).percentCompleted);
+
+		bool? scored = null;
+		Social.ReportScore(1234, LevelNames.WLD1_LVL1.ToString(), delegate(bool ok) { scored = ok; });
+		Assert.True(RunUntil(() => scored != null) && scored.Value);
+		RanrantaxLeaderboard board = new RanrantaxLeaderboard();
+		IScore[] seen = null;
+		RanrantaxPlatform.Instance.LoadScoresRawData(LevelNames.WLD1_LVL1.ToString(), board, 0, 10, delegate(IScore[] s) { seen = board.scores; }, null);
+		Assert.True(RunUntil(() => seen != null));
+		Assert.Equal(1234, Assert.Single(seen).value);
+	}
+
 	[Fact]
 	public void StoredProfileLogsInWithoutANickname()
 	{
@@ -142,6 +166,16 @@ public class OnlineProfileTest : GameTest
 		Assert.True(RunUntil(() => loaded != null));
 		Assert.Empty(loaded);
 		Assert.Contains("Error: Error decoging leaderboard data.", log);
+		bool? scored = null;
+		Social.ReportScore(1234, LevelNames.WLD1_LVL1.ToString(), delegate(bool ok) { scored = ok; });
+		Assert.True(RunUntil(() => scored != null));
+		Assert.False(scored.Value);
+		ILeaderboard board = Social.Active.CreateLeaderboard();
+		board.id = LevelNames.WLD1_LVL1.ToString();
+		bool? downloaded = null;
+		board.LoadScores(delegate(bool ok) { downloaded = ok; });
+		Assert.True(RunUntil(() => downloaded != null));
+		Assert.False(downloaded.Value);
 	}
 
 	[Fact]
