@@ -19,12 +19,12 @@ public class LocalAchievement : IAchievement
 		get { return id.ToString (); }
 		set {
 			
-			// An unknown name is only logged, leaving id at its previous value, so progress may be
-			// reported under the wrong achievement.
+			// An unknown name is logged and leaves no achievement (NONE), which is not reported.
 			try {
 				id = (Achievements)(Enum.Parse (typeof(Achievements), value));
 				
 			} catch (Exception e) {
+				id = Achievements.NONE;
 				Debug.LogError (e.Message);
 			}
 		}
@@ -54,13 +54,14 @@ public class LocalAchievement : IAchievement
 
 	void IAchievement.ReportProgress (Action<bool> callback)
 	{
-		// Reports false when no save data exists.
-		if (StaticLoader.GetInstance ().GetSaveData () != null) {
+		// Reports false when no save data exists or the achievement is unknown.
+		if (id != Achievements.NONE && StaticLoader.GetInstance ().GetSaveData () != null) {
 
 			StaticLoader.GetInstance ().GetSaveData ().ReportProgress (id, this.percentCompleted);
-			callback (true);
+			if (callback != null)
+				callback (true);
 
-		} else
+		} else if (callback != null)
 			callback (false);
 	}
 

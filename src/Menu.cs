@@ -131,7 +131,7 @@ public class Menu : MonoBehaviour {
 			screen2.SetActive(push);
 		}
 		
-		if (screen1 != null) {
+		if (screen1 != null && screen1 != screen2) {
 			// The old screen is moved back under the menu object and hidden until shown again.
 			screen1.transform.parent = this.gameObject.transform;
 			screen1.gameObject.SetActiveRecursively(false);

@@ -212,7 +212,7 @@ public class SettingsManager : MonoBehaviour {
 			Object[] l = GameObject.FindObjectsOfType(typeof(Light));
 			foreach (Light k in l)
 			{
-				if (k.gameObject.active)
+				if (k.gameObject.active && k.type == LightType.Directional)
 				{
 					directionalLight = k;
 					break;

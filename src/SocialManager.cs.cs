@@ -176,7 +176,7 @@ public class SocialManager : MonoBehaviour
 		else {
 			GUILayout.BeginHorizontal();
 			acvId = GUILayout.TextField(acvId);		
-			acvProgress = double.Parse(GUILayout.TextField(acvProgress.ToString()));		
+			double.TryParse(GUILayout.TextField(acvProgress.ToString()), out acvProgress);		
 			GUILayout.EndHorizontal();
 			if (GUILayout.Button("Report achievement")) {
 				IAchievement achievement = Social.CreateAchievement();

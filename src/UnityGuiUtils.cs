@@ -18,7 +18,7 @@ public class UnityGuiUtils
 	public static Rect AlignWindowUpperRight( Rect windowRect )
 	{
 		windowRect.x = Camera.main.pixelWidth - windowRect.width;
-		windowRect.y = Camera.main.pixelHeight - windowRect.height;
+		windowRect.y = 0.0f;
 
 		return windowRect;
 	}
@@ -26,7 +26,7 @@ public class UnityGuiUtils
 	public static Rect AlignWindowLowerRight( Rect windowRect )
 	{
 		windowRect.x = Camera.main.pixelWidth - windowRect.width;
-		windowRect.y = windowRect.height;
+		windowRect.y = Camera.main.pixelHeight - windowRect.height;
 
 		return windowRect;
 	}

@@ -144,6 +144,20 @@ public class AchievementTest : GameTest
 		Assert.True(Achievement(Achievements.FIRST_HAMMER).completed);
 	}
 
+	// A name that is no achievement (as the debug window's "ACV1") is refused and nothing is
+	// stored for it; a report without a callback is taken too.
+	[Fact]
+	public void AnUnknownAchievementIsRefusedAndNothingIsStored()
+	{
+		SlotInGame();
+		bool? reported = null;
+		Social.Active.ReportProgress("ACV1", 100, delegate(bool ok) { reported = ok; });
+		Assert.False(reported);
+		Assert.Empty(StaticLoader.GetInstance().GetSaveData().achievements);
+		Social.Active.ReportProgress(Achievements.FIRST_HAMMER.ToString(), 100, null);
+		Assert.Equal(Achievements.FIRST_HAMMER, Assert.Single(StaticLoader.GetInstance().GetSaveData().achievements).id);
+	}
+
 	void SlotInGame()
 	{
 		Load("Game");

@@ -29,6 +29,18 @@ public class DebugToolsTest : GameTest
 		Assert.True(SaveData.Load(0).GetLevelData(LevelNames.WLD1_LVL9).isFinished);
 	}
 
+	// The corners a debug window can be put in: GUI counts y from the top of the screen.
+	[Fact]
+	public void AWindowPutInARightCornerLandsThere()
+	{
+		Load("Game");
+		Frames(1);
+		Rect window = new Rect(20, 20, 250, 100);
+		float right = Camera.main.pixelWidth - 250;
+		Assert.Equal(new Rect(right, 0, 250, 100), UnityGuiUtils.AlignWindowUpperRight(window));
+		Assert.Equal(new Rect(right, Camera.main.pixelHeight - 100, 250, 100), UnityGuiUtils.AlignWindowLowerRight(window));
+	}
+
 	// The coin a player took shows on the tester window's level page.
 	[Fact]
 	public void TesterWindowCountsTheCoinTaken()
