@@ -283,6 +283,7 @@ public class CameraTraveling : MonoBehaviour {
 		if (teleport) {
 			transform.position = targetPosition;
 			transform.rotation = Quaternion.Euler(currentRotationOffset);
+			currentRotation = currentRotationOffset;
 			// A teleport zeroes all four damping velocities so leftover speed does not carry into
 			// the next frame.
 			velocity = Vector3.zero;

@@ -161,8 +161,10 @@ public class Cutscene : Element
 			_playerManager.DisableControls(fullPlayerControl);
 		}
 
-		// anim's GameObject must carry a PlayerAnimationProxy, or this throws.
-		anim.GetComponent<PlayerAnimationProxy>().cameraTransform = cameraTransform;
+		// The camera events go to a PlayerAnimationProxy on anim's GameObject, when it has one.
+		PlayerAnimationProxy proxy = anim.GetComponent<PlayerAnimationProxy>();
+		if (proxy != null)
+			proxy.cameraTransform = cameraTransform;
 
 		// With playOnce the collider is removed, so the trigger cannot fire again.
 		if (collider != null && playOnce)

@@ -69,7 +69,7 @@ public class Disappear :  MonoBehaviour {
 		timer.ReStart();
 		while(!timer.Update()) {
 			if(!particle) {
-				foreach(Material m in renderer.sharedMaterials) {
+				foreach(Material m in renderer.materials) {
 					Color c = m.GetColor("_Color");
 					// Example: at 40% progress alpha is 0.6.
 					c.a = 1-timer.GetProgress();

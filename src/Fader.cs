@@ -97,7 +97,10 @@ public class Fader : ResolutionListener
 	/// </summary>
     public IEnumerator WaitAndFadeIn()
     {
-		// Waits until the fader reports faded out before the fade in starts.
+		// Already faded in with no fade out running, there is nothing to wait for. Otherwise waits
+		// until the fader reports faded out before the fade in starts.
+		if( IsFadedIn() && !isFadingOut )
+			yield break;
 		while( !IsFadedIn() && !IsFadedOut() || !IsFadedOut() )
 			yield return 0;
 						
@@ -148,7 +151,10 @@ public class Fader : ResolutionListener
 	/// </summary>
     public IEnumerator WaitAndFadeOut()
     {
-		// Waits until the fader reports faded in before the fade out starts.
+		// Already faded out with no fade in running, there is nothing to wait for. Otherwise waits
+		// until the fader reports faded in before the fade out starts.
+		if( IsFadedOut() && !isFadingIn )
+			yield break;
 		while( !IsFadedIn() && !IsFadedOut() || !IsFadedIn() )
 			yield return 0;
 				

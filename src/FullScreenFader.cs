@@ -46,12 +46,11 @@ public class FullScreenFader : Fader
 	
 	private IEnumerator _SetMesh()
 	{
-		// Waits while the main camera carries a SuicidalCamera, then attaches to whichever camera
-		// is main after that.
-		while( Camera.main != null && Camera.main.GetComponent<SuicidalCamera>() != null )
+		// Waits while there is no main camera or it carries a SuicidalCamera, then attaches to
+		// whichever camera is main after that.
+		while( Camera.main == null || Camera.main.GetComponent<SuicidalCamera>() != null )
 			yield return 0;
 		
-		// Camera.main can be null here after the wait, and this line needs it.
 		transform.parent = Camera.main.transform;
 		transform.position = Vector3.zero;
 		transform.rotation = Quaternion.identity;

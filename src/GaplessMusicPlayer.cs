@@ -67,6 +67,7 @@ public class GaplessMusicPlayer : MonoBehaviour
 		if (stoppingMusic)
 		{
 			nextSong = song;
+			return;
 		}
 		else if(currentSong != null)
 		{

@@ -110,9 +110,10 @@ public class PlayerAnimationProxy : MonoBehaviour
                     _playerAnimation.Play(str);
                 }
 
-                // Player animation is held off for length * speed seconds: a 2 s clip at speed 1.5
-                // gives 3 s.
-                PlayerManager.GetInstance().DisableAnimationFor(animState.length * animState.speed);
+                // Player animation is held off for length / speed seconds: a 3 s clip at speed 1.5
+                // gives 2 s.
+                if (PlayerManager.GetInstance() != null)
+                    PlayerManager.GetInstance().DisableAnimationFor(animState.length / animState.speed);
             }
 
             // The queued animation loops at speed 1 after the others complete.

@@ -118,7 +118,7 @@ public class RandomPile
 		
 		// With one entry left and the same length, return it and start the next pile avoiding it.
 		// For length 3 with 2 left, the new pile starts with 0 or 1.
-		if(queue.Count <= 1)
+		if(queue.Count <= 1 || this.lastRequestedSize != length)
 		{
 			//fill the queue
 			if(queue.Count >= 1 && this.lastRequestedSize == length)
@@ -132,7 +132,9 @@ public class RandomPile
 			}
 			else
 			{
-				// -1 avoids nothing because indexes are never negative.
+				// -1 avoids nothing because indexes are never negative. Indexes left from another
+				// length are dropped first.
+				queue.Clear();
 				GenerateQueue(length, -1);
 			}
 		}

@@ -29,7 +29,7 @@ public class SoundBankPlayer  :  MonoBehaviour {
 	public bool usePool = true;
 
 	// Use this for initialization
-	void Start () {
+	protected virtual void Start () {
 		// A standalone bank with its own collection takes priority over the shared SoundBank named
 		// by bankName.
 		if(standaloneSoundBank == null || standaloneSoundBank.bank == null)

@@ -10,9 +10,10 @@ public class SoundBankPlayerOnTrigger  :  SoundBankPlayer {
 	public string randomName = "idle";
 
 	// Use this for initialization
-	void Awake () {
-		// Plays once on load, then schedules idle repeats after the clip length; alwaysPlay is not
-		// read here.
+	protected override void Start () {
+		// The base Start finds the bank first. Plays once on load, then schedules idle repeats
+		// after the clip length; alwaysPlay is not read here.
+		base.Start();
 		PlayRandomSound(randomName, timeRange, PlaySound(randomName));
 	}
 

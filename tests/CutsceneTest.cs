@@ -115,6 +115,51 @@ public class CutsceneTest : GameTest
 		Assert.Equal(LevelNames.WLD1_LVL1, StaticLoader.GetInstance().currentLevel);
 	}
 
+	// A cutscene whose animated object has no player proxy (the elder's talk, its proxy taken off)
+	// still plays: the talk opens, and the cutscene ends after it.
+	[Fact]
+	public void ACutsceneWithoutAPlayerProxyStillPlays()
+	{
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
+		Cutscene talk = GameObject.Find("Elder").GetComponent<Cutscene>();
+		UnityEngine.Object.Destroy(talk.playerAnimationProxy);
+		talk.playerAnimationProxy = null;
+		player.controller.transform.position = new Vector3(-4.6f, Scenes.StoryLedge + 0.1f, 0f);
+		Frames(3);
+		Press(KeyCode.Space);
+		Assert.True(RunUntil(() => DialogManager.GetInstance().IsDialogInProgress(), 30));
+		while (DialogManager.GetInstance().IsDialogInProgress())
+		{
+			Assert.True(RunUntil(() => Bubble().nextIndicator.active, 150));
+			Press(KeyCode.Space);
+		}
+		Assert.True(RunUntil(() => !talk.IsStarted(), 60));
+	}
+
+	// A player animation played at twice its speed holds the player's own animations off for half
+	// its length; without a player (as in the editor) it still plays.
+	[Fact]
+	public void APlayerAnimationHoldsThePlayerForItsPlayingTime()
+	{
+		PlayerManager player = PlayLevel(LevelNames.WLD1_LVL1);
+		CustomAnimationEvent bow = new CustomAnimationEvent();
+		bow.type = CustomAnimationEvent.Type.PLAYER_PLAY_ONCE;
+		bow.sParam1 = "idle1";
+		bow.fParam1 = 2f;
+		GameObject.Find("Shrine").GetComponent<Cutscene>().playerAnimationProxy.OnCustomAnimationEvent(bow.Serialize());
+		Assert.False(player.CanAnimate());
+		Seconds(player.controller._animation["idle1"].length / 2f + 0.1f);
+		Assert.True(player.CanAnimate());
+
+		Load(Scenes.Splash);
+		GameObject preview = new GameObject("Preview");
+		PlayerAnimationProxy proxy = preview.AddComponent<PlayerAnimationProxy>();
+		proxy._playerAnimation = preview.AddComponent<Animation>();
+		proxy._playerAnimation.AddClip(Build.Clip("bow", 1f), "bow");
+		proxy.PlayPlayerAnimationOnce("bow");
+		Assert.True(proxy._playerAnimation["bow"].enabled);
+	}
+
 	static float Angle(Transform t)
 	{
 		float z = t.rotation.eulerAngles.z;

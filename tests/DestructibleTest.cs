@@ -58,4 +58,21 @@ public class DestructibleTest : GameTest
 		Seconds(0.2f);
 		Assert.NotNull(GameObject.Find("Jar2Remains"));
 	}
+
+	// A piece fading away without the shader swap fades its own material only: another object
+	// drawn with the same material stays opaque.
+	[Fact]
+	public void AFadingPieceLeavesTheMaterialItShares()
+	{
+		PlayAt(89f, Scenes.LowerWalk);
+		Renderer piece = Build.Quad(new GameObject("Piece"));
+		Renderer other = Build.Quad(new GameObject("Other"));
+		other.sharedMaterial = piece.sharedMaterial;
+		Disappear fade = piece.gameObject.AddComponent<Disappear>();
+		fade.applyShader = false;
+		fade.WaitAndFade(0.1f, 0.5f);
+		Seconds(0.4f);
+		Assert.True(piece.material.color.a < 0.9f);
+		Assert.Equal(1f, other.sharedMaterial.color.a);
+	}
 }

@@ -150,6 +150,18 @@ public class MovementTest : GameTest
 		Assert.True(view.transform.position.x > player.controller.transform.position.x);
 	}
 
+	// A camera teleported with a turned view keeps the turn: it does not swing back to turn again.
+	[Fact]
+	public void TeleportedCameraKeepsItsTurn()
+	{
+		PlayLevel(LevelNames.WLD1_LVL1);
+		CameraTraveling camera = CameraTraveling.GetInstance();
+		camera.moreRotationOffset = new Vector3(0f, 20f, 0f);
+		camera.Teleport();
+		Frames(2);
+		Assert.Equal(20f, camera.transform.rotation.eulerAngles.y, 1);
+	}
+
 	// An enemy pushing against a wall stops there: it does not climb it.
 	[Fact]
 	public void EnemyStopsAtAWall()

@@ -13,6 +13,11 @@ public class ScreenLayoutTest : GameTest
 		Frames(3);
 
 		Assert.Equal(small.width, Screen.width);
+		AssertCovers(fader, small);
+	}
+
+	static void AssertCovers(FullScreenFader fader, Resolution small)
+	{
 		Vector3[] corners = fader.GetComponent<MeshFilter>().mesh.vertices;
 		Vector3 low = Camera.main.WorldToScreenPoint(fader.transform.TransformPoint(corners[0]));
 		Vector3 high = Camera.main.WorldToScreenPoint(fader.transform.TransformPoint(corners[2]));
@@ -20,6 +25,22 @@ public class ScreenLayoutTest : GameTest
 		Assert.InRange(low.y, -1.5f, -0.5f);
 		Assert.InRange(high.x, small.width + 0.5f, small.width + 1.5f);
 		Assert.InRange(high.y, small.height + 0.5f, small.height + 1.5f);
+	}
+
+	// A change while no camera is the main one: the quad waits for one, then covers the new screen.
+	[Fact]
+	public void TheFullScreenQuadWaitsForAMainCamera()
+	{
+		StartToSlotSelect();
+		FullScreenFader fader = ((MainMenu)Find<MainMenu>()).fsFader;
+		GameObject view = Camera.main.gameObject;
+		view.tag = "Untagged";
+		Resolution small = Screen.resolutions[0];
+		SettingsManager.GetInstance().SetResolution(small.width, small.height, false);
+		Frames(3);
+		view.tag = "MainCamera";
+		Frames(3);
+		AssertCovers(fader, small);
 	}
 
 	[Fact]

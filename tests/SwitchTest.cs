@@ -125,4 +125,22 @@ public class SwitchTest : GameTest
 		Seconds(0.8f);
 		Assert.Equal(1f, cover.material.color.a, 2);
 	}
+
+	// A fade asked to wait while the cover already shows as asked has nothing to wait for: the
+	// opposite fade asked next is the one that stays, both ways.
+	[Fact]
+	public void HiddenCornerFadeWaitingForNothingEndsAtOnce()
+	{
+		PlayAt(52f, Scenes.LowerWalk);
+		Renderer cover = GameObject.Find("SecretCover").renderer;
+		Fader fader = cover.GetComponent<Fader>();
+		fader.StartCoroutine(fader.WaitAndFadeIn());
+		fader.StartCoroutine(fader.WaitAndFadeOut());
+		Seconds(1.5f);
+		Assert.Equal(0f, cover.material.color.a, 2);
+		fader.StartCoroutine(fader.WaitAndFadeOut());
+		fader.StartCoroutine(fader.WaitAndFadeIn());
+		Seconds(1.5f);
+		Assert.Equal(1f, cover.material.color.a, 2);
+	}
 }
