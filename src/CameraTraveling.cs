@@ -88,8 +88,11 @@ public class CameraTraveling : MonoBehaviour {
 	}
 
 	public void SetCustomBoundaries(EditableLevel.CameraBoundaries b) {
+		EditableLevel.CameraBoundaries old = customCameraBoundaries;
+		if (old == null && lastBoundary >= 0)
+			old = _boundaries [lastBoundary];
 		customCameraBoundaries = b;
-		ApplyNewBoundary (null, b);
+		ApplyNewBoundary (old, b);
 	}
 
 	public void DisableCustomBoundaries() {

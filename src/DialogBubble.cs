@@ -148,7 +148,7 @@ public class DialogBubble : MonoBehaviour {
 
 			// Full width is twice the extents. When the width is reached the word moves to a new
 			// line.
-			if (textMesh.renderer.bounds.extents.x*2 >= scaledBounds.width) {
+			if (wrappedText != string.Empty && textMesh.renderer.bounds.extents.x*2 >= scaledBounds.width) {
 				wrappedText = wrappedText + "\n" + word;
 			} else {
 				wrappedText = ss;

@@ -30,6 +30,7 @@ class Fps {
 		this.rangeUpdateInterval = rangeUpdateInterval;
         rangeTimeLeft = rangeUpdateInterval ;
         lastRealTime = Time.realtimeSinceStartup;
+        lastUpdateTime = lastRealTime;
     	this.record = record;
 	}
 	

@@ -71,9 +71,7 @@ public class Keep3DRatio : RatioKeeper
 		Vector2 screenX1 = main.WorldToScreenPoint (worldX1);
 		Vector2 screenX2 = main.WorldToScreenPoint (worldX2);
 
-		// Truncated to whole pixels; a renderer that projects under one pixel wide gives zero and
-		// a division by zero below.
-		int worldWidth = (int) Vector2.Distance (screenX1, screenX2);
+		float worldWidth = Vector2.Distance (screenX1, screenX2);
 
 		float scaleX = correctedScreenRect.width / worldWidth;
 
@@ -82,7 +80,7 @@ public class Keep3DRatio : RatioKeeper
 		Vector2 screenY1 = main.WorldToScreenPoint (worldY1);
 		Vector2 screenY2 = main.WorldToScreenPoint (worldY2);
 
-		int worldHeight = (int) Vector2.Distance (screenY1, screenY2);
+		float worldHeight = Vector2.Distance (screenY1, screenY2);
 		float scaleY = correctedScreenRect.height / worldHeight;
 		Vector3 s = transform.localScale;
 		s.x = scaleX;

@@ -42,7 +42,7 @@ public class MemoryDebug
 				}
 			}
 
-			string csv = "# Name;Count\n";
+			string csv = "# Name,Count\n";
 			foreach (KeyValuePair<string, int> entry in res)
 			{
 			    csv += entry.Key +","+ entry.Value.ToString()+"\n";

@@ -53,8 +53,7 @@ public class RatioKeeper : ResolutionListener
 	}
 
 	/// <summary>
-	/// Relative sizes are measured against width here but converted back with height, so the two
-	/// are not inverses.
+	/// Relative sizes are measured against the width of correctedScreenRect, both ways.
 	/// </summary>
 	public float ScreenToRelativeSize (float size)
 	{
@@ -63,7 +62,7 @@ public class RatioKeeper : ResolutionListener
 
 	public float RelativeToScreenSize (float size)
 	{
-		return size * correctedScreenRect.height;
+		return size * correctedScreenRect.width;
 	}
 
 

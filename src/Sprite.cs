@@ -128,6 +128,8 @@ public class Sprite : ResolutionListener
 	public void Play()
 	{
 		playing = true;
+		currentFrame = 0;
+		reverse = false;
 		SetFrame(0);
 	}
 	

@@ -40,11 +40,20 @@ public class SpriteAnimation : MonoBehaviour {
 	{
 		timer.SetInterval(totalTime);
 		timer.ReStart();
+		nextEventIndex = 0;
 		
 		foreach (SpriteTimelineEvent evt in timeline)
 		{
 			// Clips are looked up again on every Play, from the "win" set by voiceName.
 			evt.voiceClip = Localization.GetSound("win", evt.voiceName);
+		}
+		
+		if (sprites != null)
+		{
+			foreach (Sprite sprite in sprites)
+			{
+				Destroy(sprite.gameObject);
+			}
 		}
 		
 		sprites = new Sprite[spriteNames.Length];
