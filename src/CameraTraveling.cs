@@ -88,8 +88,11 @@ public class CameraTraveling : MonoBehaviour {
 	}
 
 	public void SetCustomBoundaries(EditableLevel.CameraBoundaries b) {
+		EditableLevel.CameraBoundaries old = customCameraBoundaries;
+		if (old == null && lastBoundary >= 0)
+			old = _boundaries [lastBoundary];
 		customCameraBoundaries = b;
-		ApplyNewBoundary (null, b);
+		ApplyNewBoundary (old, b);
 	}
 
 	public void DisableCustomBoundaries() {
@@ -283,6 +286,7 @@ public class CameraTraveling : MonoBehaviour {
 		if (teleport) {
 			transform.position = targetPosition;
 			transform.rotation = Quaternion.Euler(currentRotationOffset);
+			currentRotation = currentRotationOffset;
 			// A teleport zeroes all four damping velocities so leftover speed does not carry into
 			// the next frame.
 			velocity = Vector3.zero;
