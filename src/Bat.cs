@@ -113,6 +113,7 @@ public class Bat : Enemy {
 		break;
 		case STATUS.MOVING_TOWARDS_TARGET:
 			currentMovementType = GenericMovement.FOLLOW_TARGET;
+			internalFollowTarget.position = targetPosition.position;
 		break;
 		case STATUS.KEEP_DISTANCE:
 		{
@@ -250,6 +251,11 @@ public class Bat : Enemy {
 		deathParticles.transform.parent = null;
 		
 		deathParticles.Emit();
+		
+		if(internalFollowTarget != null)
+		{
+			UnityEngine.Object.Destroy(internalFollowTarget.gameObject);
+		}
 		
 		UnityEngine.Object.Destroy(gameObject);
 	}

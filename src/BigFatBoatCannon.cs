@@ -134,11 +134,12 @@ public class BigFatBoatCannon : Platform {
 			timer.SetInterval(0.2f);
 		}
 		else if(cooling){
-			// Cooling resets in the very next frame, so the interval set above is not waited on
-			// here.
-			boxAnimation.Play("pop", AnimationPlayMode.Stop);
-			boxAnimation.CrossFadeQueued("idle");
-			Prepare();
+			// Cooling waits out the interval set above before the cannon resets.
+			if(timer.Update()){
+				boxAnimation.Play("pop", AnimationPlayMode.Stop);
+				boxAnimation.CrossFadeQueued("idle");
+				Prepare();
+			}
 		}
 		
 

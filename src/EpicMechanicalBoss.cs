@@ -386,6 +386,8 @@ public class EpicMechanicalBoss : Element
 		bossProxy.rigidbody.drag = 20;
 		bossProxy.rigidbody.angularVelocity = new Vector3(0,0,0.3f);
 		
+		// A flame still waiting to come on must not light the wreck.
+		StopAllCoroutines();
 		leftFlame.gameObject.SetActiveRecursively(false);
 		rightFlame.gameObject.SetActiveRecursively(false);
 		StartCoroutine(SetLeftFlameStatus(false));

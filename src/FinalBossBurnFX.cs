@@ -1,8 +1,8 @@
 using UnityEngine;
  
 /// <summary>
-/// Keeps the burn effect on the ground under the origin, and plays its emitters and audio only
-/// while ground is within reach.
+/// Keeps the burn effect (origin) on the ground under its parent, and plays its emitters and audio
+/// only while ground is within reach.
 /// </summary>
 public class FinalBossBurnFX : MonoBehaviour
 {
@@ -32,8 +32,8 @@ public class FinalBossBurnFX : MonoBehaviour
 	{
 		
 		float checkDistance = 4.3f;
-	    Ray downCheckRay = new Ray(origin.position, -origin.up);
-		Debug.DrawLine(origin.position, downCheckRay.GetPoint(checkDistance));
+	    Ray downCheckRay = new Ray(parent.position, -origin.up);
+		Debug.DrawLine(parent.position, downCheckRay.GetPoint(checkDistance));
 		
 		bool hitSomething = false;
 		

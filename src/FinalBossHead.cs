@@ -34,14 +34,13 @@ public class FinalBossHead : Element
 		}
 		if (!infinite)
 		{
-			if (hitCount <= 0)
+			if (hitCount == 0)
 			{
 				if (soundBank != null)
 				{
 					soundBank.StopRandomSound();
 				}
-				// hitCount keeps falling after reaching zero, so every further hit starts BossEnd
-				// again, calling OnBossEnded more than once.
+				// Only the hit that brings hitCount to zero starts BossEnd; later hits do not.
 				StartCoroutine("BossEnd");
 			}
 		}

@@ -84,6 +84,7 @@ public class Mosquito : Enemy {
 					hasFired = false;
 					hasFiredSecondShot = false;
 					fireTimer.ReStart();
+					fireDelayTimer.SetInterval(fireDelay);
 					fireDelayTimer.ReStart();
 				}
 				break;

@@ -86,6 +86,14 @@ public class Noiraude : Enemy {
 				currentMovementType = GenericMovement.NONE;
 				break;
 			
+			case STATUS.IDLE_PAUSE:
+				// After the pause it returns to idle patrol.
+				if(pauseTimer.Update()) {
+					currentStatus = STATUS.IDLE_MOVE;
+				}
+				currentMovementType = GenericMovement.NONE;
+				break;
+			
 			default:
 				currentMovementType = GenericMovement.NONE;
 				break;
@@ -118,7 +126,7 @@ public class Noiraude : Enemy {
 		foreach(GameObject go in dangerZones) {
 			go.SetActiveRecursively(isLethal);
 		}
-		lethalParticles.emit = true;
+		lethalParticles.emit = isLethal;
 	}
 	
 	private IEnumerator LerpColor(Color c1, Color c2) {

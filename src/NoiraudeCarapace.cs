@@ -57,7 +57,10 @@ public class NoiraudeCarapace : Enemy {
 	}
 	
 	protected override void OnPlayerLost() {
-		currentStatus = STATUS.IDLE_MOVE;
+		// Losing the player does not interrupt the trip to the target either.
+		if(currentStatus != STATUS.MOVING_TOWARDS_TARGET) {
+			currentStatus = STATUS.IDLE_MOVE;
+		}
 	}
 
 	protected override void OnTargetReached() {

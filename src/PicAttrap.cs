@@ -100,6 +100,7 @@ public class PicAttrap : Enemy {
 			
 			case STATUS.MOVING_TOWARDS_TARGET:
 				currentMovementType = GenericMovement.FOLLOW_TARGET;
+				internalFollowTarget.position = targetPosition.position;
 				break;
 			
 			case STATUS.MOVING_TOWARDS_PLAYER:

@@ -50,7 +50,7 @@ public class ProgressBar : MonoBehaviour {
 			lastProgress = progress;
 		}
 		else {
-			lastProgress = lastProgress + (progress - lastProgress) * timer.GetProgress();
+			lastProgress = lastProgress + (progress - lastProgress) * Mathfx.Hermite(0, 1, timer.GetProgress());
 		}
 		// Clamped to 0..1, so the bar width never exceeds maximumScale.
 		progress = Mathf.Clamp01(p);

@@ -70,7 +70,9 @@ public class Reactor : Enemy {
 		switch(currentStatus) {
 			case STATUS.IDLE:
 				currentMovementType = GenericMovement.NONE;
+				if(idleTimer.Update()) {
 					currentStatus = STATUS.MOVING;
+				}
 				break;
 			
 			case STATUS.MOVING:

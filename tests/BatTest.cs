@@ -27,4 +27,16 @@ public class BatTest : GameTest
 		Assert.True(lowest < y - 0.1f);
 		Assert.True(bat.transform.position.x < closest - 1f);
 	}
+
+	// A bat set to go to a place first (a copy of the level's, given one) flies there.
+	[Fact]
+	public void BatGivenAPlaceFliesThereFirst()
+	{
+		Bat first = PlayBeside<Bat>(LevelNames.WLD1_LVL7, -12f);
+		first.targetPosition = new GameObject("BatPlace").transform;
+		first.targetPosition.position = first.transform.position + new Vector3(-4f, 2f, 0f);
+		GameObject bat = (GameObject)Object.Instantiate(first.gameObject, first.transform.position + Vector3.left * 4f, Quaternion.identity);
+		Seconds(2f);
+		Assert.True(Vector3.Distance(first.targetPosition.position, bat.transform.position) < 1f);
+	}
 }

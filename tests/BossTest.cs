@@ -138,8 +138,8 @@ public class BossTest : GameTest
 	}
 
 	// A cannon fires only on a hammer slam while the boat shoots from the background: a slam
-	// before that, or an axe blow, fires nothing, and a second slam while it loads is no second
-	// bomb.
+	// before that, or an axe blow, fires nothing, and a second slam while it loads, or while it
+	// cools down after the shot, is no second bomb.
 	[Fact]
 	public void CannonFiresOnlyOnAHammerSlamWhileTheBoatShoots()
 	{
@@ -160,6 +160,11 @@ public class BossTest : GameTest
 		Hit(cannon, Weapons.HAMMER, 3);
 		Seconds(0.7f);
 		Assert.True(cannon.noiraudeTransform.gameObject.active);
+		Assert.True(RunUntil(() => !cannon.noiraudeTransform.gameObject.active, 20));
+		Frames(2);
+		Hit(cannon, Weapons.HAMMER, 3);
+		Seconds(0.7f);
+		Assert.False(cannon.noiraudeTransform.gameObject.active);
 		Seconds(1f);
 		Assert.Single(log.FindAll(l => l == "Boat hit : Boat"));
 		Assert.Equal(0.5f, Bar(boat.lifeBar), 2);
@@ -361,7 +366,7 @@ public class BossTest : GameTest
 
 	// Past the arena's checkpoint the final boss flies after the player, faster when left behind,
 	// burning the ground under it but not over the pit; it turns upside down over the middle of
-	// the run, back the right way up after, and stops high up at the end. The saw by the battle sparks only outside 0.6 s to 4.5 s of each turn.
+	// the run, back the right way up after, and stops high up at the end, too high to burn. The saw by the battle sparks only outside 0.6 s to 4.5 s of each turn.
 	[Fact]
 	public void FinalBossRunChasesThePlayerPastTheCheckpoint()
 	{
@@ -398,6 +403,7 @@ public class BossTest : GameTest
 		Assert.True(run.rotationParent.up.y > 0.9f);
 		Seconds(0.5f);
 		Assert.True(Vector3.Distance(end, run.transform.position) < 0.5f);
+		Assert.False(burn.emitters[0].emit);
 
 		// Far from the saw its blade is not heard; near it, it rings as it comes round.
 		Assert.False(Heard("Shling"));

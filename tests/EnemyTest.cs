@@ -242,4 +242,41 @@ public class EnemyTest : GameTest
 		Seconds(1f);
 		Assert.False(ashigaru.weaponDZ.active);
 	}
+
+	// A noiraude starts harmless, its lethal particles off; out of its zone it pauses, then moves
+	// again.
+	[Fact]
+	public void NoiraudeStartsHarmlessAndPausesOnlyAWhileOutOfItsZone()
+	{
+		Noiraude noiraude = PlayBeside<Noiraude>(LevelNames.WLD1_LVL6, -12f);
+		Assert.False(noiraude.lethalParticles.emit);
+		noiraude.SendMessage("OnGoingOutOfBounds");
+		Seconds(0.5f);
+		Assert.True(noiraude._animation["idle_pause"].enabled);
+		Seconds(2.5f);
+		Assert.True(noiraude._animation["idle_move"].enabled);
+		Assert.False(noiraude._animation["idle_pause"].enabled);
+	}
+
+	// A carapace set to go to a place first (a copy of the level's, given one) gets there, though
+	// it loses the player it saw on the way.
+	[Fact]
+	public void CarapaceGetsToItsPlaceThoughItLosesThePlayer()
+	{
+		NoiraudeCarapace first = PlayBeside<NoiraudeCarapace>(LevelNames.WLD1_LVL5, 3f);
+		first.targetPosition = new GameObject("CarapacePlace").transform;
+		first.targetPosition.position = first.transform.position + Vector3.up * 12f;
+		NoiraudeCarapace carapace = UnityEngine.Object.Instantiate(first);
+		first.gameObject.active = false;
+		Frames(2);
+		Assert.True(carapace.isPlayerSpotted);
+		float highest = 0f;
+		for (int i = 0; i < 32; i++)
+		{
+			Seconds(0.25f);
+			highest = Mathf.Max(highest, carapace.transform.position.y);
+		}
+		Assert.True(highest > first.targetPosition.position.y - 0.5f);
+		Assert.False(carapace.isPlayerSpotted);
+	}
 }

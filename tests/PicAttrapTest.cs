@@ -51,4 +51,16 @@ public class PicAttrapTest : GameTest
 		Assert.True(RunUntil(() => SceneInfo.GetInstance().seyCount > sey, 300));
 		Input.SetKeyHeld(toward, false);
 	}
+
+	// A trap set to go to a place first (a copy of the level's, given one) flies there.
+	[Fact]
+	public void TrapGivenAPlaceFliesThereFirst()
+	{
+		PicAttrap first = PlayBeside<PicAttrap>(LevelNames.WLD1_LVL7, -12f);
+		first.targetPosition = new GameObject("TrapPlace").transform;
+		first.targetPosition.position = first.transform.position + new Vector3(-4f, -2f, 0f);
+		GameObject trap = (GameObject)Object.Instantiate(first.gameObject, first.transform.position + Vector3.left * 4f, Quaternion.identity);
+		Seconds(2f);
+		Assert.True(Vector3.Distance(first.targetPosition.position, trap.transform.position) < 1f);
+	}
 }

@@ -3,13 +3,13 @@ using Xunit;
 
 public class ReactorTest : GameTest
 {
-	// A reactor patrols with its flames, and their danger zone, burning behind it: on the left while
-	// it goes right, on the right while it comes back; none while it turns.
+	// A reactor idles a while, then patrols with its flames, and their danger zone, burning behind
+	// it: on the left while it goes right, on the right while it comes back; none while it turns.
 	[Fact]
 	public void FlamesBurnBehindTheReactor()
 	{
 		Reactor reactor = PlayBeside<Reactor>(LevelNames.WLD1_LVL5, -12f);
-		Seconds(0.5f);
+		Seconds(reactor.idleTime + 0.5f);
 		Assert.True(reactor.leftDZ.active);
 		Assert.True(reactor.leftParticles[0].emit);
 		Assert.False(reactor.rightDZ.active);
