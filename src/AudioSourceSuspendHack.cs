@@ -61,12 +61,18 @@ public class AudioSourceSuspendHack : MonoBehaviour
                 AudioSource[] sources = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
                 if (sources != null && sources.Length > 0)
                 {
+                        // Only the sources muted here are unmuted after; those already muted stay so.
+                        ArrayList muted = new ArrayList();
                         foreach (AudioSource src in sources)
                         {
+                                if (!src.mute)
+                                {
+                                        muted.Add(src);
+                                }
                                 src.mute = true;
                         }
                         yield return new WaitForSeconds(0.2f);
-                        foreach (AudioSource src in sources)
+                        foreach (AudioSource src in muted)
                         {
                                 src.mute = false;
                         }

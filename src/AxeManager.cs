@@ -22,6 +22,8 @@ public class Axe {
 	public Vector3 stuckPosition;
 	public Quaternion stuckRotation;
 	
+	public float chainCollideTime = 0f;
+	
 	public GameObject springAttach;
 	public SpringJoint springJoint;
 	public CharacterRope rope;
@@ -109,8 +111,6 @@ public class AxeManager : MonoBehaviour {
 	
 	private bool launchingHammer = false;
 	private float horizontalVelocityOnLaunch = 0f;
-
-	private float chainCollideTime = 0f;
 
 	private Collider stuckCollider = null;
 	private bool isGrappinStuck = false;
@@ -212,13 +212,13 @@ public class AxeManager : MonoBehaviour {
 			
 			// The rope must stay blocked for more than 0.6 s before it breaks. Any clear frame
 			// resets the count.
-			chainCollideTime += Time.deltaTime;
-			if (chainCollideTime > 0.6f) {
+			axe.chainCollideTime += Time.deltaTime;
+			if (axe.chainCollideTime > 0.6f) {
 				return true;
 			}
 			return false;
 		} else {
-			chainCollideTime = 0f;
+			axe.chainCollideTime = 0f;
 			Debug.DrawLine(r.origin, r.origin + r.direction * d, Color.green);
 			return false;
 		}
@@ -345,7 +345,8 @@ public class AxeManager : MonoBehaviour {
 						if (e != null) {
 							FightManager.GetInstance().targetManager.HitElement(e.gameObject, collisionNormal, hitPoint, 1, Weapons.GRAPPIN, WeaponHitOrigin.PLAYER);
 							// Hard or special materials bounce the axe back instead of letting it
-							// stick.
+							// stick, and so does a dead enemy, which goes and would take the axe
+							// with it.
 							if (e.material == ElementMaterial.FinalBoss ||
 							    e.material == ElementMaterial.Mechanical ||
 							    e.material == ElementMaterial.Steel ||
@@ -354,7 +355,8 @@ public class AxeManager : MonoBehaviour {
 							    e.material == ElementMaterial.Lava ||
 							    e.material == ElementMaterial.Water ||
 							    e.material == ElementMaterial.Kokeshi ||
-							    e.GetType () == typeof(DestructibleParts)
+							    e.GetType () == typeof(DestructibleParts) ||
+							    (e is Enemy && ((Enemy)e).health <= 0)
 							    ) {
 								MakeAxeReturn(axe);
 							} else {
@@ -480,8 +482,11 @@ public class AxeManager : MonoBehaviour {
 		Vector3 direction = Vector3.down;
 		horizontalVelocityOnLaunch = PlayerManager.GetInstance().GetCurrentVelocity().x;
 		
+		bool launched = false;
 		for (int i = 0; i < axes.Length; i++) {
-			LaunchAxe(direction);
+			launched |= LaunchAxe(direction);
 		}
+		// With no axe idle none went out, so the hammer is over at once.
+		launchingHammer = launched;
 	}
 }

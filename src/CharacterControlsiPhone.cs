@@ -41,8 +41,8 @@ public class CharacterControlsiPhone : CharacterControls
 		
 		if ( jumping )
 		{
-			// jumpInput set by an upward swipe stays held for 0.1 s after the jump timer fires,
-			// then drops.
+			// jumpInput set by an upward swipe stays held until the jump timer fires, 0.1 s after
+			// the finger last moved up, then drops.
 			if ( jumpTimer.Update() )
 			{
 				jumpInput = false;
@@ -160,6 +160,8 @@ public class CharacterControlsiPhone : CharacterControls
 					if ( speedJump > 0.07f )
 					{
 						jumpInput = true;
+						jumping = true;
+						jumpTimer.ReStart();
 					}
 				}
 			}

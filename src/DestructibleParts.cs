@@ -276,8 +276,8 @@ public class DestructibleParts : Element
 				if (weapon == Weapons.CONTACT_BOMB)
 				{
 					// A contact bomb jumps to the last state, so the following increment triggers
-					// the explosion.
-					destructibleState = states.Length-2;
+					// the explosion (with no states, the increment leads straight to it).
+					destructibleState = Mathf.Max(states.Length-2, -1);
 				}
 				
 				SetNextState(point);

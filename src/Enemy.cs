@@ -970,6 +970,14 @@ public class Enemy : Element
         {
             fightZone.EnemyKilledInFightZone(this, fightZoneIndex);
         }
+        // An axe of the player stuck in the enemy is taken off it, or it would go with the enemy.
+        foreach (Axe axe in PlayerManager.GetInstance().axeManager.axes)
+        {
+            if (axe.axe.parent == _transform)
+            {
+                axe.axe.parent = null;
+            }
+        }
         EnemyIsDying();
     }
 

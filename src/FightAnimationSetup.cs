@@ -9,12 +9,19 @@ public class FightAnimationSetup : MonoBehaviour
 	/// twice.
 	/// </summary>
 	private static bool animationsSetup = false;
+	/// <summary>
+	/// The clip the events were added to, so that only a clip loaded anew clears the flag.
+	/// </summary>
+	private static AnimationClip setupClip = null;
 	
 	void Awake () 
 	{
 		// Awake runs before any Start, so with several instances the flag is cleared first and the
-		// first Start still adds the events only once.
-		animationsSetup = false;
+		// first Start still adds the events only once. Clips that have the events keep the flag.
+		if ( setupClip != animation[ "atk" ].clip )
+		{
+			animationsSetup = false;
+		}
 	}
 	
 	
@@ -30,6 +37,7 @@ public class FightAnimationSetup : MonoBehaviour
 		
 		//First get the animation component reference
 		_animation = animation;
+		setupClip = _animation[ "atk" ].clip;
 		
 		// Add events declaratively !
 		// This follows the rule : event n = 0 (horizontal axe) ; event n = 1 : vertical axe

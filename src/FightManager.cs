@@ -374,9 +374,9 @@ public class FightManager : MonoBehaviour
 	// Quantity defined (no default ammunition for this weapon, [lets suppose bomb]) : only set up
 	public void AddSecondaryAmmunition( Weapons type, int count, bool infinite )
 	{
-		// Weapons enum order sets priority: a pickup of equal or higher value is selected. Throws
-		// if no weapon is selected yet.
-		if ( type >= currentSecondaryWeapon.type )
+		// Weapons enum order sets priority: a pickup of equal or higher value is selected, and any
+		// pickup while no weapon is selected yet.
+		if ( currentSecondaryWeapon == null || type >= currentSecondaryWeapon.type )
 		{
 			SetSecondaryWeapon( type );
 		}

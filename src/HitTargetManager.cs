@@ -50,6 +50,8 @@ public class HitTargetManager : MonoBehaviour {
 		origin.z = 0;
 		bool hasHit = false;
 		Collider[] colliders = Physics.OverlapSphere(origin, radius);
+		// An element is hit once, however many of its colliders are in the blast.
+		ArrayList hitElements = new ArrayList();
 
 		float epsilon = 0.3f;
 
@@ -92,7 +94,7 @@ public class HitTargetManager : MonoBehaviour {
 
 					// The hit direction is taken as pointing into the struck surface, rather than
 					// along the ray.
-					HitElement(go, -hit.normal, hit.point, force, weapon, weaponOrigin);
+					hitElements.Add(HitElement(go, -hit.normal, hit.point, force, weapon, weaponOrigin, hitElements));
 					hasHit = true;
 				} else {
 					Debug.DrawRay(ray.origin, ray.direction, Color.red);

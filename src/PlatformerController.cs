@@ -230,9 +230,10 @@ public class PlatformerController : MonoBehaviour
 		
 		foreach(PlatformerMovingPlatformInfo info in movingPlatforms)
 		{
-			if(info.platform.conveyor)
+			// The fastest belt carries, either way (a negative speed carries to the left).
+			if(info.platform.conveyor && Mathf.Abs(info.platform.conveyorSpeed) > Mathf.Abs(currentConveyorSpeed))
 			{
-				currentConveyorSpeed = Mathf.Max(info.platform.conveyorSpeed, currentConveyorSpeed);
+				currentConveyorSpeed = info.platform.conveyorSpeed;
 			}
 			
 			if(!info.detectedDuringPhysicsStep)

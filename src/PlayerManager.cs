@@ -1007,6 +1007,11 @@ public class PlayerManager : MonoBehaviour
 			health -= damage;
 			hit = true;
 		}
+		else
+		{
+			// Any other hit is not taken: no hurt effects, no knockback.
+			return false;
+		}
 		
 		// Hurt effects are throttled to once per 0.07 seconds.
 		if(health > 0 && Time.time - lastHitFXTime > 0.07f)

@@ -47,9 +47,9 @@ public class ProgressiveSwitch : Element {
     // Allows at most one hit per frame, none while a step animates, and none after the last step.
     if(!wasHitOnFrame && !animating && stateProgress < steps) {
       wasHitOnFrame = true;
-      // On the hit that starts the final step, particles stop and a sound plays 0.5 s later. This
-      // runs before the weapon check.
-      if(stateProgress >= steps - 1) {
+      // On the hit that starts the final step, particles stop and a sound plays 0.5 s later. A
+      // weapon the switch does not take starts no step.
+      if(stateProgress >= steps - 1 && IsWeaponEnabled(weapon)) {
         activeParticles.emit = false;
         StartCoroutine(OneShotAudioSource.WaitAndPlayOneShotAudio(0.5f, SceneInfo.GetInstance().youDidItSound, transform.position));
       }

@@ -36,6 +36,6 @@ public class VehicleController : MonoBehaviour {
             currentVelocity = Vector2.Lerp(currentVelocity, Vector2.zero, 1 * Time.deltaTime);
         }
 
-        controller.Move((Vector3)(currentVelocity / Time.deltaTime));
+        controller.Move((Vector3)(currentVelocity * Time.deltaTime));
     }
 }

@@ -74,6 +74,31 @@ public class CombatTest : GameTest
 		Assert.NotEqual(AxeState.Launching, player.axeManager.axes[0].state);
 	}
 
+	// A hammer in the air while neither axe is in hand (one thrown up and coming back, the other
+	// just thrown) sends none down, and is not kept: the next jump's hammer goes down.
+	[Fact]
+	public void HammerWithNoAxeInHandIsNotKept()
+	{
+		PlayerManager player = PlayUntilControls(LevelNames.WLD1_LVL1);
+		Axe[] axes = player.axeManager.axes;
+		Press(KeyCode.Space, 10);
+		Press(KeyCode.Mouse1);
+		Press(KeyCode.Mouse1);
+		Assert.Equal(AxeState.Returning, axes[1].state);
+		Assert.NotEqual(AxeState.Idle, axes[0].state);
+		Input.SetKeyHeld(KeyCode.S, true);
+		Press(KeyCode.Mouse0);
+		Input.SetKeyHeld(KeyCode.S, false);
+		Assert.True(RunUntil(() => player.IsGrounded() && axes[0].state == AxeState.Idle && axes[1].state == AxeState.Idle, 120));
+
+		Press(KeyCode.Space, 10);
+		Input.SetKeyHeld(KeyCode.S, true);
+		Press(KeyCode.Mouse0);
+		Input.SetKeyHeld(KeyCode.S, false);
+		Assert.Equal(AxeState.Launching, axes[0].state);
+		Assert.Equal(AxeState.Launching, axes[1].state);
+	}
+
 	// The grappling key throws an axe up. Where there is nothing to bite it comes back and the
 	// player stays on his feet; under the wooden beam it sticks, and the player hangs on its rope,
 	// strikes with the hanging blows, climbs with up, and drops when the key is let go while the
@@ -121,6 +146,30 @@ public class CombatTest : GameTest
 		Assert.False(axe.rope.renderer.enabled);
 	}
 
+	// The grappling axe thrown up bites into the bat over the player (two health points left);
+	// killed by a blow, the bat goes and the axe comes back to the player's hand. With one point
+	// left the bite itself kills the bat, and the axe comes back as well.
+	[Theory]
+	[InlineData(2)]
+	[InlineData(1)]
+	public void GrapplingAxeComesBackFromAKilledBat(int health)
+	{
+		Bat bat = PlayBeside<Bat>(LevelNames.WLD1_LVL7, 0f);
+		Axe axe = PlayerManager.GetInstance().axeManager.axes[1];
+		bat.health = health;
+		Input.SetKeyHeld(KeyCode.Mouse1, true);
+		Frames(2);
+		if (bat != null)
+		{
+			Assert.Equal(AxeState.Stuck, axe.state);
+			Seconds(0.6f);
+			Strike(bat.gameObject, Weapons.AXE);
+		}
+		Input.SetKeyHeld(KeyCode.Mouse1, false);
+		Assert.True(RunUntil(() => bat == null && axe.state == AxeState.Idle, 60));
+		Assert.False(axe.axe == null);
+	}
+
 	// Bombs picked up are chosen over shuriken and counted down as they are thrown, a second press
 	// too soon after a throw throwing nothing; a bomb bursts where it strikes; when they are gone
 	// the shuriken is the weapon again.
@@ -156,6 +205,54 @@ public class CombatTest : GameTest
 		Assert.Equal(0, fight.GetSecondaryAmmo(Weapons.CONTACT_BOMB));
 	}
 
+	// A blast hits a body once, however many of its colliders it reaches: a bomb by the final
+	// boss's head (a ball and a jaw) takes one of its ten hits.
+	[Fact]
+	public void ABlastHitsABodyOfSeveralCollidersOnce()
+	{
+		PlayerManager player = PlayAt(3f);
+		FinalBossHead head = Head(new Vector3(8f, 1f, 0f));
+		GameObject jaw = new GameObject("Jaw");
+		jaw.transform.parent = head.transform;
+		jaw.transform.localPosition = new Vector3(0f, -0.6f, 0f);
+		jaw.AddComponent<BoxCollider>();
+		player.targetManager.AreaOfEffect(new Vector3(6.5f, 1f, 0f), 3f, 15, Weapons.CONTACT_BOMB, WeaponHitOrigin.PLAYER);
+		Assert.Equal(9, head.hitCount);
+	}
+
+	// A second body set up with the player's own clips after his: a blow of his still strikes once
+	// (the final boss's head in front of him takes one of its ten hits).
+	[Fact]
+	public void ABlowStrikesOnceWhenASecondBodySharesTheClips()
+	{
+		PlayerManager player = PlayAt(3f);
+		Frames(5);
+		FinalBossHead head = Head(player.controller.transform.position + new Vector3(1.2f, 1f, 0f));
+		Animation body = new GameObject("SecondBody").AddComponent<Animation>();
+		foreach (string clip in new string[] { "atk", "atk2", "atk3", "turnatk", "turnatk2" })
+		{
+			body.AddClip(player.controller._animation[clip].clip, clip);
+		}
+		body.gameObject.AddComponent<FightAnimationSetup>();
+		Frames(2);
+		Press(KeyCode.Mouse0);
+		Seconds(1f);
+		Assert.Equal(9, head.hitCount);
+	}
+
+	// Ammunition picked up before a level has chosen a weapon is kept, and its weapon chosen.
+	[Fact]
+	public void AmmunitionBeforeAnyWeaponIsChosenIsKept()
+	{
+		Load("Game");
+		Frames(1);
+		FightManager fight = FightManager.GetInstance();
+		int bombs = fight.GetSecondaryAmmo(Weapons.CONTACT_BOMB);
+		fight.AddSecondaryAmmunition(Weapons.CONTACT_BOMB, 2);
+		Assert.Equal(Weapons.CONTACT_BOMB, fight.GetCurrentSecondaryWeaponType());
+		Assert.Equal(bombs + 2, fight.GetCurrentSecondaryAmmunition());
+	}
+
 	// The secondary attack pressed with nothing left to throw throws nothing.
 	[Fact]
 	public void SecondaryAttackWithoutAmmunitionThrowsNothing()
@@ -181,6 +278,16 @@ public class CombatTest : GameTest
 	static Picanno[] Enemies()
 	{
 		return Array.FindAll((Picanno[])UnityEngine.Object.FindObjectsOfType(typeof(Picanno)), p => p.transform.parent != null && p.transform.parent.GetComponent<FightZone>() != null);
+	}
+
+	// The final boss's head (a ball that counts its hits down from ten) put at a place.
+	static FinalBossHead Head(Vector3 position)
+	{
+		GameObject go = new GameObject("Head");
+		go.transform.position = position;
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		go.AddComponent<SphereCollider>().radius = 0.5f;
+		return go.AddComponent<FinalBossHead>();
 	}
 
 	static LaunchBomb Thrown()

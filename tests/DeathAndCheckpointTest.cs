@@ -85,6 +85,23 @@ public class DeathAndCheckpointTest : GameTest
 		Assert.False(PauseMenu.IsPaused());
 	}
 
+	// A hit during the cool-down is not taken at all: the player, back on his feet, is not thrown
+	// again.
+	[Fact]
+	public void AHitDuringTheCoolDownDoesNotThrowThePlayer()
+	{
+		PlayerManager player = PlayAt(3f);
+		GameObject body = player.controller.gameObject;
+		player.targetManager.HitElement(body, Vector3.right, body.transform.position, 1, Weapons.AXE, WeaponHitOrigin.ENEMY);
+		Frames(45);
+		Assert.True(player.IsGrounded());
+		float x = body.transform.position.x;
+		player.targetManager.HitElement(body, Vector3.right, body.transform.position, 1, Weapons.AXE, WeaponHitOrigin.ENEMY);
+		Frames(10);
+		Assert.True(player.IsCoolingDown());
+		Assert.Equal(x, body.transform.position.x, 1);
+	}
+
 	// The health pickup left of the spawn is back a while after it is taken, and heals again.
 	[Fact]
 	public void TakenPickupOfARespawnerComesBack()

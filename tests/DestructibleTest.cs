@@ -58,4 +58,16 @@ public class DestructibleTest : GameTest
 		Seconds(0.2f);
 		Assert.NotNull(GameObject.Find("Jar2Remains"));
 	}
+
+	// A bomb breaks a breakable that has no states at once.
+	[Fact]
+	public void ABombBreaksAJarWithNoStates()
+	{
+		PlayAt(89f, Scenes.LowerWalk);
+		DestructibleParts jar = GameObject.Find("Jar2").GetComponent<DestructibleParts>();
+		jar.states = new DestructibleParts.State[0];
+		Strike(jar.gameObject, Weapons.CONTACT_BOMB);
+		Seconds(0.2f);
+		Assert.NotNull(GameObject.Find("Jar2Remains"));
+	}
 }

@@ -57,7 +57,7 @@ public class SwitchTest : GameTest
 	}
 
 	// Each blow on the crank raises the gate a step, and only the third clears the way; a shuriken
-	// does nothing, nor does a blow while the gate moves.
+	// does nothing (its sparks go on before the last step), nor does a blow while the gate moves.
 	[Fact]
 	public void CrankRaisesTheGateAStepABlow()
 	{
@@ -76,9 +76,14 @@ public class SwitchTest : GameTest
 		Strike(crank, Weapons.AXE);
 		Seconds(0.5f);
 		Assert.Equal(-2f, gate.position.z, 2);
+		ParticleEmitter sparks = crank.GetComponent<ProgressiveSwitch>().activeParticles;
+		Strike(crank, Weapons.SHURIKEN);
+		Seconds(0.5f);
+		Assert.True(sparks.emit);
 		Strike(crank, Weapons.AXE);
 		Seconds(0.5f);
 		Assert.Equal(-3f, gate.position.z, 2);
+		Assert.False(sparks.emit);
 	}
 
 	// A blow on the gate switch opens the gate; it holds a moment, then closes slowly, and blows in

@@ -20,9 +20,9 @@ public class TouchControlsTest : GameTest
 	}
 
 	// On a phone: a finger right of the middle walks right; a swipe up of less than 20 pixels in a
-	// tenth of a second does nothing, a longer one jumps; a tap at the top of the screen throws the
-	// grappling axe and holds it, tilt swings the hanging player, and a second tap at the top lets
-	// go; a tap on an enemy strikes.
+	// tenth of a second does nothing, a longer one jumps (and jump is not held after it); a tap at
+	// the top of the screen throws the grappling axe and holds it, tilt swings the hanging player,
+	// and a second tap at the top lets go; a tap on an enemy strikes.
 	[Fact]
 	public void TouchesStrikeSteerJumpAndGrapple()
 	{
@@ -49,6 +49,7 @@ public class TouchControlsTest : GameTest
 		Input.SetTouches(new Touch[0]);
 		Assert.True(RunUntil(() => body.position.y > ground + 0.5f, 20));
 		Assert.True(RunUntil(() => player.IsGrounded(), 120));
+		Assert.False(player.controls.jumpInput);
 		Frames(10);
 
 		Tap(640f, Screen.height - 50f);
