@@ -1,4 +1,0 @@
-// TEMPORARY placeholders until the other stand-in parts land.
-namespace UnityEngine
-{
-}
