@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The bosses (J17): the boat boss of WLD1_LVL8, the final boss's run and the end battle of
+// The bosses: the boat boss of WLD1_LVL8, the final boss's run and the end battle of
 // WLD1_LVL9 (both levels start at the boss's arena). Past the first test the player is put at a
 // boss's trigger; hits come as the player's weapons give them (HitTargetManager.HitElement for a
 // blow, AreaOfEffect for a bomb).

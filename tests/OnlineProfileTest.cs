@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
 
-// J11: the online profile and scores, through RanrantaxPlatform as Social.Active, over WWW to the
+// The online profile and scores, through RanrantaxPlatform as Social.Active, over WWW to the
 // game server stand-in started on a free port.
 public class OnlineProfileTest : GameTest
 {
