@@ -70,9 +70,8 @@ public class EnemyTest : GameTest
 	{
 		PlayerManager player = PlayAt(0f, level);
 		int kills = 0;
-		foreach (Enemy e in (Enemy[])UnityEngine.Object.FindObjectsOfType(typeof(Enemy)))
+		foreach (Enemy enemy in UnityEngine.Object.FindObjectsOfType(typeof(Enemy)))
 		{
-			Enemy enemy = e;
 			GameObject drop = enemy.drops.Length > 0 ? enemy.drops[0].drop : null;
 			player.controller.transform.position = new Vector3(enemy.transform.position.x - 3f, 0.1f, 0f);
 			Frames(1);

@@ -9,7 +9,7 @@ public class MusicTest : GameTest
 		StartToSlotSelect();
 		SoundManager sound = SoundManager.GetInstance();
 		GaplessMusicPlayer player = sound.musicPlayer;
-		Song menuSong = ((MainMenu)Find<MainMenu>()).menuMusic;
+		Song menuSong = Find<MainMenu>().menuMusic;
 		Assert.True(player.musicSource.isPlaying);
 		Assert.Same(menuSong.music, player.musicSource.clip);
 

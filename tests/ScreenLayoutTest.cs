@@ -7,7 +7,7 @@ public class ScreenLayoutTest : GameTest
 	public void TheFullScreenQuadCoversTheNewScreenAfterAResolutionChange()
 	{
 		StartToSlotSelect();
-		FullScreenFader fader = ((MainMenu)Find<MainMenu>()).fsFader;
+		FullScreenFader fader = Find<MainMenu>().fsFader;
 		Resolution small = Screen.resolutions[0];
 		SettingsManager.GetInstance().SetResolution(small.width, small.height, false);
 		Frames(3);
@@ -32,7 +32,7 @@ public class ScreenLayoutTest : GameTest
 	public void TheFullScreenQuadWaitsForAMainCamera()
 	{
 		StartToSlotSelect();
-		FullScreenFader fader = ((MainMenu)Find<MainMenu>()).fsFader;
+		FullScreenFader fader = Find<MainMenu>().fsFader;
 		GameObject view = Camera.main.gameObject;
 		view.tag = "Untagged";
 		Resolution small = Screen.resolutions[0];
