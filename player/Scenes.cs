@@ -32,8 +32,7 @@ public static partial class Scenes
 		Engine.RegisterScene("Game", BuildGame);
 		foreach (LevelNames level in Enum.GetValues(typeof(LevelNames)))
 		{
-			LevelNames l = level;
-			Engine.RegisterScene(l.ToString(), delegate { BuildLevel(l); });
+			Engine.RegisterScene(level.ToString(), delegate { BuildLevel(level); });
 		}
 		Engine.RegisterScene("DemoEnd", BuildDemoEnd);
 		Engine.RegisterResource("___StaticLoader", BuildStaticLoader);
