@@ -453,8 +453,8 @@ public static partial class Scenes
 		GameObject physic = Build.Obj("Physic", go.transform);
 		physic.tag = "Player";
 		physic.layer = playerLayer;
-		Rigidbody body2 = physic.AddComponent<Rigidbody>();
-		body2.mass = 1f;
+		Rigidbody physicBody = physic.AddComponent<Rigidbody>();
+		physicBody.mass = 1f;
 		CapsuleCollider capsule = physic.AddComponent<CapsuleCollider>();
 		capsule.height = PlayerHeight;
 		capsule.radius = PlayerRadius;
