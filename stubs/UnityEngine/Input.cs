@@ -480,7 +480,7 @@ namespace UnityEngine
 				{
 					if (key >= KeyCode.Joystick1Button0 && key <= KeyCode.Joystick4Button19)
 					{
-						recycled.Add(KeyCode.JoystickButton0 + ((int)(key - KeyCode.Joystick1Button0) % 20));
+						recycled.Add(KeyCode.JoystickButton0 + ((key - KeyCode.Joystick1Button0) % 20));
 					}
 					else if (key >= KeyCode.JoystickButton0 && key <= KeyCode.JoystickButton19)
 					{
