@@ -76,8 +76,8 @@ public class HitTargetManager : MonoBehaviour {
 
 				Ray ray = new Ray(origin, direction);
 
-				// The ray starts epsilon behind the origin, and its range at line 80 grows by the
-				// same amount. This still catches a surface lying exactly at the origin.
+				// The ray starts epsilon behind the origin, and its range in the raycast below grows
+				// by the same amount. This still catches a surface lying exactly at the origin.
 				ray.origin -= epsilon*ray.direction;
 
 				RaycastHit hit;
