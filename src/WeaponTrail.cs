@@ -70,10 +70,10 @@ public class WeaponTrail : MonoBehaviour
 
     private Vector3 GetDirection()
     {
-        Vector3 trailDirection = this.trailDirection;
+        Vector3 direction = this.trailDirection;
         if (this.localSpace)
         {
-            trailDirection = this.trailDirection;
+            direction = this.trailDirection;
         }
         else if (this.localDirection)
         {
@@ -81,10 +81,10 @@ public class WeaponTrail : MonoBehaviour
             // transformed points.
             Vector3 a = this._transform.TransformPoint(this.trailOrigin);
             Vector3 b = this._transform.TransformPoint(this.trailOrigin + this.trailDirection);
-            trailDirection = b - a;
+            direction = b - a;
         }
-        trailDirection.Normalize();
-        return trailDirection;
+        direction.Normalize();
+        return direction;
     }
 
     private void GenerateMesh()
@@ -155,27 +155,27 @@ public class WeaponTrail : MonoBehaviour
         float time = Time.time;
         for (int i = 0; i < this.segmentNumber; i++)
         {
-            PointHistory history = this.history[i];
+            PointHistory sample = this.history[i];
             // The newest sample gets fade 1, and fade falls to 0 once a sample's age equals
             // duration.
-            float fade = 1f - ((time - history.time) / this.duration);
+            float fade = 1f - ((time - sample.time) / this.duration);
             // Mathf.Lerp clamps fade to 0..1. Width therefore runs from trailSize (new) to
             // trailSize * sizeGrow (old).
-            float size = Mathf.Lerp((float) (this.trailSize * this.sizeGrow), (float) this.trailSize, (float) fade);
+            float size = Mathf.Lerp(this.trailSize * this.sizeGrow, this.trailSize, fade);
             // Centres the band within the full width. With trailSize 1, sizeGrow 0.5 and fade 0,
             // size is 0.5 and the edges sit at 0.25 and 0.75 along dir.
             float offset = (this.trailSize - size) / 2f;
-            Vector3 pt = history.pt;
-            Vector3 dir = history.dir;
+            Vector3 pt = sample.pt;
+            Vector3 dir = sample.dir;
             if (this.localSpace)
             {
-                vertices[2 * i] = pt + ((Vector3) (dir * offset));
-                vertices[2 * i + 1] = pt + ((Vector3) (dir * (offset + size)));
+                vertices[2 * i] = pt + dir * offset;
+                vertices[2 * i + 1] = pt + dir * (offset + size);
             }
             else
             {
-                vertices[2 * i] = pt + ((Vector3) (dir * offset));
-                vertices[2 * i + 1] = pt + ((Vector3) (dir * (offset + size)));
+                vertices[2 * i] = pt + dir * offset;
+                vertices[2 * i + 1] = pt + dir * (offset + size);
             }
             uvs[2 * i] = new Vector2(0f, fade);
             uvs[2 * i + 1] = new Vector2(1f, fade);
@@ -222,22 +222,22 @@ public class WeaponTrail : MonoBehaviour
             item.time = time;
             this.history.Add(item);
         }
-        int count = -1;
+        int firstLive = -1;
         for (int i = 0; i < this.history.Count; i++)
         {
-            PointHistory history = this.history[i];
-            if ((time - history.time) <= this.duration)
+            PointHistory sample = this.history[i];
+            if ((time - sample.time) <= this.duration)
             {
-                count = i;
+                firstLive = i;
                 break;
             }
         }
-        if (count > 1)
+        if (firstLive > 1)
         {
             // Keeps one expired sample ahead of the first live one so the strip reaches zero fade.
-            // Ages 2.5, 2.2, 1.8 with duration 2 give count 2, so only the 2.5 sample is dropped.
-            // When no sample is live, count stays -1 and nothing is removed.
-            this.history.RemoveRange(0, count - 1);
+            // Ages 2.5, 2.2, 1.8 with duration 2 give firstLive 2, dropping only the 2.5 sample.
+            // When no sample is live, firstLive stays -1 and nothing is removed.
+            this.history.RemoveRange(0, firstLive - 1);
         }
     }
 
