@@ -140,9 +140,7 @@ public class CharacterControlsiPhone : CharacterControls
 							// another until a touch stops moving up.
 							if ( jumpPollingTimer.Update() )
 							{					
-								float v = verticalSpeedCount;
-								
-								if ( v >= 20.0f )
+								if ( verticalSpeedCount >= 20.0f )
 								{
 									jumpInputDown = true;
 									canJump = false;

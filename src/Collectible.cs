@@ -177,7 +177,7 @@ public class Collectible : Element
 		case CollectibleType.Sey:
 			SceneInfo.GetInstance().seyCount+=count;
 			HUDShowCollectibleCount.GetInstance().PickupSeY(_transform.position, count);
-			SocialManager.Instance.OnAchievementProgress(Achievements.LOT_OF_SEY,(float)count);
+			SocialManager.Instance.OnAchievementProgress(Achievements.LOT_OF_SEY,count);
 			break;
 		case CollectibleType.Scroll:
 			

@@ -478,7 +478,7 @@ public class FightManager : MonoBehaviour
 		Element element3 = null;
 		
 		// Avoid hitting 2 times the same target
-		System.Collections.ArrayList previousHits = new System.Collections.ArrayList();
+		ArrayList previousHits = new ArrayList();
 		
 		if ( Physics.Raycast( ray, out hit, axe.axeHeight, playerMask.value ) )
 		{

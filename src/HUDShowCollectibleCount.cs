@@ -353,7 +353,7 @@ public class HUDShowCollectibleCount : MonoBehaviour {
 			
 			GameObject go;
 			// Example: health 5 gives icons 0 and 1 full, icon 2 half (4 < 5), the rest hidden.
-			int fullIcons = (int)(health / 2);
+			int fullIcons = health / 2;
 			for (int i = 0; i < lifeIcons.Length; ++i)
 			{
 				go = lifeIcons[i];

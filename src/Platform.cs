@@ -76,7 +76,7 @@ public class Platform : Element {
       collider = null;
     }
     if(collider == null && reset) {
-      MeshFilter meshFilter = GetComponent<MeshFilter>() as MeshFilter;
+      MeshFilter meshFilter = GetComponent<MeshFilter>();
       
       if(meshFilter != null) {
         MeshCollider newCollider = gameObject.AddComponent<MeshCollider>();

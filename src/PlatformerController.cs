@@ -427,7 +427,7 @@ public class PlatformerController : MonoBehaviour
 
             // Speed is kept unsigned; it gets its sign from direction.x so the Lerp toward a
             // signed target can pass through zero when the player turns around.
-            float moveSpeed = movement.speed * Mathf.Sign(Mathf.Sign(movement.direction.x));
+            float moveSpeed = movement.speed * Mathf.Sign(movement.direction.x);
             float speed = Mathf.Lerp(moveSpeed, targetSpeed, Time.deltaTime * smoothing);
 
             movement.speed = Mathf.Abs(speed);
