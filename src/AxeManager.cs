@@ -248,8 +248,8 @@ public class AxeManager : MonoBehaviour {
 	
 	void Update() {
 		Vector3 direction = Vector3.down;
-		float vvx = _playerManager.controller.GetVelocity().x;
-		direction.x = vvx * grappinLaunchTime;
+		float velocityX = _playerManager.controller.GetVelocity().x;
+		direction.x = velocityX * grappinLaunchTime;
 		direction.y = -ropeLength;
 		
 		direction.Normalize();
@@ -291,14 +291,14 @@ public class AxeManager : MonoBehaviour {
 	}
 	
 	public void UpdateGrappinLaunch() {
-		int chainsReturning = 0;
+		int movingChains = 0;
 		foreach (Axe axe in axes) {
 			
 			switch (axe.state) {
 			case AxeState.Idle:
 				break;
 			case AxeState.Launching:
-				chainsReturning++;
+				movingChains++;
 				
 				axe.UpdateRopeShader(false);
 				
@@ -418,7 +418,7 @@ public class AxeManager : MonoBehaviour {
 				}
 				break;
 			case AxeState.Returning:
-				chainsReturning++;
+				movingChains++;
 				
 				axe.UpdateRopeShader(false);
 				bool shouldInit = axe.launchTimer.Update();
@@ -450,7 +450,7 @@ public class AxeManager : MonoBehaviour {
 		}
 
 		// Stuck axes are not counted, so the chain sound plays only while an axe is moving.
-		if (chainsReturning > 0) {
+		if (movingChains > 0) {
 			if (!chainSource.isPlaying) {
 				chainSource.Play ();
 			}

@@ -27,11 +27,11 @@ public class MobileGamepad : MonoBehaviour {
 			
 			if( instance == null )
 			{
-				GameObject soje = (GameObject)GameObject.Instantiate(Resources.Load("MobileGamepad"));
+				GameObject gamepadObject = (GameObject)GameObject.Instantiate(Resources.Load("MobileGamepad"));
 
-				GameObject.DontDestroyOnLoad(soje);
+				GameObject.DontDestroyOnLoad(gamepadObject);
 				
-				instance = soje.GetComponent<MobileGamepad>() as MobileGamepad;
+				instance = gamepadObject.GetComponent<MobileGamepad>();
 			}
 		}
 		
