@@ -201,7 +201,7 @@ public class CustomCharacterController : MonoBehaviour
 		// Used to ignore shuriken !
 		Physics.IgnoreLayerCollision( LayerMask.NameToLayer( "shuriken" ), gameObject.layer, true );
 		
-		Vector3 remainingDelta = _Move( delta );
+		Vector3 appliedDelta = _Move( delta );
 		rigidbody.MovePosition( _transform.position );
 		rigidbody.MoveRotation( _transform.rotation );
 		
@@ -213,7 +213,7 @@ public class CustomCharacterController : MonoBehaviour
 		// Used to ignore shuriken !
 		Physics.IgnoreLayerCollision( LayerMask.NameToLayer( "shuriken" ), gameObject.layer, false );
 		
-		return remainingDelta;
+		return appliedDelta;
 	}
 	
 	

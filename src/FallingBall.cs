@@ -80,15 +80,15 @@ public class FallingBall : DestructibleParts {
 	protected override void OnCollisionEnter(Collision collision) {
 		base.OnCollisionEnter(collision);
 		
-		GameObject ennemy = collision.gameObject;
+		GameObject touchedObject = collision.gameObject;
 		// Hits on a child collider are resolved to the rigidbody's object, so compound balls and
 		// listed objects still match.
 		if (collision.collider.attachedRigidbody != null) {
-			ennemy = collision.collider.attachedRigidbody.gameObject;
+			touchedObject = collision.collider.attachedRigidbody.gameObject;
 		}
 		
 		// destroy if collided an other fallingBall
-		if (ennemy.GetComponent<FallingBall>() != null) {
+		if (touchedObject.GetComponent<FallingBall>() != null) {
 			// Both balls get this callback, so a collision between two balls destroys each of
 			// them.
 			DestroyBall(collision.contacts[0].point);
@@ -96,7 +96,7 @@ public class FallingBall : DestructibleParts {
 		}
 		// destroy touching one of explode gameobjects
 		foreach (GameObject go in explodeOnTouchGameObjects) {
-			if (ennemy == go) {
+			if (touchedObject == go) {
 				DestroyBall(collision.contacts[0].point);
 				return;
 			}
