@@ -151,7 +151,7 @@ public class DestructibleParts : Element
 		SetInitialState();
 	}
 	
-	void SetState(int stateIndex, Vector3 inpactPoint)
+	void SetState(int stateIndex, Vector3 impactPoint)
 	{
 		State state = states[stateIndex];
 		
@@ -182,7 +182,7 @@ public class DestructibleParts : Element
 		// only one state.
 		if (stateIndex==states.Length-1)
 		{
-			Explode(inpactPoint);
+			Explode(impactPoint);
 		}
 	}
 	

@@ -541,21 +541,21 @@ public class PlayerManager : MonoBehaviour
 			controller.movement.speed = physicParent.rigidbody.velocity.magnitude;
 			// Worked example: a swing velocity of (9, 3) becomes (9*1, 3*2.5)/4.5 = (2, 1.67).
 			// Since |x| > 0.5 the "jumpgrapin" animation is used and y is raised to at least 2.
-			Vector3 Velocity = physicParent.rigidbody.velocity;
-			Velocity.z = 0.0f;
-			Velocity.y *= 2.5f;
-			Velocity /= 4.5f;
+			Vector3 velocity = physicParent.rigidbody.velocity;
+			velocity.z = 0.0f;
+			velocity.y *= 2.5f;
+			velocity /= 4.5f;
 			string anim="jump";
-			if(Mathf.Abs(Velocity.x) > 0.5f)
+			if(Mathf.Abs(velocity.x) > 0.5f)
 			{
 				anim = "jumpgrapin";
-				Velocity.y = Mathf.Max(Velocity.y, 2.0f);
+				velocity.y = Mathf.Max(velocity.y, 2.0f);
 			}
 			else
 			{
-				Velocity.y = Mathf.Max(Velocity.y, 0.3f);
+				velocity.y = Mathf.Max(velocity.y, 0.3f);
 			}
-			controller.Throw(Velocity, anim);
+			controller.Throw(velocity, anim);
 		}
 		
 		SpringJoint sj = (SpringJoint)physicParent.GetComponent(typeof(SpringJoint));
