@@ -293,9 +293,9 @@ public class Enemy : Element
         // A cheap box distance (largest of the x and y gaps) culls far enemies before any raycast
         // or sight check; beyond 40 units the whole update, animation and turning included, is
         // skipped.
-        var max = Mathf.Max(Mathf.Abs(_transform.position.x - playerTransform.position.x), 
+        var boxDistance = Mathf.Max(Mathf.Abs(_transform.position.x - playerTransform.position.x), 
             Mathf.Abs(_transform.position.y - playerTransform.position.y));
-        if (max > grossDistanceToActivation) return;
+        if (boxDistance > grossDistanceToActivation) return;
 
         CheckSurroundings();
 
@@ -314,7 +314,7 @@ public class Enemy : Element
             playerInSight = false;
             // The box test comes first so the square root in Vector3.Distance runs only for nearby
             // players.
-            if (max < currentSight)
+            if (boxDistance < currentSight)
             {
                 float distance = Vector3.Distance(_transform.position, playerTransform.position);
                 if (distance < currentSight)
@@ -356,7 +356,7 @@ public class Enemy : Element
 
         _UpdateStatus();
 
-        Vector3 __debugMovement = Vector3.zero;
+        Vector3 measuredVelocity = Vector3.zero;
         if (controller != null)
         {
             _UpdateMovements();
@@ -365,21 +365,21 @@ public class Enemy : Element
             // Real velocity is measured from the position change, so animation and falling follow
             // what the controller actually did, including blocked moves; a zero deltaTime gives
             // zero to avoid dividing by zero.
-            __debugMovement = _transform.position - lastPosition;
+            measuredVelocity = _transform.position - lastPosition;
             if (Time.deltaTime > 0)
             {
-                __debugMovement /= Time.deltaTime;
+                measuredVelocity /= Time.deltaTime;
             }
             else
             {
-                __debugMovement = Vector3.zero;
+                measuredVelocity = Vector3.zero;
             }
 
             if (useGravity && !controller.isGrounded)
             {
                 // While airborne the vertical velocity follows the measured fall, so landing or
                 // hitting a ceiling resets the built-up speed.
-                currentVelocity.y = __debugMovement.y;
+                currentVelocity.y = measuredVelocity.y;
             }
 
         }
@@ -392,7 +392,7 @@ public class Enemy : Element
             {
                 // Below idleAnimationThreshold units per second of horizontal movement the idle
                 // clip is shown instead.
-                if (sc.idleAnimation != null && Mathf.Abs(__debugMovement.x) < sc.idleAnimationThreshold)
+                if (sc.idleAnimation != null && Mathf.Abs(measuredVelocity.x) < sc.idleAnimationThreshold)
                 {
                     _animation.CrossFade(sc.idleAnimation.name, sc.crossfadeLength);
                 }
@@ -403,10 +403,10 @@ public class Enemy : Element
                     // units/s and ratio 0.2 the clip plays at 1.0. Without adaptPlaybackSpeedSign
                     // the absolute speed is used, so the clip does not play backwards when walking
                     // left.
-                    _animation[sc.animationClip.name].speed = __debugMovement.x * Mathf.Sign(speed) * sc.playbackSpeedRatio;
+                    _animation[sc.animationClip.name].speed = measuredVelocity.x * Mathf.Sign(speed) * sc.playbackSpeedRatio;
                     if (!sc.adaptPlaybackSpeedSign)
                     {
-                        _animation[sc.animationClip.name].speed = Mathf.Abs(__debugMovement.x) * Mathf.Sign(speed) * sc.playbackSpeedRatio;
+                        _animation[sc.animationClip.name].speed = Mathf.Abs(measuredVelocity.x) * Mathf.Sign(speed) * sc.playbackSpeedRatio;
                     }
                 }
             }
@@ -699,24 +699,24 @@ public class Enemy : Element
         {
             velocityWithoutGravity.y = 0;
         }
-        Vector3 positionInOneSecond = _transform.position + velocityWithoutGravity * timeFactor;
-        if (allowedRect.Contains(positionInOneSecond))
+        Vector3 predictedPosition = _transform.position + velocityWithoutGravity * timeFactor;
+        if (allowedRect.Contains(predictedPosition))
         {
             return false;
         }
-        if (positionInOneSecond.x >= allowedRect.x + allowedRect.width && velocityWithoutGravity.x > 0)
+        if (predictedPosition.x >= allowedRect.x + allowedRect.width && velocityWithoutGravity.x > 0)
         {
             return true;
         }
-        else if (positionInOneSecond.x <= allowedRect.x && velocityWithoutGravity.x < 0)
+        else if (predictedPosition.x <= allowedRect.x && velocityWithoutGravity.x < 0)
         {
             return true;
         }
-        if (positionInOneSecond.y <= allowedRect.y && velocityWithoutGravity.y < 0)
+        if (predictedPosition.y <= allowedRect.y && velocityWithoutGravity.y < 0)
         {
             return true;
         }
-        else if (positionInOneSecond.y >= allowedRect.y + allowedRect.height && velocityWithoutGravity.y > 0)
+        else if (predictedPosition.y >= allowedRect.y + allowedRect.height && velocityWithoutGravity.y > 0)
         {
             return true;
         }
