@@ -171,7 +171,7 @@ public class BigFatBoat : Element {
 		
 		health--;
 		// With maxHealth 2, one hit sets the bar to 0.5 and the second to 0 and starts dying.
-		lifeBar.SetProgress((float)health / (float)maxHealth);
+		lifeBar.SetProgress((float)health / maxHealth);
 		if(health <= 0)
 		{
 			// DIE

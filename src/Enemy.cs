@@ -122,7 +122,7 @@ public class Enemy : Element
         Vector3 position = _transform.position;
         Ray ray = new Ray(position, frontVector);
         RaycastHit rayHit;
-        if (Physics.Raycast(ray, out rayHit, 2.5f, (int)enemyCheckMask))
+        if (Physics.Raycast(ray, out rayHit, 2.5f, enemyCheckMask))
         {
             isEnemyInFront = true;
             Debug.DrawLine(position, ray.GetPoint(2.5f), Color.red);
@@ -132,7 +132,7 @@ public class Enemy : Element
             Debug.DrawLine(position, ray.GetPoint(2.5f), Color.yellow);
         }
         ray.direction = -frontVector;
-        if (Physics.Raycast(ray, out rayHit, 2.5f, (int)enemyCheckMask))
+        if (Physics.Raycast(ray, out rayHit, 2.5f, enemyCheckMask))
         {
             isEnemyBehind = true;
         }

@@ -430,7 +430,7 @@ public class EpicMechanicalBoss : Element
 		}
 		
 		health -= damage;
-		lifeBar.SetProgress((float)health/(float)maxHealth);
+		lifeBar.SetProgress((float)health/maxHealth);
 		
 		if (weapon != Weapons.GRAPPIN)
 		{
