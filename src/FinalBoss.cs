@@ -413,11 +413,11 @@ public class FinalBoss : Enemy
 	
 	void Fire(Transform[] dirs)
 	{
-		foreach(Transform atr in dirs)
+		foreach(Transform dir in dirs)
 		{
-			Vector3 appr = transform.position + atr.right*2;
+			Vector3 appearPosition = transform.position + dir.right*2;
 			GameObject go = (GameObject) Instantiate(projectile, Vector3.zero, Quaternion.identity);
-			go.GetComponent<Projectile>().AppearAndLaunch(gameObject, appr, atr.right);
+			go.GetComponent<Projectile>().AppearAndLaunch(gameObject, appearPosition, dir.right);
 		}
 	}
 	

@@ -40,13 +40,13 @@ public class FinalBossBurnFX : MonoBehaviour
 		RaycastHit[] hits = Physics.RaycastAll(downCheckRay, checkDistance, physicsLayer.value);
 		if (hits.Length > 0)
 		{
-			foreach(RaycastHit t in hits)
+			foreach(RaycastHit hit in hits)
 			{
 				// The first hit that is not the ignored rigidbody wins. RaycastAll results are not
 				// ordered by distance, so this is not necessarily the nearest hit.
-				if (t.collider.attachedRigidbody != ignoreRigidbody)
+				if (hit.collider.attachedRigidbody != ignoreRigidbody)
 				{
-					origin.position = t.point;
+					origin.position = hit.point;
 					hitSomething = true;
 					break;
 				}

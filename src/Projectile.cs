@@ -122,14 +122,14 @@ public class Projectile : Element {
 			return;
 		
 		
-		GameObject gm = go;
+		GameObject target = go;
 		// Hits on this layer go to the parent, which is where the damageable element sits.
 		if(go.layer == LayerMask.NameToLayer("CharacterControllerHack")){
-			gm = go.transform.parent.gameObject;
+			target = go.transform.parent.gameObject;
 		}
 			
 		hasHit = true;
-		Element e = MakeDamage(gm,normal,point);
+		Element e = MakeDamage(target,normal,point);
 		Destruct(e);
 	}
 	
