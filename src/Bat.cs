@@ -118,18 +118,17 @@ public class Bat : Enemy {
 		case STATUS.KEEP_DISTANCE:
 		{
 			currentMovementType = GenericMovement.FOLLOW_TARGET;
-			Vector3 internalTargetDelta = internalFollowTarget.position;
-			internalTargetDelta = playerTransform.position;
+			Vector3 followPoint = playerTransform.position;
 
 			// When the player is above, the bat holds its current height instead of rising;
 			// otherwise it returns to its original height.
 			if(playerTransform.position.y > _transform.position.y)
 			{
-				internalTargetDelta.y = _transform.position.y;
+				followPoint.y = _transform.position.y;
 			}
 			else
 			{
-				internalTargetDelta.y = originalHeight;
+				followPoint.y = originalHeight;
 			}
 
 			
@@ -137,7 +136,7 @@ public class Bat : Enemy {
 			{
 				// Hovers 5 units from the player on the side it is already on, e.g. bat at x=12,
 				// player at x=10 gives a target of x=15.
-				internalTargetDelta.x =  playerTransform.position.x + Mathf.Sign(_transform.position.x - playerTransform.position.x)*5.0f;
+				followPoint.x =  playerTransform.position.x + Mathf.Sign(_transform.position.x - playerTransform.position.x)*5.0f;
 			}
 			else
 			{
@@ -145,15 +144,15 @@ public class Bat : Enemy {
 				// from the player.
 				if(playerTransform.position.x <= allowedRect.x)
 				{
-					internalTargetDelta.x =  allowedRect.x + allowedRect.width;
+					followPoint.x =  allowedRect.x + allowedRect.width;
 				}
 				else
 				{
-					internalTargetDelta.x =  allowedRect.x;
+					followPoint.x =  allowedRect.x;
 				}
 			}
 
-			internalFollowTarget.position = internalTargetDelta;
+			internalFollowTarget.position = followPoint;
 			
 			// The idle timer sets how often a dive starts, and only while the player is inside the
 			// allowed rect.
@@ -170,14 +169,13 @@ public class Bat : Enemy {
 		{
 			
 			currentMovementType = GenericMovement.FOLLOW_TARGET;
-			Vector3 internalTargetDelta = internalFollowTarget.position;
 
 
-			internalTargetDelta = playerTransform.position;
+			Vector3 followPoint = playerTransform.position;
 			// Aims one unit above the player's position.
-			internalTargetDelta.y+=1;
+			followPoint.y+=1;
 
-			internalFollowTarget.position = internalTargetDelta;
+			internalFollowTarget.position = followPoint;
 
 			// Breaks off the dive once close (under 4 units) or once the player is above, but only
 			// after the escape timer has run.

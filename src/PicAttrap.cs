@@ -105,12 +105,11 @@ public class PicAttrap : Enemy {
 			
 			case STATUS.MOVING_TOWARDS_PLAYER:
 				currentMovementType = GenericMovement.FOLLOW_TARGET;
-				Vector3 isPos = internalFollowTarget.position;
-				isPos = playerTransform.position;
+				Vector3 followPoint = playerTransform.position;
 				// Follows the player horizontally but keeps the starting height until idleTimer
 				// expires.
-				isPos.y = originalHeight;
-				internalFollowTarget.position = isPos;
+				followPoint.y = originalHeight;
+				internalFollowTarget.position = followPoint;
 				if(idleTimer.Update()) {
 					currentStatus = STATUS.DIVING_ON_PLAYER;
 				}
@@ -118,12 +117,11 @@ public class PicAttrap : Enemy {
 			
 			case STATUS.DIVING_ON_PLAYER:
 				currentMovementType = GenericMovement.FOLLOW_TARGET;
-				isPos = internalFollowTarget.position;
-				isPos = playerTransform.position;
+				followPoint = playerTransform.position;
 				// Aims 4.7 units above the player; the attack starts once the player is within 5.7
 				// units.
-				isPos.y += 4.7f;
-				internalFollowTarget.position = isPos;
+				followPoint.y += 4.7f;
+				internalFollowTarget.position = followPoint;
 				if(playerDistance < 5.7f) {
 					hasFired = false;
 					hasFiredSecondShot = false;
@@ -138,10 +136,9 @@ public class PicAttrap : Enemy {
 			
 			case STATUS.ATTACK:
 				currentMovementType = GenericMovement.FOLLOW_TARGET;
-				isPos = internalFollowTarget.position;
-				isPos = playerTransform.position;
-				isPos.y += 4.7f;
-				internalFollowTarget.position = isPos;
+				followPoint = playerTransform.position;
+				followPoint.y += 4.7f;
+				internalFollowTarget.position = followPoint;
 				// The first window opens the clamp after fireDelay seconds of animation. Example:
 				// 0.3 and 0.2 give the range 0.3 to 0.5 s.
 				if(!hasFired && _animation[statuses[(int)STATUS.ATTACK].animationClip.name].time > fireDelay) {
