@@ -610,7 +610,7 @@ public class Enemy : Element
         // The look-ahead calls GetNextMovementDelta, which also advances the smoothed
         // currentVelocity, so calling this method changes the velocity used later in the same
         // frame.
-        Vector3 positionAfterDelta = (_transform.position + this.GetNextMovementDelta());
+        Vector3 positionAfterDelta = _transform.position + this.GetNextMovementDelta();
 
         
         if (positionAfterDelta.x >= allowedRect.x + allowedRect.width && movementDirection.x > 0)

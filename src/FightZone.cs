@@ -101,7 +101,7 @@ public class FightZone : Element {
 							RaycastHit hit;
 							
 							if (Physics.Raycast(ray, out hit, height * 2, 1 << LayerMask.NameToLayer("Ennemy"))) {
-								Enemy nmy = (hit.rigidbody.gameObject).GetComponent<Enemy>();
+								Enemy nmy = hit.rigidbody.gameObject.GetComponent<Enemy>();
 								if (nmy != null && nmy.GetType() == typeof(Seaweed)) continue;
 								
 								enemyBeneath = true;

@@ -61,7 +61,7 @@ public class FinalBossBurnFX : MonoBehaviour
 			{
 				// Audio is started or stopped only when its state must change, so a playing clip
 				// is not restarted every frame.
-				if ((audio.isPlaying != hitSomething))
+				if (audio.isPlaying != hitSomething)
 				{
 					if (hitSomething)
 					{

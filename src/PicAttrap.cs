@@ -82,7 +82,7 @@ public class PicAttrap : Enemy {
 		// Creates one follow point, the first time the player and scene info exist; originalHeight
 		// is taken from the position at that moment.
 		if(playerTransform != null && internalFollowTarget == null && SceneInfo.GetInstance() != null) {
-			internalFollowTarget = (new GameObject("target")).transform;
+			internalFollowTarget = new GameObject("target").transform;
 			internalFollowTarget.parent = SceneInfo.GetInstance().GetTempTransform();
 			internalFollowTarget.position = transform.position;
 			originalHeight = transform.position.y;
