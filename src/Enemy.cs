@@ -291,8 +291,8 @@ public class Enemy : Element
         }
 
         // A cheap box distance (largest of the x and y gaps) culls far enemies before any raycast
-        // or sight check; beyond 40 units the whole update, animation and turning included, is
-        // skipped.
+        // or sight check; beyond grossDistanceToActivation the whole update, animation and turning
+        // included, is skipped.
         var boxDistance = Mathf.Max(Mathf.Abs(_transform.position.x - playerTransform.position.x), 
             Mathf.Abs(_transform.position.y - playerTransform.position.y));
         if (boxDistance > grossDistanceToActivation) return;
