@@ -59,7 +59,7 @@ public class Sprite : ResolutionListener
 		if (Screen.width != 1024)
 		{
 			resize = true;
-			resizeFactor = Screen.width / ((float)1024);
+			resizeFactor = Screen.width / 1024f;
 		}
 		else
 		{
@@ -70,17 +70,17 @@ public class Sprite : ResolutionListener
 			if (center)
 			{
 				horizontalOffset = Screen.width - originalWidth;
-				horizontalOffset = (int)(horizontalOffset / 2 );
+				horizontalOffset = horizontalOffset / 2;
 				
 				verticalOffset = Screen.height - originalHeight;
-				verticalOffset = (int)(verticalOffset / 2);
+				verticalOffset = verticalOffset / 2;
 				
 				// Halved because SetFrame doubles the position after adding the offset, so the net
 				// shift stays the full offset.
 				if (doubleSize)
 				{
-					horizontalOffset = (int)(horizontalOffset / 2);
-					verticalOffset = (int)(verticalOffset / 2);
+					horizontalOffset = horizontalOffset / 2;
+					verticalOffset = verticalOffset / 2;
 				}
 			}
 		}
@@ -98,7 +98,7 @@ public class Sprite : ResolutionListener
 		if (Screen.width != 1024)
 		{
 			resize = true;
-			resizeFactor = Screen.width / ((float)1024);
+			resizeFactor = Screen.width / 1024f;
 		}
 		else
 		{
