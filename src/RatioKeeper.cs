@@ -22,9 +22,9 @@ public class RatioKeeper : ResolutionListener
 		// gives 1440 wide starting at x 240.
 		if (currentRatio > ratio) {
 			int newWidth = (int)(_height * ratio);
-			float screenX = Screen.height * relativeRect.y;
-			float screenY = Screen.width * relativeRect.x + (_width - newWidth) / 2f;
-			correctedScreenRect = new Rect (screenY, screenX, newWidth, _height);
+			float screenY = Screen.height * relativeRect.y;
+			float screenX = Screen.width * relativeRect.x + (_width - newWidth) / 2f;
+			correctedScreenRect = new Rect (screenX, screenY, newWidth, _height);
 		} else {
 			int newHeight = (int)(_width / ratio);
 			// One extra pixel guards against truncation leaving a gap; letterboxing centers it
