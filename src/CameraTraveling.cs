@@ -39,10 +39,10 @@ public class CameraTraveling : MonoBehaviour {
 	private Vector3 currentRotation = Vector3.zero;
 	private Camera _camera;
 	
-	private Vector3 velocity = Vector3.zero;
-	private Vector3 velocity2 = Vector3.zero;
-	private Vector3 velocity3 = Vector3.zero;
-	private Vector3 velocity4 = Vector3.zero;
+	private Vector3 positionVelocity = Vector3.zero;
+	private Vector3 rotationVelocity = Vector3.zero;
+	private Vector3 positionOffsetVelocity = Vector3.zero;
+	private Vector3 rotationOffsetVelocity = Vector3.zero;
 	
 	private float lastRealTime;
 
@@ -197,11 +197,11 @@ public class CameraTraveling : MonoBehaviour {
 		} else {
 			// Without real bounds the margins are whole screen widths and heights measured at the
 			// near clip distance. The same value is used for both sides.
-			float argh = -_camera.nearClipPlane;
-			cameraHorizontalOffset.x = Vector3.Distance(_camera.ScreenToWorldPoint(new Vector3(0f, 0f, argh)), _camera.ScreenToWorldPoint(new Vector3(Screen.width, 0f, argh)));
+			float nearDepth = -_camera.nearClipPlane;
+			cameraHorizontalOffset.x = Vector3.Distance(_camera.ScreenToWorldPoint(new Vector3(0f, 0f, nearDepth)), _camera.ScreenToWorldPoint(new Vector3(Screen.width, 0f, nearDepth)));
 			cameraHorizontalOffset.y = cameraHorizontalOffset.x;
 			
-			cameraVerticalOffset.x = Vector3.Distance(_camera.ScreenToWorldPoint(new Vector3(0f, 0f, argh)), _camera.ScreenToWorldPoint(new Vector3(0f, Screen.height, argh)));
+			cameraVerticalOffset.x = Vector3.Distance(_camera.ScreenToWorldPoint(new Vector3(0f, 0f, nearDepth)), _camera.ScreenToWorldPoint(new Vector3(0f, Screen.height, nearDepth)));
 			cameraVerticalOffset.y = cameraVerticalOffset.x;
 		}
 
@@ -270,8 +270,8 @@ public class CameraTraveling : MonoBehaviour {
 				currentPositionOffset = positionOffset + morePositionOffset;
 				currentRotationOffset = rotationOffset + moreRotationOffset;
 			} else {
-				currentPositionOffset = Vector3.SmoothDamp(currentPositionOffset, positionOffset + morePositionOffset, ref velocity3, offsetDampSpeed, Mathf.Infinity, dt);
-				currentRotationOffset = Vector3.SmoothDamp(currentRotationOffset, rotationOffset + moreRotationOffset, ref velocity4, offsetDampSpeed, Mathf.Infinity, dt);
+				currentPositionOffset = Vector3.SmoothDamp(currentPositionOffset, positionOffset + morePositionOffset, ref positionOffsetVelocity, offsetDampSpeed, Mathf.Infinity, dt);
+				currentRotationOffset = Vector3.SmoothDamp(currentRotationOffset, rotationOffset + moreRotationOffset, ref rotationOffsetVelocity, offsetDampSpeed, Mathf.Infinity, dt);
 			}
 
 			targetPosition.x += currentPositionOffset.x;
@@ -289,15 +289,15 @@ public class CameraTraveling : MonoBehaviour {
 			currentRotation = currentRotationOffset;
 			// A teleport zeroes all four damping velocities so leftover speed does not carry into
 			// the next frame.
-			velocity = Vector3.zero;
-			velocity2 = Vector3.zero;
-			velocity3 = Vector3.zero;
-			velocity4 = Vector3.zero;
+			positionVelocity = Vector3.zero;
+			rotationVelocity = Vector3.zero;
+			positionOffsetVelocity = Vector3.zero;
+			rotationOffsetVelocity = Vector3.zero;
 		} else {
 			Vector3 p = transform.position;
-			p = Vector3.SmoothDamp(p, targetPosition, ref velocity, cameraDampSpeed, Mathf.Infinity, dt);
+			p = Vector3.SmoothDamp(p, targetPosition, ref positionVelocity, cameraDampSpeed, Mathf.Infinity, dt);
 			transform.position = p;
-			currentRotation = Vector3.SmoothDamp(currentRotation, currentRotationOffset, ref velocity2, cameraDampSpeed, Mathf.Infinity, dt);
+			currentRotation = Vector3.SmoothDamp(currentRotation, currentRotationOffset, ref rotationVelocity, cameraDampSpeed, Mathf.Infinity, dt);
 			transform.rotation = Quaternion.Euler(currentRotation);
 		}
 				
