@@ -41,28 +41,28 @@ public class Cutscene : Element
         {
             if (playerControl && fullPlayerControl)
             {
-                Transform transform = _playerManager.playerRoot.transform;
+                Transform playerRoot = _playerManager.playerRoot.transform;
 
                 // Without a fade, or once the fade ends, the player root snaps to the animated
                 // transform every frame.
                 if (!fullPlayerControlFade || fullPlayerControlFadeTimer.IsFinished())
                 {
-                    transform.position = playerTransform.position;
-                    transform.rotation = playerTransform.rotation;
+                    playerRoot.position = playerTransform.position;
+                    playerRoot.rotation = playerTransform.rotation;
                 }
                 else
                 {
                     if (fullPlayerControlFadeTimer.Update())
                     {
-                        transform.position = playerTransform.position;
-                        transform.rotation = playerTransform.rotation;
+                        playerRoot.position = playerTransform.position;
+                        playerRoot.rotation = playerTransform.rotation;
                     }
                     else
                     {
                         // During the fade, blend from where the player stood at start toward the
                         // animated transform by timer progress.
-                        transform.position = Vector3.Lerp(originalPlayerPosition, playerTransform.position, fullPlayerControlFadeTimer.GetProgress());
-                        transform.rotation = Quaternion.Lerp(originalPlayerRotation, playerTransform.rotation, fullPlayerControlFadeTimer.GetProgress());
+                        playerRoot.position = Vector3.Lerp(originalPlayerPosition, playerTransform.position, fullPlayerControlFadeTimer.GetProgress());
+                        playerRoot.rotation = Quaternion.Lerp(originalPlayerRotation, playerTransform.rotation, fullPlayerControlFadeTimer.GetProgress());
                     }
                 }
             }
@@ -121,9 +121,9 @@ public class Cutscene : Element
 	}
 	void OnTriggerExit(Collider trigger)
 	{
-        int custom = SceneInfo.GetInstance().seyCount;
+        int sey = SceneInfo.GetInstance().seyCount;
 
-        if (custom < seyRange.x || custom > seyRange.y)
+        if (sey < seyRange.x || sey > seyRange.y)
             return;
 
 		if (!started && trigger.gameObject.layer == LayerMask.NameToLayer("Player"))
@@ -194,9 +194,9 @@ public class Cutscene : Element
 			}
 			else
 			{
-				Transform transform = _playerManager.playerRoot.transform;
-				transform.position = playerTransform.position;
-				transform.rotation = playerTransform.rotation;
+				Transform playerRoot = _playerManager.playerRoot.transform;
+				playerRoot.position = playerTransform.position;
+				playerRoot.rotation = playerTransform.rotation;
 			}
 		}
 	}
@@ -284,9 +284,9 @@ public class Cutscene : Element
 			}
 			else
 			{
-				Transform transform = _playerManager.playerRoot.transform;
-				transform.position = playerTransform.position;
-				transform.rotation = playerTransform.rotation;
+				Transform playerRoot = _playerManager.playerRoot.transform;
+				playerRoot.position = playerTransform.position;
+				playerRoot.rotation = playerTransform.rotation;
 			}
 		}
 	}
