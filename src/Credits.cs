@@ -120,10 +120,10 @@ public class Credits : ResolutionListener
 			// 0.01 and 0.035 pending, it moves 0.03 and keeps 0.005.
 			if (Mathf.Abs(pendingDelta) >= pixelSize)
 			{
-				int num = Mathf.FloorToInt(pendingDelta / (pixelSize));
-				pendingDelta -= num * pixelSize;
+				int pixels = Mathf.FloorToInt(pendingDelta / pixelSize);
+				pendingDelta -= pixels * pixelSize;
 				Vector3 position = scrollParent.position;
-				position += scrollParent.up * num * pixelSize;
+				position += scrollParent.up * pixels * pixelSize;
 				scrollParent.position = position;
 				
 				// Once past yLimit the credits end and the game returns to the main menu.

@@ -15,11 +15,11 @@ public class GUITextPlacer : GUIElementPlacer {
 		}
 		
 		_guiText.anchor = anchor;
-		Vector2 vec2 = _guiText.pixelOffset;
+		Vector2 offset = _guiText.pixelOffset;
 		// Margins replace the existing offset rather than adding to it.
-		vec2.x = margins.x;
-		vec2.y = margins.y;
-		_guiText.pixelOffset = vec2;
+		offset.x = margins.x;
+		offset.y = margins.y;
+		_guiText.pixelOffset = offset;
 	}
 
 

@@ -71,17 +71,17 @@ public class Keep3DRatio : RatioKeeper
 		Vector2 screenX1 = main.WorldToScreenPoint (worldX1);
 		Vector2 screenX2 = main.WorldToScreenPoint (worldX2);
 
-		float worldWidth = Vector2.Distance (screenX1, screenX2);
+		float screenWidth = Vector2.Distance (screenX1, screenX2);
 
-		float scaleX = correctedScreenRect.width / worldWidth;
+		float scaleX = correctedScreenRect.width / screenWidth;
 
 		Vector3 worldY1 = new Vector3 (bounds.center.x - bounds.extents.x, bounds.center.y - bounds.extents.y, 0);
 		Vector3 worldY2 = new Vector3 (bounds.center.x - bounds.extents.x, bounds.center.y + bounds.extents.y, 0);
 		Vector2 screenY1 = main.WorldToScreenPoint (worldY1);
 		Vector2 screenY2 = main.WorldToScreenPoint (worldY2);
 
-		float worldHeight = Vector2.Distance (screenY1, screenY2);
-		float scaleY = correctedScreenRect.height / worldHeight;
+		float screenHeight = Vector2.Distance (screenY1, screenY2);
+		float scaleY = correctedScreenRect.height / screenHeight;
 		Vector3 s = transform.localScale;
 		s.x = scaleX;
 		// The rect height goes to z, not y, so this assumes a mesh lying in its local x/z plane.

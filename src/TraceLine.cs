@@ -73,12 +73,12 @@ public class TraceLine {
 
 		// One slot per scan row from lowerBound to upperBound. Example: corners at y 10.7 and 14.2
 		// give rows 10 to 14, so 5 slots.
-		int l = upperBound - lowerBound + 1;
-		xmins = new int[l];
-		xmaxs = new int[l];
+		int rows = upperBound - lowerBound + 1;
+		xmins = new int[rows];
+		xmaxs = new int[rows];
 
 		// reset values
-		for (int i = 0; i < l; i++) {
+		for (int i = 0; i < rows; i++) {
 			xmins[i] = -1;
 			xmaxs[i] = -1;
 		}
@@ -89,7 +89,7 @@ public class TraceLine {
 		ComputeSegment((int)w3.x, (int)(w3.y - lowerBound), (int)w4.x, (int)(w4.y - lowerBound));
 		ComputeSegment((int)w4.x, (int)(w4.y - lowerBound), (int)w1.x, (int)(w1.y - lowerBound));
 
-		for (int i = 0; i < l; i++) {
+		for (int i = 0; i < rows; i++) {
 			if (xmins[i] == -1 || xmaxs[i] == -1) {
 				continue;
 			}
