@@ -127,7 +127,6 @@ public class DialogBubble : MonoBehaviour {
 	private void WrapText(string txt) {
 		wrappedText = string.Empty;
 
-		int index = 0;
 		string txtToSplit;
 		
 		if (txt == null)
@@ -136,25 +135,23 @@ public class DialogBubble : MonoBehaviour {
 			txtToSplit = txt;
 
 		foreach(string word in txtToSplit.Split(' ')) {
-			string ss;
+			string candidate;
 			
 			if (wrappedText == string.Empty) {
-				ss = word;
+				candidate = word;
 			} else {
-				ss = wrappedText + " " + word;
+				candidate = wrappedText + " " + word;
 			}
 			
-			textMesh.text = ss;
+			textMesh.text = candidate;
 
 			// Full width is twice the extents. When the width is reached the word moves to a new
 			// line.
 			if (wrappedText != string.Empty && textMesh.renderer.bounds.extents.x*2 >= scaledBounds.width) {
 				wrappedText = wrappedText + "\n" + word;
 			} else {
-				wrappedText = ss;
+				wrappedText = candidate;
 			}
-			
-			++index;
 		}
 
 		textMesh.text = string.Empty;
