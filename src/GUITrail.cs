@@ -42,8 +42,8 @@ public class GUITrail : MonoBehaviour
 			return;
 		}
 		
-		Vector3 targetPos = target.position - transform.position;
-		Vector3 desiredVelocity = targetPos.normalized * speed;
+		Vector3 toTarget = target.position - transform.position;
+		Vector3 desiredVelocity = toTarget.normalized * speed;
 
 		// Velocity eases toward the target direction rather than turning instantly; at 60 fps it
 		// moves about a sixth of the way each frame.
@@ -82,10 +82,10 @@ public class GUITrail : MonoBehaviour
 	/// Starts the flight at the item's screen position, distanceToCam units in front of the main
 	/// camera.
 	/// </summary>
-	public void Go (Vector3 worldPosition, Transform targetPosition, Texture2D tex) {
+	public void Go (Vector3 worldPosition, Transform targetTransform, Texture2D tex) {
 		Ray r = Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(worldPosition));
 		Vector3 p = r.GetPoint(distanceToCam);
-		target = targetPosition;
+		target = targetTransform;
 		trail.SetTexture(tex);
 		if (otherRenderer != null) {
 			otherRenderer.material.mainTexture = tex;
