@@ -181,14 +181,14 @@ public class GenericAnimationProxy : MonoBehaviour
 	/// An unknown name leaves the state null and is skipped. The queued animation always loops at
 	/// speed 1 once the others complete.
 	/// </summary>
-	private void PlayChildAnimation(int childAnimationIndex, string str, string queue, float speed, WrapMode wrapMode)
+	private void PlayChildAnimation(int childAnimationIndex, string animName, string queue, float speed, WrapMode wrapMode)
 	{
 		if (childAnimationIndex >= 0 && childAnimationIndex < childAnimations.Length)
 		{
 			Animation anim = childAnimations[childAnimationIndex];
 			if (anim != null)
 			{
-				AnimationState animState = anim[str];
+				AnimationState animState = anim[animName];
 
 				if (animState != null)
 				{
@@ -198,11 +198,11 @@ public class GenericAnimationProxy : MonoBehaviour
 					// CrossFade only in play mode; the edit preview snaps with Play.
 					if (Application.isPlaying)
 					{
-						anim.CrossFade(str);
+						anim.CrossFade(animName);
 					}
 					else
 					{
-						anim.Play(str);
+						anim.Play(animName);
 					}
 				}
 

@@ -69,18 +69,18 @@ public class PlayerAnimationProxy : MonoBehaviour
 	public void PlayPlayerAnimationOnce(string str)
 	{
 		string queue = null;
-		string name = str;
+		string animName = str;
 		
 		// Format "name|queue": "wave|idle" plays wave once, then loops idle. index > 0, so a
 		// leading "|" stays part of the name.
 		int index = str.IndexOf("|");
 		if (index > 0)
 		{
-			name = str.Substring(0, index);
+			animName = str.Substring(0, index);
 			queue = str.Substring(index + 1);
 		}
 		
-		PlayPlayerAnimation(name, queue, 1.0f, WrapMode.Once, false);
+		PlayPlayerAnimation(animName, queue, 1.0f, WrapMode.Once, false);
 	}
 	
 	public void PlayPlayerAnimationLoop(string str)
@@ -88,12 +88,12 @@ public class PlayerAnimationProxy : MonoBehaviour
 		PlayPlayerAnimation(str, null, 1.0f, WrapMode.Loop, false);
 	}
 	
-	private void PlayPlayerAnimation(string str, string queue, float speed, WrapMode wrapMode, bool dontFade)
+	private void PlayPlayerAnimation(string animName, string queue, float speed, WrapMode wrapMode, bool dontFade)
 	{
 		GetPlayerAnimation();
         if (_playerAnimation != null)
         {
-            AnimationState animState = _playerAnimation[str];
+            AnimationState animState = _playerAnimation[animName];
             if (animState != null)
             {
                 animState.speed = speed;
@@ -101,13 +101,13 @@ public class PlayerAnimationProxy : MonoBehaviour
                 if (Application.isPlaying)
                 {
                     if (dontFade)
-                        _playerAnimation.Play(str);
+                        _playerAnimation.Play(animName);
                     else
-                        _playerAnimation.CrossFade(str, 0.2f);
+                        _playerAnimation.CrossFade(animName, 0.2f);
                 }
                 else
                 {
-                    _playerAnimation.Play(str);
+                    _playerAnimation.Play(animName);
                 }
 
                 // Player animation is held off for length / speed seconds: a 3 s clip at speed 1.5
