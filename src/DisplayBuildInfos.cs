@@ -6,8 +6,6 @@ public class DisplayBuildInfos : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Shows the version string in the required GUIText.
-		string version = BuildInfo.version;
-		
-		guiText.text = version;
+		guiText.text = BuildInfo.version;
 	}
 }

@@ -119,7 +119,7 @@ public class FXUtils : MonoBehaviour
 		int secondes = (int) total - (minutes*60);
 		// The subtraction leaves only the fractional part, which is scaled to two digits.
 		int milisecondes = (int) ((total-secondes-(minutes*60)) *100); 	//2 chiffres temps en 100ème de secondes
-		return string.Format( "{0:00}", minutes ) + ":" + string.Format( "{0:00}", secondes )+ ":" + string.Format( "{0:00}", milisecondes );;
+		return string.Format( "{0:00}", minutes ) + ":" + string.Format( "{0:00}", secondes )+ ":" + string.Format( "{0:00}", milisecondes );
 	}
 
 	/// <summary>

@@ -15,9 +15,8 @@ public class GUITextFader : Fader
 	/// </summary>
 	public override void SetProgress( float progress )
 	{
-		float lerp = progress;
 		Color c = GetColor();
-		c.a = lerp;
+		c.a = progress;
 		SetColor( c );
 	}
 	
