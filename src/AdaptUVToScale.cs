@@ -17,7 +17,7 @@ public class AdaptUVToScale :  MonoBehaviour {
         // Reading renderer.material gives this object its own material instance.
         Material material = _renderer.material;
         Vector2 newMainTextureOffset = material.mainTextureOffset;
-        Vector3 newMainTextureScale = material.mainTextureScale;
+        Vector2 newMainTextureScale = material.mainTextureScale;
         // The vertical tiling follows the scale, and the offset 1 - scale anchors the texture to
         // its top edge. Example: scale 0.5 gives offset 0.5.
         newMainTextureScale.y = _transform.localScale.y / originalScale.y;
