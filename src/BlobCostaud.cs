@@ -301,7 +301,7 @@ public class BlobCostaud : Enemy {
 		UnityEngine.Object.Destroy(hammerCollision);
 		UnityEngine.Object.Destroy(hammerDeathZone);
 
-		FXUtils.MakeDisappearResursively(fallingHammerCollision.transform, 0.5f);
+		FXUtils.MakeDisappearRecursively(fallingHammerCollision.transform, 0.5f);
 
 		
 		useGravity = false;

@@ -91,7 +91,7 @@ public class FXUtils : MonoBehaviour
 	/// Unlike BlowRecursively this always adds a new Disappear, so calling it twice on a node
 	/// leaves two.
 	/// </summary>
-	public static void MakeDisappearResursively( Transform tr, float fadeTime )
+	public static void MakeDisappearRecursively( Transform tr, float fadeTime )
 	{
 		Renderer r = tr.GetComponent( typeof(Renderer) ) as Renderer;
 		
@@ -105,7 +105,7 @@ public class FXUtils : MonoBehaviour
 		
 		foreach( Transform _tr in tr )
 		{
-			MakeDisappearResursively( _tr, fadeTime );
+			MakeDisappearRecursively( _tr, fadeTime );
 		}
 	}
 	
