@@ -91,7 +91,7 @@ public class FXUtils : MonoBehaviour
 	/// Unlike BlowRecursively this always adds a new Disappear, so calling it twice on a node
 	/// leaves two.
 	/// </summary>
-	public static void MakeDisappearResursively( Transform tr, float fadeTime )
+	public static void MakeDisappearRecursively( Transform tr, float fadeTime )
 	{
 		Renderer r = tr.GetComponent( typeof(Renderer) ) as Renderer;
 		
@@ -105,7 +105,7 @@ public class FXUtils : MonoBehaviour
 		
 		foreach( Transform _tr in tr )
 		{
-			MakeDisappearResursively( _tr, fadeTime );
+			MakeDisappearRecursively( _tr, fadeTime );
 		}
 	}
 	
@@ -119,7 +119,7 @@ public class FXUtils : MonoBehaviour
 		int secondes = (int) total - (minutes*60);
 		// The subtraction leaves only the fractional part, which is scaled to two digits.
 		int milisecondes = (int) ((total-secondes-(minutes*60)) *100); 	//2 chiffres temps en 100ème de secondes
-		return string.Format( "{0:00}", minutes ) + ":" + string.Format( "{0:00}", secondes )+ ":" + string.Format( "{0:00}", milisecondes );;
+		return string.Format( "{0:00}", minutes ) + ":" + string.Format( "{0:00}", secondes )+ ":" + string.Format( "{0:00}", milisecondes );
 	}
 
 	/// <summary>
