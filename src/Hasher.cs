@@ -17,20 +17,20 @@ public class Hasher
 	{
 		// Throws if rawInput is null or shorter than saltIndex. Example: "abcdef" with index 4
 		// becomes "abcd" + salt + "ef".
-		string rawInput2 = rawInput.Insert(saltIndex, salt);
+		string saltedInput = rawInput.Insert(saltIndex, salt);
 
 		UTF8Encoding encoder = new UTF8Encoding();
-		byte[] dataToHash = encoder.GetBytes(rawInput2);
+		byte[] dataToHash = encoder.GetBytes(saltedInput);
 
-		MD5CryptoServiceProvider sha = new MD5CryptoServiceProvider();
-		byte[] hashResult = sha.ComputeHash(dataToHash);
+		MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+		byte[] hashResult = md5.ComputeHash(dataToHash);
 
-		string hexViaConvert = string.Empty;
+		string hex = string.Empty;
 		for (int i = 0; i < hashResult.Length; i++)
 		{
 			// Each byte gives two lowercase hex digits, so 16 bytes give 32 characters.
-			hexViaConvert += Convert.ToString(hashResult[i], 16).PadLeft(2, '0');
+			hex += Convert.ToString(hashResult[i], 16).PadLeft(2, '0');
 		}
-		return (hexViaConvert.PadLeft(32, '0'));
+		return (hex.PadLeft(32, '0'));
 	}
 }
