@@ -43,8 +43,8 @@ public class MenuElementAchievementListAchievement : MonoBehaviour
 		{
 			percentage = achievement.percentCompleted;
 			// Progress is clamped to 0 to 100 before display.
-			percentage = (double)Mathf.Max((float)percentage, 0.0f);
-			percentage = (double)Mathf.Min((float)percentage, 100.0f);
+			percentage = Mathf.Max((float)percentage, 0.0f);
+			percentage = Mathf.Min((float)percentage, 100.0f);
 			// A completed achievement is always shown in full even if marked hidden.
 			if (hidden && achievement.completed)
 			{

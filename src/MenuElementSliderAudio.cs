@@ -13,14 +13,14 @@ public class MenuElementSliderAudio : MenuElementSlider {
 		}
 
 		// Volume in 0..1 maps to a step by truncation: 0.55 with 10 steps gives 5.
-		currentStep = (int)(val * (float)steps);
+		currentStep = (int)(val * steps);
 
 		Apply();
 	}
 
 	protected override void OnValueChanged ()
 	{
-		float normalized = (float)currentStep/(float)steps;
+		float normalized = (float)currentStep/steps;
 		if(music) {
 			SettingsManager.GetInstance().SetMusicVolume(normalized);
 		} else {

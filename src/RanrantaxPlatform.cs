@@ -251,7 +251,7 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 			}
 		}
 		if (callback != null) {			
-			callback((IAchievement[])acvs);
+			callback(acvs);
 		}
 	}
 	

@@ -22,7 +22,7 @@ public class ScreenPopup : MonoBehaviour {
 		
 		foreach( Renderer r in rens)
 		{
-			Fader f = (Fader)r.gameObject.AddComponent<RendererFader>();
+			Fader f = r.gameObject.AddComponent<RendererFader>();
 			f.fadeTime = 0.12f;
 			f.useRealTime = true;
 			faders.Add(f);	

@@ -109,7 +109,7 @@ public class SocialManager : MonoBehaviour
 			double progressSoFar = 0;
 			if (acv != null)
 				progressSoFar = acv.percentCompleted;						
-			achievement.percentCompleted = (progressSoFar + ( ((double)(progress*100)) / GetPercentTarget(id)) );
+			achievement.percentCompleted = (progressSoFar + (progress*100) / GetPercentTarget(id));
 		}
 		else {
 			achievement.percentCompleted = progress;

@@ -248,7 +248,7 @@ public class StaticLoader : MonoBehaviour
 			//check if current level exists so we can be launched directly
 			try
 			{
-				currentLevel = (LevelNames)(int) System.Enum.Parse(typeof(LevelNames), Application.loadedLevelName);
+				currentLevel = (LevelNames) System.Enum.Parse(typeof(LevelNames), Application.loadedLevelName);
 				Debug.Log("Static loader : current level is " + currentLevel.ToString() + ". Load hack detected, loading slot 0.");
 				LoadSlot(0);
 			}
@@ -290,7 +290,7 @@ public class StaticLoader : MonoBehaviour
 		{
 			// If the name is not in the enum, the error is logged, currentLevel keeps its old
 			// value, and loading still goes on.
-			currentLevel = (LevelNames)(int) System.Enum.Parse(typeof(LevelNames), levelName);
+			currentLevel = (LevelNames) System.Enum.Parse(typeof(LevelNames), levelName);
 			Debug.Log("Static loader : current level is " + currentLevel.ToString());
 		}
 		catch (System.Exception e)
