@@ -295,23 +295,20 @@ public class CustomInputManager : MonoBehaviour {
 		for(int i = 0; i < nbKeys; i++) {
 			KeyCode k = (KeyCode)i;
 			if(Input.GetKeyDown(k)) {
-				Key key = new Key(k);
-				return key;
+				return new Key(k);
 			}
 		}
 		
 		for(int i = 0; i < joystickInputNames.Length; i++) {
 			if(Input.GetKeyDown(joystickInputNames[i])) {
-				Key key = new Key(joystickInputNames[i]);
-				return key;
+				return new Key(joystickInputNames[i]);
 			}
 		}
 		
 		for(int i = 0; i < keysToCheckForManually.Length; i++) {
 			KeyCode k = keysToCheckForManually[i];
 			if(Input.GetKey(k)) {
-				Key key = new Key(k);
-				return key;
+				return new Key(k);
 			}
 		}
 		

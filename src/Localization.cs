@@ -161,9 +161,7 @@ public class Localization
 				
 		string path = texturePath + GetLanguage().ToString() + "/" + textureName;
 		LogManager.Log("Loading texture at path " + path + "...");
-		Texture2D tex = (Texture2D) Resources.Load(path, typeof(Texture2D));
-		
-		return tex;
+		return (Texture2D) Resources.Load(path, typeof(Texture2D));
 	}
 	
 	/// <summary>
@@ -187,9 +185,7 @@ public class Localization
 			path = soundPath + folder + "/" + GetLanguage().ToString() + "/" + soundName;
 		
 		LogManager.Log("Loading sound at path " + path + "...");
-		AudioClip sound = (AudioClip) Resources.Load(path, typeof(AudioClip));
-		
-		return sound;
+		return (AudioClip) Resources.Load(path, typeof(AudioClip));
 	}
 
 	public static AudioClip GetSound(string soundName)

@@ -175,9 +175,7 @@ public class StaticLoader : MonoBehaviour
 
 	public Levels.LevelDescription GetLevelDescription()
 	{
-		Levels.LevelDescription l = null;
-		l = GetInstance().levels.descriptions[(int) currentLevel];
-		return l;
+		return GetInstance().levels.descriptions[(int) currentLevel];
 	}
 
 	
