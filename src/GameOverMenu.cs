@@ -30,7 +30,7 @@ public class GameOverMenu : MonoBehaviour
 	
 	}
 	
-	Timer t = new Timer();
+	Timer countDownTimer = new Timer();
 	
 	private IEnumerator _Go()
 	{
@@ -50,14 +50,14 @@ public class GameOverMenu : MonoBehaviour
 		
 		beginningCutscene.anim.GetComponent<GenericAnimationProxy>().PauseAnimation();
 		
-		t.SetInterval(1);
+		countDownTimer.SetInterval(1);
 		
 		bool cancel = false;
 		
 		while (timeRemaining > 0)
 		{
 			countDown.text = timeRemaining.ToString();
-			while (!t.Update())
+			while (!countDownTimer.Update())
 			{
 				if (CustomInputManager.GetInstance().AnyKey())
 				{

@@ -72,8 +72,8 @@ public class LoadingScreen : Fader
 		Rect r = new Rect( 0, 0, Screen.width, Screen.height );
 		// Width follows the texture aspect at full screen height, e.g. a 2:1 texture on 1080 rows
 		// is 2160 wide, centered by a negative x.
-		float height =  screenRatio * (Screen.height);
-		r.width = height;
+		float width =  screenRatio * (Screen.height);
+		r.width = width;
 	
 		r.x = -(r.width-Screen.width)/2;
 		// One extra pixel on each side hides seams at the edges.

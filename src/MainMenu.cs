@@ -13,13 +13,13 @@ public class MainMenu : Menu
 	
 	public Camera guiCamera;
 	public Camera mainCamera;
-	private int svgLayer;
+	private int savedCullingMask;
 	
 	void Start()
 	{
 		demoQuad.renderer.enabled = false;
 		// Keeps the original culling mask so it can be restored after the intro video.
-		svgLayer = mainCamera.cullingMask;
+		savedCullingMask = mainCamera.cullingMask;
 		
 		// The call is only made to force the save data to load before the check below.
 		StaticLoader.GetInstance(); //Make sure we loaded the last save data
@@ -61,7 +61,7 @@ public class MainMenu : Menu
 	void OnMoviePlaybackEnded()
 	{
 		Debug.Log("OnPlaybackEnded");
-		mainCamera.cullingMask = svgLayer;
+		mainCamera.cullingMask = savedCullingMask;
 		ShowMenu();
 		
 		SoundManager.GetInstance().PlayMusic(menuMusic);

@@ -31,7 +31,7 @@ public class Menu : MonoBehaviour {
 			currentScreen != null && push) {
 			screenHistory.Push (currentScreen);
 		}
-		MenuScreen oldS = currentScreen;
+		MenuScreen oldScreen = currentScreen;
 		currentScreen = screen;
 
 		if (currentScreen != null) {
@@ -49,7 +49,7 @@ public class Menu : MonoBehaviour {
 		
 		// Transition runs as a coroutine; animating blocks Next, Previous, ShowMenu and HideMenu
 		// until it ends.
-		StartCoroutine (SwitchScreens (oldS, screen, push));
+		StartCoroutine (SwitchScreens (oldScreen, screen, push));
 	}
 	
 	IEnumerator SwitchScreens (MenuScreen screen1, MenuScreen screen2, bool push) {

@@ -150,15 +150,15 @@ public class MenuElementChapterSelect : MenuElement {
 		// 12001.
 		int locId = 10000;
 		locId += 1000*(int)selectedLevel;
-		string tmp = Localization.GetString(locId);
-		if(tmp!=null) {
-			title.text = tmp.ToUpper();
+		string localized = Localization.GetString(locId);
+		if(localized!=null) {
+			title.text = localized.ToUpper();
 		} else {
 			title.text = selectedLevel.ToString();
 		}
-		tmp = Localization.GetString(locId+1);
-		if(tmp!=null) {
-			subTitle.text = tmp;
+		localized = Localization.GetString(locId+1);
+		if(localized!=null) {
+			subTitle.text = localized;
 		} else {
 			subTitle.text = selectedLevel.ToString();
 		}
@@ -178,9 +178,9 @@ public class MenuElementChapterSelect : MenuElement {
 
 			levelTexturesRenderer.material.mainTexture = levelTextures[levelIndex];
 
-			tmp = Localization.GetString(locId+1);
-			if(tmp!=null) {
-				subTitle.text = tmp;
+			localized = Localization.GetString(locId+1);
+			if(localized!=null) {
+				subTitle.text = localized;
 			} else {
 				subTitle.text = selectedLevel.ToString();
 			}

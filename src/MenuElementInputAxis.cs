@@ -62,17 +62,17 @@ public class MenuElementInputAxis : MenuElement
 					OnWillBeVisible();
 					otherHalf.OnWillBeVisible();
 				} else {
-					float sign = 0.0f;
-					string name = string.Empty;
-					if(manager.DetectJoystickMovement(ref name, ref sign)) {
-						Debug.Log("Joystick moved : "+name+", "+sign);
+					float axisValue = 0.0f;
+					string axisName = string.Empty;
+					if(manager.DetectJoystickMovement(ref axisName, ref axisValue)) {
+						Debug.Log("Joystick moved : "+axisName+", "+axisValue);
 						axis.negativeKey = new CustomInputManager.Key(KeyCode.None);
 						axis.positiveKey = new CustomInputManager.Key(KeyCode.None);
-						axis.axisName = name;
+						axis.axisName = axisName;
 						axis.invert = false;
 						// Invert is set when the stick moved opposite to the direction being
 						// bound, so that direction reads positive.
-						if(positive && Mathf.Sign(sign)<0 || !positive && Mathf.Sign(sign)>0) {
+						if(positive && Mathf.Sign(axisValue)<0 || !positive && Mathf.Sign(axisValue)>0) {
 							axis.invert=true;
 						}
 						manager.SetAxis(primary, horizontal, axis);

@@ -209,12 +209,12 @@ public class SettingsManager : MonoBehaviour {
 		if (directionalLight == null || !directionalLight.gameObject.active)
 		{
 			directionalLight = null;
-			Object[] l = GameObject.FindObjectsOfType(typeof(Light));
-			foreach (Light k in l)
+			Object[] lights = GameObject.FindObjectsOfType(typeof(Light));
+			foreach (Light light in lights)
 			{
-				if (k.gameObject.active && k.type == LightType.Directional)
+				if (light.gameObject.active && light.type == LightType.Directional)
 				{
-					directionalLight = k;
+					directionalLight = light;
 					break;
 				}
 			}
