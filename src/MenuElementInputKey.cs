@@ -47,7 +47,7 @@ public class MenuElementInputKey : MenuElement
 				CustomInputManager.Key key = manager.DetectKeyPress();
 
 				if(key!=null) {
-					// Presumably drops this key from other bindings first; all key labels are then
+					// Drops this key from its other bindings first; all key labels are then
 					// refreshed.
 					manager.InvalidateSettings(primary, key);
 					manager.SetButton(primary, button, key);

@@ -46,8 +46,8 @@ public class MenuScreenPause : MenuScreen
 			if(StaticLoader.useSocial) {
 				isQuitPopup = false;
 			} else {
-				// With social features, quit popup answers go to the main menu instead of
-				// quitting.
+				// Without social features, a yes in the quit popup quits; with them it goes to
+				// the main menu.
 				isQuitPopup = true;
 			}
 			break;
