@@ -336,10 +336,10 @@ public class CustomInputManager : MonoBehaviour {
 				Debug.Log(k.ToString());
 			}
 			
-			String joySticks = "";
+			String joystickAxis = "";
 			float val = 0;
-			if(DetectJoystickMovement(ref joySticks,ref val)) {
-				Debug.Log(joySticks + " : " + val);
+			if(DetectJoystickMovement(ref joystickAxis,ref val)) {
+				Debug.Log(joystickAxis + " : " + val);
 			}
 		}
 		

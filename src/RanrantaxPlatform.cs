@@ -237,11 +237,11 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 		}
 		else {
 			int isuccess = (int)((double)result["result"]);
-			ArrayList tmpAcvs = (ArrayList)result["achievements"];
-			if (tmpAcvs != null) {				
-				acvs = new RanrantaxAchievement[tmpAcvs.Count];
-				for (int i=0; i<tmpAcvs.Count; i++) {
-					Hashtable hacv = (Hashtable)tmpAcvs[i];
+			ArrayList acvList = (ArrayList)result["achievements"];
+			if (acvList != null) {				
+				acvs = new RanrantaxAchievement[acvList.Count];
+				for (int i=0; i<acvList.Count; i++) {
+					Hashtable hacv = (Hashtable)acvList[i];
 					RanrantaxAchievement acv = new RanrantaxAchievement();
 					acv.id = ((Achievements)(int)double.Parse((string)hacv["achievement_id"])).ToString();
 					Debug.Log(acv.id.ToString());

@@ -45,20 +45,20 @@ public class SettingsManager : MonoBehaviour {
 	/// Index is into Screen.resolutions and is not range-checked, so an index outside that array
 	/// throws.
 	/// </summary>
-	public void SetResolution(int index, bool f)
+	public void SetResolution(int index, bool fullScreen)
 	{
 		Resolution r = Screen.resolutions[index];
-		SetResolution(r.width, r.height, f);
+		SetResolution(r.width, r.height, fullScreen);
 	}
 
-	public void SetResolution(int width, int height, bool f)
+	public void SetResolution(int width, int height, bool fullScreen)
 	{
-		Debug.Log("SetResolution(" + width + "x" + height + ", "+f+")");
-		Screen.SetResolution(width, height, f);
+		Debug.Log("SetResolution(" + width + "x" + height + ", "+fullScreen+")");
+		Screen.SetResolution(width, height, fullScreen);
 		
 		// Listeners are told after the end of the frame plus one more frame, so they read the
 		// screen size after the change has taken effect.
-		StartCoroutine(_NotifyResolutionChange(width, height, f));
+		StartCoroutine(_NotifyResolutionChange(width, height, fullScreen));
 	}
 
 	/// <summary>
@@ -80,10 +80,10 @@ public class SettingsManager : MonoBehaviour {
 	}
 
 
-	public IEnumerator ApplyVideoSettings(int index, bool f, int quality) 
+	public IEnumerator ApplyVideoSettings(int index, bool fullScreen, int quality) 
 	{
 		Resolution res = Screen.resolutions[index];
-		yield return StartCoroutine(ApplyVideoSettings(res.width, res.height, f, quality));
+		yield return StartCoroutine(ApplyVideoSettings(res.width, res.height, fullScreen, quality));
 	}
 
 	/// <summary>
