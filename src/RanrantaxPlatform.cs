@@ -46,49 +46,43 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 	
 	private string username = "Guest";
 	
-	void ISocialPlatform.LoadUsers(
 	/// <summary>
 	/// Load a bunch of users.
 	/// </summary>
-    string[] userIDs, Action<IUserProfile[]> callback) {
+	void ISocialPlatform.LoadUsers(string[] userIDs, Action<IUserProfile[]> callback) {
 		throw new NotSupportedException();
 	}
-	void ISocialPlatform.ReportProgress(
-		/// <summary>
-		/// Report progress of an achievement.
-		/// </summary>
-	    string achievementID, double progress, Action<bool> callback) {
+	/// <summary>
+	/// Report progress of an achievement.
+	/// </summary>
+	void ISocialPlatform.ReportProgress(string achievementID, double progress, Action<bool> callback) {
 		((IAchievement)new RanrantaxAchievement{ id = achievementID, percentCompleted = progress }).ReportProgress(callback);
 	}
-	void ISocialPlatform.LoadAchievementDescriptions(
-		/// <summary>
-		/// Load descriptions of achievements.
-		/// </summary>
-	    Action<IAchievementDescription[]> callback) {
+	/// <summary>
+	/// Load descriptions of achievements.
+	/// </summary>
+	void ISocialPlatform.LoadAchievementDescriptions(Action<IAchievementDescription[]> callback) {
 		callback(achievementDescriptionContainer.descriptions);
 	}
-	void ISocialPlatform.LoadAchievements(
-		/// <summary>
-		/// Load achievement information for authenticated user.
-		/// </summary>
-	    Action<IAchievement[]> callback) {
+	/// <summary>
+	/// Load achievement information for authenticated user.
+	/// </summary>
+	void ISocialPlatform.LoadAchievements(Action<IAchievement[]> callback) {
 		StartCoroutine(_LoadAchievements(callback));
 	}
 	IAchievement ISocialPlatform.CreateAchievement() {
 		return new RanrantaxAchievement();
 	}
-	void ISocialPlatform.ReportScore(
-		/// <summary>
-		/// Report a score to a leaderboard.
-		/// </summary>
-	    long score, string board, Action<bool> callback) {
+	/// <summary>
+	/// Report a score to a leaderboard.
+	/// </summary>
+	void ISocialPlatform.ReportScore(long score, string board, Action<bool> callback) {
 		StartCoroutine(_ReportScore(score, board, callback));
     }
-	void ISocialPlatform.LoadScores(
-		/// <summary>
-		/// Loads scores for a leaderboard.
-		/// </summary>
-	    string leaderboardID, Action<IScore[]> callback) {
+	/// <summary>
+	/// Loads scores for a leaderboard.
+	/// </summary>
+	void ISocialPlatform.LoadScores(string leaderboardID, Action<IScore[]> callback) {
 		StartCoroutine(_LoadScoresRawData(leaderboardID, null, 0, 10, callback, null));
 	}
 	ILeaderboard ISocialPlatform.CreateLeaderboard() {
@@ -106,11 +100,10 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 	void ISocialPlatform.Authenticate(ILocalUser user, Action<bool> callback) {
 		StartCoroutine(_Authenticate(callback));
 	}
-	void ISocialPlatform.LoadFriends(
-		/// <summary>
-		/// Load friends.
-		/// </summary>
-		ILocalUser user, Action<bool> callback) {
+	/// <summary>
+	/// Load friends.
+	/// </summary>
+	void ISocialPlatform.LoadFriends(ILocalUser user, Action<bool> callback) {
 		throw new NotSupportedException();
 	}	
 	/// <summary>
@@ -304,9 +297,7 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 		yield return www;
 		Debug.Log(www.text);
 		if (www.error != null) {
-			if (www.error != null) {
-				Debug.LogError(www.error);				
-			}
+			Debug.LogError(www.error);				
 		}
 		else {			
 			result = (Hashtable)MiniJSON.JsonDecode(www.text);		
@@ -423,7 +414,6 @@ public class RanrantaxPlatform : MonoBehaviour, ISocialPlatform
 				userId = (int)((double)result["userId"]);
 				PlayerPrefs.SetInt("userId",userId);
 				PlayerPrefs.SetString("userHash",userHash);
-				PlayerPrefs.SetInt("userId",userId);
 				localUser.userName = (string)result["nickname"];
 				
 				isAuthenticated = true;
