@@ -98,8 +98,7 @@ public class Localization
 		
 		LogManager.Log("Localisation : Loading " + filename + " ...");
 		
-		LocalizationData data = (LocalizationData) Persist.deserializeObjectFromFile( filename , typeof( LocalizationData ));
-		currentData = data;
+		currentData = (LocalizationData) Persist.deserializeObjectFromFile( filename , typeof( LocalizationData ));
 
 		PlayerPrefs.SetString("Language", newLanguage.ToString());
 		
