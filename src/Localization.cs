@@ -98,8 +98,7 @@ public class Localization
 		
 		LogManager.Log("Localisation : Loading " + filename + " ...");
 		
-		LocalizationData data = (LocalizationData) Persist.deserializeObjectFromFile( filename , typeof( LocalizationData ));
-		currentData = data;
+		currentData = (LocalizationData) Persist.deserializeObjectFromFile( filename , typeof( LocalizationData ));
 
 		PlayerPrefs.SetString("Language", newLanguage.ToString());
 		
@@ -161,9 +160,7 @@ public class Localization
 				
 		string path = texturePath + GetLanguage().ToString() + "/" + textureName;
 		LogManager.Log("Loading texture at path " + path + "...");
-		Texture2D tex = (Texture2D) Resources.Load(path, typeof(Texture2D));
-		
-		return tex;
+		return (Texture2D) Resources.Load(path, typeof(Texture2D));
 	}
 	
 	/// <summary>
@@ -187,9 +184,7 @@ public class Localization
 			path = soundPath + folder + "/" + GetLanguage().ToString() + "/" + soundName;
 		
 		LogManager.Log("Loading sound at path " + path + "...");
-		AudioClip sound = (AudioClip) Resources.Load(path, typeof(AudioClip));
-		
-		return sound;
+		return (AudioClip) Resources.Load(path, typeof(AudioClip));
 	}
 
 	public static AudioClip GetSound(string soundName)
