@@ -161,16 +161,6 @@ public static partial class Scenes
 		return projectile;
 	}
 
-	static bool[] BossWeapons(params Weapons[] weapons)
-	{
-		bool[] enabled = new bool[Enum.GetValues(typeof(Weapons)).Length];
-		foreach (Weapons w in weapons)
-		{
-			enabled[(int)w] = true;
-		}
-		return enabled;
-	}
-
 	// ---- the boat boss (WLD1_LVL8) ----
 
 	// The boat comes from the right in the background and shoots over the arena; three cannons on
@@ -554,7 +544,7 @@ public static partial class Scenes
 		boss.head = BuildFinalBossHead(parent, battle);
 
 		boss.material = ElementMaterial.FinalBoss;
-		boss.enabledWeapons = BossWeapons(Weapons.AXE, Weapons.SHURIKEN, Weapons.HAMMER, Weapons.HAMMER_ZONE, Weapons.CONTACT_BOMB);
+		boss.enabledWeapons = EnabledWeapons(Weapons.AXE, Weapons.SHURIKEN, Weapons.HAMMER, Weapons.HAMMER_ZONE, Weapons.CONTACT_BOMB);
 		boss.maxHealth = 30;
 		boss.speed = 4f;
 		boss.useGravity = false;

@@ -754,16 +754,8 @@ public static partial class Scenes
 		Build.Box(npc.gameObject, new Vector3(4f, 3f, 4f), true).center = new Vector3(0f, 1.5f, 0f);
 		npc.autoTrigger = true;
 		npc.dialog = new Dialog();
-		npc.dialog.lines = new Dialog.DialogLine[] { NpcLine(IdNpcLine1, 1), NpcLine(IdNpcLine2, 1) };
+		npc.dialog.lines = new Dialog.DialogLine[] { StoryLine(IdNpcLine1, 1), StoryLine(IdNpcLine2, 1) };
 		return npc;
-	}
-
-	static Dialog.DialogLine NpcLine(int id, int color)
-	{
-		Dialog.DialogLine line = new Dialog.DialogLine();
-		line.textId = id;
-		line.colorIndex = color;
-		return line;
 	}
 
 	// The level's title and name, faded in and out over the screen as the level starts.

@@ -19,7 +19,6 @@ public static partial class Scenes
 	const int IdNo = 3001;
 	const int IdContinue = 3007;
 	const int IdChapterSelect = 3104;
-	const int IdGameOptions = 3004;
 	const int IdDeleteSlot = 3105;
 	const int IdDeleteQuestion = 3106;
 	const int IdBack = 3002;
@@ -210,7 +209,7 @@ public static partial class Scenes
 		MenuElement chapterButton = Item<MenuElement>("ChapterSelect", screen.transform, 0.05f, IdChapterSelect, "CHAPTER SELECT");
 		chapterButton.param = 2;
 		// Options, or achievements when the game has social features (MenuScreenGame.Start).
-		screen.achievementsButton = Item<MenuElement>("Achievements", screen.transform, 0f, IdGameOptions, "OPTIONS");
+		screen.achievementsButton = Item<MenuElement>("Achievements", screen.transform, 0f, IdOptions, "OPTIONS");
 		screen.achievementsButton.param = 3;
 		MenuElement delete = Item<MenuElement>("Delete", screen.transform, -0.05f, IdDeleteSlot, "DELETE SLOT");
 		delete.param = 4;

@@ -219,20 +219,13 @@ public static partial class Scenes
 		Build.Quad(bars);
 		cage.playerTransform = Build.Obj("Prisoner", cage.cageParent, new Vector3(0f, -1.1f, 0f)).transform;
 		cage.movingPlatforms = new Platform[0];
-		cage.breakParticles = StoryEmitter("ChainBreak", cage.chainOrigin);
-		cage.explosionParticles = StoryEmitter("CageExplosion", cage.cageParent);
+		cage.breakParticles = Emitter("ChainBreak", cage.chainOrigin);
+		cage.explosionParticles = Emitter("CageExplosion", cage.cageParent);
 		cage.breakSound = Build.Sound("ChainBreak");
 		cage.explosionClip = Build.Sound("CageExplosion");
 		cage.pushSound = Build.Sound("CagePush");
 		cage.pushSound2 = Build.Sound("CagePush2");
 		cage.enemy = BuildPicanno(t, new Vector3(3f, 0f, 0f), new Rect(1.5f, -1f, 5f, 6f));
-	}
-
-	static ParticleEmitter StoryEmitter(string name, Transform parent)
-	{
-		ParticleEmitter e = Build.Make<ParticleEmitter>(name, parent);
-		e.emit = false;
-		return e;
 	}
 
 	// The underwater level (LevelEnd gives its achievement for finishing it alive): a shallow pond
@@ -253,7 +246,7 @@ public static partial class Scenes
 		// The smoke of a broken submarine, shown by a cutscene's message; kept out of the submarine,
 		// whose objects are all switched on as it takes the player's place.
 		sub.brokenParticles = Build.Obj("Leak", root.transform, new Vector3(45f, 1f, 0f));
-		StoryEmitter("Smoke", sub.brokenParticles.transform).emit = true;
+		Emitter("Smoke", sub.brokenParticles.transform).emit = true;
 		sub.brokenParticles.SetActiveRecursively(false);
 		// Its hatch, over the hull: jumping into it hands the player's place to the submarine.
 		GameObject hatch = Build.Obj("Hatch", root.transform, new Vector3(45f, 2f, 0f));
@@ -291,11 +284,11 @@ public static partial class Scenes
 		Build.Quad(Build.Obj("Hull", body.transform, new Vector3(0f, 0.5f, 0f)));
 		Build.Obj("CameraTarget", body.transform, new Vector3(0f, 1f, 0f));
 		sub.bonusOrigin = Build.Obj("Torpedo", body.transform, new Vector3(0.8f, 0.5f, 0f)).transform;
-		sub.jumpParticles = StoryEmitter("Bubbles", body.transform);
-		sub.thrustParticles = new ParticleEmitter[] { StoryEmitter("Propeller", body.transform) };
+		sub.jumpParticles = Emitter("Bubbles", body.transform);
+		sub.thrustParticles = new ParticleEmitter[] { Emitter("Propeller", body.transform) };
 		// The effects it copies where it is when hit and when killed.
-		sub.hitParticles = StoryEmitter("HitSparks", body.transform).gameObject;
-		sub.deathParticles = StoryEmitter("Wreck", body.transform).gameObject;
+		sub.hitParticles = Emitter("HitSparks", body.transform).gameObject;
+		sub.deathParticles = Emitter("Wreck", body.transform).gameObject;
 		go.SetActiveRecursively(false);
 		return sub;
 	}

@@ -146,7 +146,7 @@ public static partial class Scenes
 		return a;
 	}
 
-	static bool[] Weapon(params Weapons[] weapons)
+	static bool[] EnabledWeapons(params Weapons[] weapons)
 	{
 		bool[] enabled = new bool[System.Enum.GetValues(typeof(Weapons)).Length];
 		foreach (Weapons w in weapons)
@@ -187,7 +187,7 @@ public static partial class Scenes
 			Build.Quad(part);
 		}
 		crumbly.material = ElementMaterial.Stone;
-		crumbly.enabledWeapons = Weapon(Weapons.AXE, Weapons.HAMMER);
+		crumbly.enabledWeapons = EnabledWeapons(Weapons.AXE, Weapons.HAMMER);
 		respawner.template = crumbly;
 	}
 
@@ -297,7 +297,7 @@ public static partial class Scenes
 			ball.states[1].particles = new ParticleEmitter[0];
 			ball.debrisFadeTime = 1f;
 			ball.material = ElementMaterial.Stone;
-			ball.enabledWeapons = Weapon(Weapons.AXE, Weapons.HAMMER, Weapons.CONTACT_BOMB);
+			ball.enabledWeapons = EnabledWeapons(Weapons.AXE, Weapons.HAMMER, Weapons.CONTACT_BOMB);
 			ball.explodeOnHit = true;
 			ball.explodeOnTouchGameObjects = new GameObject[] { floor };
 			ball.fallSound = Build.Sound("BallFall");
@@ -455,7 +455,7 @@ public static partial class Scenes
 		Build.Quad(s.gameObject);
 		Build.Box(s.gameObject, Vector3.one, false);
 		s.material = ElementMaterial.Wood;
-		s.enabledWeapons = Weapon(Weapons.AXE);
+		s.enabledWeapons = EnabledWeapons(Weapons.AXE);
 		return s;
 	}
 
@@ -588,6 +588,6 @@ public static partial class Scenes
 		jar.states[2].sound = Build.Sound("JarBreak");
 		jar.debrisFadeTime = 2f;
 		jar.material = ElementMaterial.Stone;
-		jar.enabledWeapons = Weapon(Weapons.AXE, Weapons.SHURIKEN, Weapons.HAMMER, Weapons.CONTACT_BOMB);
+		jar.enabledWeapons = EnabledWeapons(Weapons.AXE, Weapons.SHURIKEN, Weapons.HAMMER, Weapons.CONTACT_BOMB);
 	}
 }
